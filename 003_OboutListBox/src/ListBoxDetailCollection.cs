@@ -1,0 +1,16 @@
+using System.Web.UI;
+using System.Collections.ObjectModel;
+
+namespace Obout.ListBox
+{
+    public class ListBoxDetailCollection : Collection<ListBox>
+    {
+        #region Constructors
+
+        public ListBoxDetailCollection()
+        {
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,4 @@
+namespace Obout.Ajax.UI.ColorPicker
+{
+    public delegate void ColorPostBackEventHandler(object sender, ColorPostBackEventArgs e);
+}

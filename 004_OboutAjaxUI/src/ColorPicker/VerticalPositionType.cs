@@ -1,0 +1,9 @@
+namespace Obout.Ajax.UI.ColorPicker
+{
+    public enum VerticalPositionType
+    {
+        Bottom = 2,
+        Middle = 1,
+        Top = 0
+    }
+}

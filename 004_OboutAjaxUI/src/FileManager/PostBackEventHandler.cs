@@ -1,0 +1,6 @@
+namespace Obout.Ajax.UI.FileManager
+{
+    using System;
+
+    public delegate void PostBackEventHandler(object sender, EventArgs e);
+}

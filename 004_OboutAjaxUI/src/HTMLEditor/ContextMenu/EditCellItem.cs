@@ -1,0 +1,39 @@
+using Obout.Ajax.UI.HTMLEditor.Popups;
+using System.Web.UI;
+using System.ComponentModel;
+
+namespace Obout.Ajax.UI.HTMLEditor.ContextMenu {
+	[ToolboxItem(false)]
+	[ParseChildren(false)]
+	public class EditCellItem : DesignModePopupItem {
+		public sealed override string ElementTagName {
+			get {
+				return "td";
+			}
+		}
+		
+		protected override string ImageSrc {
+			get {
+				return "<%$ WebResource:Obout.Ajax.UI.HTMLEditor.DialogWindow.cell.gif,image/gif %>";
+			}
+		}
+
+		public override Popup RelatedPopup {
+			get {
+				if (base.RelatedPopup == null) {
+					base.RelatedPopup = new CellProperties();
+				}
+				return base.RelatedPopup;
+			}
+		}
+
+		/// <summary>
+		/// Default tooltip
+		/// </summary>
+		public override string DefaultToolTip {
+			get {
+				return "Edit a cell";
+			}
+		}
+	}
+}

@@ -1,0 +1,34 @@
+using Obout.Ajax.UI.HTMLEditor.Popups;
+using System.Web.UI;
+using System.ComponentModel;
+
+namespace Obout.Ajax.UI.HTMLEditor.ContextMenu {
+	[ToolboxItem(false)]
+	[ParseChildren(false)]
+	public class EditSubmitItem : EditInputItem {
+	
+		protected override string ImageSrc {
+			get {
+				return "<%$ WebResource:Obout.Ajax.UI.HTMLEditor.DialogWindow.submit.gif,image/gif %>";
+			}
+		}
+
+		public override Popup RelatedPopup {
+			get {
+				if (base.RelatedPopup == null) {
+					base.RelatedPopup = new SubmitProperties();
+				}
+				return base.RelatedPopup;
+			}
+		}
+
+		/// <summary>
+		/// Default tooltip
+		/// </summary>
+		public override string DefaultToolTip {
+			get {
+				return "Edit Submit button";
+			}
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace Obout.Ajax.UI.HTMLEditor
+{
+    public enum DocumentDirection
+    {
+        Auto = 2,
+        Ltr = 0,
+        Rtl = 1
+    }
+}

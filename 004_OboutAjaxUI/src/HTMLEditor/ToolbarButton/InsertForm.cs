@@ -1,0 +1,62 @@
+namespace Obout.Ajax.UI.HTMLEditor.ToolbarButton {
+	using System.ComponentModel;
+	using System.Web.UI;
+	using System.Web.UI.WebControls;
+	using Obout.Ajax.UI.Control;
+	using Obout.Ajax.UI.HTMLEditor;
+	using Obout.Ajax.UI.HTMLEditor.Popups;
+    using System.Web;
+
+	#region Html 
+	
+	/// <summary>
+	/// insert a form element at the cursor position
+	/// </summary>
+	[ToolboxItem ( false )]
+	[ParseChildren ( true )]
+	[PersistChildren ( false )]
+	[ButtonsList(true)]
+	public class InsertForm : OpenPopupButton
+	{
+		#region implement abstract properties
+		/// <summary>
+		/// default tool tip used in case of ToolTip/Label == null 
+		/// </summary>
+		public override string DefaultToolTip
+		{
+			get
+			{ 
+				return "Insert/Edit form"; 
+			}
+		}
+		
+		protected override int NumberInGlobal
+		{
+			get{ return 29; }
+		}
+		#endregion
+		
+		#region new methods
+		public override Popup RelatedPopup
+		{
+			get
+			{
+				if ( base.RelatedPopup == null )
+				{
+					base.RelatedPopup = new Popups.FormProperties();
+				}
+				return base.RelatedPopup;
+			}
+		}
+		
+		protected override string BaseImageName
+		{
+			get
+			{
+				return "ed_InsertForm";
+			}
+		}
+		#endregion
+	}
+	#endregion
+}

@@ -1,0 +1,60 @@
+namespace Obout.Ajax.UI.HTMLEditor.ToolbarButton {
+	using System.ComponentModel;
+	using System.Web.UI;
+	using System.Web.UI.WebControls;
+	using Obout.Ajax.UI.Control;
+	using Obout.Ajax.UI.HTMLEditor.Popups;
+    using System.Web;
+
+	#region Html 
+	
+	/// <summary>
+	/// Insert an audio/mp3 at the cursor position
+	/// </summary>
+	[ToolboxItem ( false )]
+	[ParseChildren ( true )]
+	[PersistChildren ( false )]
+	[ButtonsList(true)]
+	public class InsertMedia : OpenPopupButton
+	{
+		#region implement abstract properties
+		/// <summary>
+		/// default tool tip used in case of ToolTip/Label == null 
+		/// </summary>
+		public override string DefaultToolTip
+		{
+			get
+			{ 
+				return "Insert/Edit media"; 
+			}
+		}
+		
+		protected override int NumberInGlobal
+		{
+			get{ return 35; }
+		}
+		#endregion
+		
+		#region new methods
+		public override Popup RelatedPopup
+		{
+			get
+			{
+				if ( base.RelatedPopup == null )
+				{
+					base.RelatedPopup = new MediaProperties();
+				}
+				return base.RelatedPopup;
+			}
+		}
+		#endregion
+		
+		protected override void OnPreRender ( System.EventArgs e )
+		{
+			RegisterButtonImages("ed_media");
+			base.OnPreRender(e);
+		}
+	}
+	
+	#endregion
+}

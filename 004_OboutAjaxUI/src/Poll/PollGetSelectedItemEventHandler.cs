@@ -1,0 +1,4 @@
+namespace Obout.Ajax.UI.Poll
+{
+    public delegate void PollGetSelectedItemEventHandler(object sender, PollAnswerEventArgs e);
+}

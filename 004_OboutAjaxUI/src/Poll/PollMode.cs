@@ -1,0 +1,8 @@
+namespace Obout.Ajax.UI.Poll
+{
+    public enum PollMode
+    {
+        Answers = 1,
+        Results = 2
+    }
+}

@@ -1,0 +1,4 @@
+namespace Obout.Ajax.UI.Poll
+{
+    public delegate void PollVotedEventHandler(object sender, PollItemEventArgs e);
+}

@@ -1,0 +1,9 @@
+/*
+ * Declares the handler signature for events that carry ResolveControlEventArgs.
+ */
+using System.Web.UI;
+
+namespace Obout.Ajax.UI
+{
+	public delegate void ResolveControlEventHandler(object sender, ResolveControlEventArgs e);
+}

@@ -1,0 +1,8 @@
+namespace Obout.Ajax.UI.TreeView
+{
+    internal enum ClientPropertyType
+    {
+        Event = 1,
+        Property = 0
+    }
+}

@@ -1,0 +1,4 @@
+namespace Obout.Ajax.UI.TreeView
+{
+    public delegate void NodeDropEventHandler(object sender, NodeDropEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace Obout.Ajax.UI.TreeView
+{
+    public delegate void NodeEditEventHandler(object sender, NodeEditingEventArgs e);
+}

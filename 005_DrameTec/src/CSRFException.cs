@@ -1,0 +1,12 @@
+using System;
+
+namespace DrameTec
+{
+    public class CSRFException : Exception
+    {
+        public CSRFException()
+            : base()
+        {
+        }
+    }
+}

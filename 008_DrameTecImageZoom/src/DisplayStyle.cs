@@ -1,0 +1,8 @@
+namespace DrameTec.ImageZoom
+{
+	public enum DisplayStyle
+	{
+		TableView,
+		ListView
+	}
+}

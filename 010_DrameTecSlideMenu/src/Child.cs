@@ -1,0 +1,10 @@
+namespace DrameTec.SlideMenu
+{
+    public class Child : SlideMenuItem
+    {
+        public Child()
+        {
+            base._itemType = 1;
+        }
+    }
+}
