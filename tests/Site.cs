@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Starts the site with the README's start script on a free loopback port, once for all tests.</summary>
+    public sealed class SiteFixture : IDisposable
+    {
+        public static readonly string Repo = FindRepo();
+        public readonly string BaseUrl;
+        readonly Process server;
+
+        public SiteFixture()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0); l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port; l.Stop();
+            BaseUrl = "http://127.0.0.1:" + port + "/";
+            server = Process.Start(new ProcessStartInfo("setsid", "bash start-site.sh " + port)
+            { WorkingDirectory = Repo, UseShellExecute = false });
+            for (int i = 0; i < 120; i++)
+            {
+                try { if (new Browser(this).Get("Default.aspx").Contains("form1")) return; } catch (Exception) { }
+                Thread.Sleep(1000);
+            }
+            throw new Exception("the site did not start");
+        }
+
+        static string FindRepo()
+        {
+            var d = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(d, "start-site.sh"))) d = Path.GetDirectoryName(d.TrimEnd('/'));
+            return d;
+        }
+
+        public void Dispose()
+        {
+            try { Process.Start("kill", "-TERM -" + server.Id).WaitForExit(); server.WaitForExit(10000); } catch (Exception) { }
+        }
+    }
+
+    [CollectionDefinition("site")]
+    public class SiteCollection : ICollectionFixture<SiteFixture> { }
+
+    /// <summary>A browser's side of the conversation: cookies, form fields, full and partial postbacks.</summary>
+    public class Browser
+    {
+        readonly HttpClient http;
+        public string Html = "";
+
+        public Browser(SiteFixture site)
+        {
+            http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false })
+            { BaseAddress = new Uri(site.BaseUrl), Timeout = TimeSpan.FromMinutes(5) };
+        }
+
+        public HttpResponseMessage Send(HttpRequestMessage req)
+        {
+            var res = http.SendAsync(req).Result;
+            Html = res.Content.ReadAsStringAsync().Result;
+            return res;
+        }
+
+        public string Get(string path) { Send(new HttpRequestMessage(HttpMethod.Get, path)); return Html; }
+
+        /// <summary>The hidden fields of the page last loaded (view state, event validation, ...).</summary>
+        public Dictionary<string, string> Hidden()
+        {
+            var d = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                d[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
+            foreach (Match m in Regex.Matches(Html, @"\|hiddenField\|([^|]*)\|([^|]*)\|"))
+                d[m.Groups[1].Value] = m.Groups[2].Value;
+            return d;
+        }
+
+        /// <summary>A full postback of the last page, with its hidden fields and the given ones.</summary>
+        public string Post(string path, params string[] fields) => PostForm(path, false, fields);
+
+        /// <summary>An UpdatePanel partial postback, as ASP.NET AJAX sends it.</summary>
+        public string AsyncPost(string path, string scriptManager, string target, params string[] fields)
+            => PostForm(path, true, new[] { scriptManager, target, "__ASYNCPOST", "true" }.Concat(fields).ToArray());
+
+        string PostForm(string path, bool async, string[] fields)
+        {
+            var d = Hidden();
+            for (int i = 0; i < fields.Length; i += 2) d[fields[i]] = fields[i + 1];
+            var req = new HttpRequestMessage(HttpMethod.Post, path) { Content = new FormUrlEncodedContent(d) };
+            if (async) req.Headers.Add("X-MicrosoftAjax", "Delta=true");
+            Send(req);
+            return Html;
+        }
+    }
+}
