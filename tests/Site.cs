@@ -71,6 +71,14 @@ namespace Tests
 
         public string Get(string path) { Send(new HttpRequestMessage(HttpMethod.Get, path)); return Html; }
 
+        /// <summary>A GET of binary content (images, sounds, files).</summary>
+        public byte[] GetBytes(string path, out string contentType)
+        {
+            var res = http.GetAsync(path).Result;
+            contentType = res.Content.Headers.ContentType?.MediaType;
+            return res.Content.ReadAsByteArrayAsync().Result;
+        }
+
         /// <summary>The hidden fields of the page last loaded (view state, event validation, ...).</summary>
         public Dictionary<string, string> Hidden()
         {
@@ -88,6 +96,24 @@ namespace Tests
         /// <summary>An UpdatePanel partial postback, as ASP.NET AJAX sends it.</summary>
         public string AsyncPost(string path, string scriptManager, string target, params string[] fields)
             => PostForm(path, true, new[] { scriptManager, target, "__ASYNCPOST", "true" }.Concat(fields).ToArray());
+
+        /// <summary>A client callback (WebForm_DoCallback) to the control with the given UniqueID, with the page's fields.</summary>
+        public string Callback(string path, string target, string argument, params string[] fields)
+            => PostForm(path, false, new[] { "__CALLBACKID", target, "__CALLBACKPARAM", argument }.Concat(fields).ToArray());
+
+        /// <summary>A multipart form post of the last page's hidden fields, the given fields and one file.</summary>
+        public string PostFile(string path, string fileField, string fileName, byte[] data, params string[] fields)
+        {
+            var d = Hidden();
+            for (int i = 0; i < fields.Length; i += 2) d[fields[i]] = fields[i + 1];
+            var content = new MultipartFormDataContent();
+            foreach (var kv in d) content.Add(new StringContent(kv.Value), kv.Key);
+            var file = new ByteArrayContent(data);
+            file.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/octet-stream");
+            content.Add(file, fileField, fileName);
+            Send(new HttpRequestMessage(HttpMethod.Post, path) { Content = content });
+            return Html;
+        }
 
         string PostForm(string path, bool async, string[] fields)
         {
