@@ -19,6 +19,7 @@ namespace DrameTec
         private string _event;
         private Hashtable _values;
         private bool _responseEnded = false;
+        internal bool ResponseEnded { get { return _responseEnded; } }
 
         private bool _requestParsed;
         private bool _responseWritten;
@@ -316,7 +317,7 @@ namespace DrameTec
                 {
                     for (int i = 0; i < ContainerPage.Response.Cookies.Count; i++)
                     {
-                        WriteScriptOnBeforeLoad("ob_post_createCookie(\"" + ContainerPage.Response.Cookies[i].Name.Replace("\"", "\\\"") + "\", \"" + ContainerPage.Response.Cookies[i].Value.Replace("\"", "\\\"") + "\", \"" + (ContainerPage.Response.Cookies[i].Expires.Subtract(DateTime.Now)).TotalSeconds
+                        WriteScriptOnBeforeLoad("ob_post_createCookie(\"" + ContainerPage.Response.Cookies[i].Name.Replace("\"", "\\\"") + "\", \"" + ContainerPage.Response.Cookies[i].Value.Replace("\"", "\\\"") + "\", \"" + (ContainerPage.Response.Cookies[i].Expires == DateTime.MinValue ? "" : (ContainerPage.Response.Cookies[i].Expires.Subtract(DateTime.Now)).TotalSeconds.ToString())
                           + "\")", true);
                     }
                 }

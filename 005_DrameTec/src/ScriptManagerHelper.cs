@@ -37,7 +37,7 @@ namespace DrameTec
 
             foreach (DictionaryEntry entry in control.Page.Items)
             {
-                if (entry.Key.ToString().IndexOf("Microsoft.Web.UI.ScriptManager") >= 0 || entry.Key.ToString().IndexOf("System.Web.UI.ScriptManager") >= 0)
+                if (entry.Key.ToString().IndexOf("Microsoft.Web.UI.ScriptManager") >= 0 || entry.Key.ToString().IndexOf("System.Web.UI.ScriptManager") >= 0 || entry.Key.ToString().IndexOf("System.Web.UI.IScriptManager") >= 0)
                 {
                     isAjax = true;
                     AjaxSM = entry.Value;

@@ -203,7 +203,7 @@ namespace DrameTec
 
 				if(this.Request.Params["getScript"] != null) 
 				{
-					this.Response.ContentType = "text";
+					this.Response.ContentType = "text/javascript";
 					this.Response.Cache.SetCacheability(HttpCacheability.Public);
 					this.Response.Write(pb1.readScriptFromResource());
 					this.Response.End();
@@ -295,7 +295,7 @@ namespace DrameTec
 					}
 				}
 
-				if (this.AllowCSRFCheck && !PostCookie(panelId).Equals(Request.Cookies["OBPostCookie" + panelId].Value))
+				if (this.AllowCSRFCheck && (Request.Cookies["OBPostCookie" + panelId] == null || !PostCookie(panelId).Equals(Request.Cookies["OBPostCookie" + panelId].Value)))
 				{
 					throw new CSRFException();
 				}
@@ -586,6 +586,8 @@ namespace DrameTec
 			}
 			else if(this.IsCallback)
 			{
+				if (pb1.ResponseEnded)
+					return;
 
 				base.Render(writer);
 
