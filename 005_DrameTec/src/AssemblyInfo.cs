@@ -1,0 +1,3 @@
+using System.Web.UI;
+
+[assembly: WebResource("DrameTec.Script.js", "text/javascript")]
