@@ -291,6 +291,7 @@ namespace DrameTec.EasyMenu_Pro {
             parentNode.SetAttribute("AllowsIcon", AllowsIcon.ToString());
             parentNode.SetAttribute("AutoHideMenu", AutoHideMenu.ToString());
             parentNode.SetAttribute("Description", ItemDescription);
+            parentNode.SetAttribute("Disabled", Disabled.ToString());
         }
 
         /// <summary>
@@ -307,6 +308,7 @@ namespace DrameTec.EasyMenu_Pro {
             AllowsIcon = bool.Parse(parentNode.GetAttribute("AllowsIcon"));
             AutoHideMenu = bool.Parse(parentNode.GetAttribute("AutoHideMenu"));
             ItemDescription = parentNode.GetAttribute("Description");
+            Disabled = bool.Parse(parentNode.GetAttribute("Disabled"));
         }
     }
 
