@@ -10,6 +10,7 @@
     <ul>
         <li><a href="WebForm1.aspx">WebForm1</a></li>
         <li><a href="AJAXPage/Default.aspx">AJAXPage</a></li>
+        <li><a href="EasyMenu/Default.aspx">EasyMenu</a></li>
     </ul>
     </form>
 </body>
