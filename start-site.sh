@@ -2,6 +2,7 @@
 # Serves the site root (001_WebApplication1 by default) on 127.0.0.1:PORT with nginx in front of
 # mono-fastcgi-server4, and runs until it is stopped; stopping it stops both servers.
 # Usage: ./start-site.sh PORT [SITE_ROOT]
+# With SITE_WATCH_PID set (the tests set it), it also stops when that process has ended.
 set -u
 port=${1:?usage: start-site.sh PORT [SITE_ROOT]}
 here=$(cd "$(dirname "$0")" && pwd)
@@ -45,6 +46,9 @@ nginx -c "$run/nginx.conf" -e "$run/nginx-error.log" &
 web=$!
 stop() { kill "$web" "$fcgi" 2>/dev/null; wait "$web" "$fcgi" 2>/dev/null; rm -rf "$run"; exit 0; }
 trap stop INT TERM HUP EXIT
+if [ -n "${SITE_WATCH_PID:-}" ]; then
+  (while kill -0 "$SITE_WATCH_PID" 2>/dev/null; do sleep 2; done; kill -TERM $$) &
+fi
 echo "serving $root on http://127.0.0.1:$port/ (logs in $run)"
 wait -n "$web" "$fcgi"
 stop

@@ -24,8 +24,9 @@ namespace Tests
             var l = new TcpListener(IPAddress.Loopback, 0); l.Start();
             int port = ((IPEndPoint)l.LocalEndpoint).Port; l.Stop();
             BaseUrl = "http://127.0.0.1:" + port + "/";
-            server = Process.Start(new ProcessStartInfo("setsid", "bash start-site.sh " + port)
-            { WorkingDirectory = Repo, UseShellExecute = false });
+            var start = new ProcessStartInfo("bash", "start-site.sh " + port) { WorkingDirectory = Repo, UseShellExecute = false };
+            start.EnvironmentVariables["SITE_WATCH_PID"] = Process.GetCurrentProcess().Id.ToString();
+            server = Process.Start(start);
             for (int i = 0; i < 120; i++)
             {
                 try { if (new Browser(this).Get("Default.aspx").Contains("form1")) return; } catch (Exception) { }
@@ -43,7 +44,7 @@ namespace Tests
 
         public void Dispose()
         {
-            try { Process.Start("kill", "-TERM -" + server.Id).WaitForExit(); server.WaitForExit(10000); } catch (Exception) { }
+            try { Process.Start("kill", "-TERM " + server.Id).WaitForExit(); server.WaitForExit(10000); } catch (Exception) { }
         }
     }
 
