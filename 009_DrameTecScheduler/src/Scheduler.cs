@@ -255,6 +255,7 @@ namespace DrameTec.Scheduler
 
 			ViewState["stylefolder"] = "";
 
+			ViewState["ProviderName"] = "System.Data.SqlClient";
 			ViewState["ConnectionString"] = "";
 			ViewState["UserSettingsTableName"] = "";
 			ViewState["EventsTableName"] = "";
@@ -369,13 +370,11 @@ namespace DrameTec.Scheduler
 
 		#region Data
 
-		[Description("Gets or sets UserSettingsDataSourceID."), Category("Data")]
-		private String ProviderName
+		[Description("Gets or sets the invariant name of the data provider."), Category("Data")]
+		public virtual String ProviderName
 		{
-			get
-			{
-				return "System.Data.SqlClient";
-			}
+			get { return (String)ViewState["ProviderName"]; }
+			set { ViewState["ProviderName"] = value; }
 		}
 		/// <summary>
 		/// Gets or sets UserSettingsDataSourceID.
@@ -801,7 +800,7 @@ namespace DrameTec.Scheduler
 							(int)dv.Table.Rows[i]["CategoryID"],
 							dv.Table.Rows[i]["UserId"].ToString()
 					);
-					returnevents[i].Commit(this, (int)dv.Table.Rows[i]["ID"]);
+					returnevents[i].Commit(this, Convert.ToInt32(dv.Table.Rows[i]["ID"]));
 				}
 
 				return returnevents;
@@ -888,7 +887,7 @@ namespace DrameTec.Scheduler
 			DataView dv = (DataView)(sdsMaxEventID.Select(DataSourceSelectArguments.Empty));
 			if (dv.Count > 0)
 			{
-				newEvent.Commit(this, (int)dv.Table.Rows[0][0], settings.UserID);
+				newEvent.Commit(this, Convert.ToInt32(dv.Table.Rows[0][0]), settings.UserID);
 			}
 			retv = newEvent;
 			return retv;
@@ -921,7 +920,7 @@ namespace DrameTec.Scheduler
 							(String)dv.Table.Rows[0]["Description"],
 							(int)dv.Table.Rows[0]["CategoryID"],
 							dv.Table.Rows[0]["UserId"].ToString());
-				returnevent.Commit(this, (int)dv.Table.Rows[0]["ID"], settings.UserID);
+				returnevent.Commit(this, Convert.ToInt32(dv.Table.Rows[0]["ID"]), settings.UserID);
 			}
 			return returnevent;
 		}
@@ -944,7 +943,7 @@ namespace DrameTec.Scheduler
 				if (dv.Count > 0)
 				{
 					returnCategory = new Category((String)dv.Table.Rows[0]["Name"], (Boolean)dv.Table.Rows[0]["Show"], (String)dv.Table.Rows[0]["Theme"]);
-					returnCategory.Commit(this, (int)dv.Table.Rows[0]["ID"], settings.UserID);
+					returnCategory.Commit(this, Convert.ToInt32(dv.Table.Rows[0]["ID"]), settings.UserID);
 				}
 				return returnCategory;
 			}
@@ -974,7 +973,7 @@ namespace DrameTec.Scheduler
 			for (int i = 0; i < dv.Count; i++)
 			{
 				returnCategories[i] = new Category((String)dv.Table.Rows[i]["Name"], (Boolean)dv.Table.Rows[i]["Show"], (String)dv.Table.Rows[i]["Theme"]);
-				returnCategories[i].Commit(this, (int)dv.Table.Rows[i]["ID"], settings.UserID);
+				returnCategories[i].Commit(this, Convert.ToInt32(dv.Table.Rows[i]["ID"]), settings.UserID);
 			}
 
 			return returnCategories;
@@ -1003,7 +1002,7 @@ namespace DrameTec.Scheduler
 			DataView dv = (DataView)(sdsMaxCategoryID.Select(DataSourceSelectArguments.Empty));
 			if (dv.Count > 0)
 			{
-				newCategory.Commit(this, (int)dv.Table.Rows[0][0], settings.UserID);
+				newCategory.Commit(this, Convert.ToInt32(dv.Table.Rows[0][0]), settings.UserID);
 			}
 			retv = newCategory;
 
@@ -1409,7 +1408,7 @@ namespace DrameTec.Scheduler
 			switch (type)
 			{
 				case "EventsLoad":
-					xmlResponse.AppendFormat("<result rid='{0}' type='EventsLoad'>" + xmlRequest, rid);
+					xmlResponse.AppendFormat("<result rid='{0}' type='EventsLoad'>", rid).Append(xmlRequest);
 					DateTime start = Convert.ToDateTime(parser.FirstChild.Attributes["start"].Value);
 					DateTime end = Convert.ToDateTime(parser.FirstChild.Attributes["end"].Value);
 					Event[] events = getEvents(start, end);
@@ -1530,7 +1529,7 @@ namespace DrameTec.Scheduler
 					beforeCatArgs1.DeletedCategory = getCategory(Convert.ToInt32(catNode1.Attributes["id"].Value));
 
 					catArgs1.DeletedCategory = new Category(beforeCatArgs1.DeletedCategory.Name, beforeCatArgs1.DeletedCategory.Show, beforeCatArgs1.DeletedCategory.Theme);
-					catArgs1.DeletedCategory.Commit(this, catArgs1.DeletedCategory.ID, catArgs1.DeletedCategory.UserID);
+					catArgs1.DeletedCategory.Commit(this, beforeCatArgs1.DeletedCategory.ID, beforeCatArgs1.DeletedCategory.UserID);
 
 					OnBeforeDeleteCategory(beforeCatArgs1);
 

@@ -32,7 +32,8 @@ namespace DrameTec.Scheduler
             while (enumerator.MoveNext())
             {
                 if ((enumerator.Key.ToString().IndexOf("Microsoft.Web.UI.ScriptManager") >= 0) ||
-                   (enumerator.Key.ToString().IndexOf("System.Web.UI.ScriptManager") >= 0))
+                   (enumerator.Key.ToString().IndexOf("System.Web.UI.ScriptManager") >= 0) ||
+                   (enumerator.Key.ToString().IndexOf("System.Web.UI.IScriptManager") >= 0))
                 {
                     this.isAjax = true;
                     this.AjaxSM = enumerator.Value;
