@@ -29,7 +29,7 @@ namespace Tests
 
         string Call(string xml) => b.Callback(Page, Target, xml, "__VIEWSTATE", viewState);
 
-        string Event(string type, string id, string subject) => Call("[request rid=\"1\" type=\"" + type + "\"][event id=\"" + id + "\" Subject=\"" + subject
+        string Change(string type, string id, string subject) => Call("[request rid=\"1\" type=\"" + type + "\"][event id=\"" + id + "\" Subject=\"" + subject
             + "\" StartTime=\"" + when.ToString("s") + "\" EndTime=\"" + when.AddHours(1).ToString("s") + "\" Place=\"\" Description=\"d\" CategoryID=\"0\"/][/request]");
 
         string Load() => Call("[request rid=\"2\" type=\"EventsLoad\" start=\"" + when.ToString("s") + "\" end=\"" + when.AddDays(1).ToString("s") + "\" note=\"{1}\"/]");
@@ -63,11 +63,11 @@ namespace Tests
         public void CallbackCreatesLoadsUpdatesAndDeletesEvents()
         {
             var subject = "t" + Guid.NewGuid().ToString("N");
-            var id = Regex.Match(Event("CreateEvent", "0", subject + " &#91;a&#93; {0}"), "<event id='(\\d+)'").Groups[1].Value;
+            var id = Regex.Match(Change("CreateEvent", "0", subject + " &#91;a&#93; {0}"), "<event id='(\\d+)'").Groups[1].Value;
             Assert.Contains("Subject='" + subject + " [a] {0}'", Load());
-            Assert.Contains("Subject='" + subject + "b'", Event("UpdateEvent", id, subject + "b"));
+            Assert.Contains("Subject='" + subject + "b'", Change("UpdateEvent", id, subject + "b"));
             Assert.Contains("<setting key='DefaultView'", Init());
-            Event("DeleteEvent", id, "");
+            Change("DeleteEvent", id, "");
             Assert.DoesNotContain(subject, Load());
         }
 
