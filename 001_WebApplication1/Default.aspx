@@ -11,6 +11,7 @@
         <li><a href="WebForm1.aspx">WebForm1</a></li>
         <li><a href="AJAXPage/Default.aspx">AJAXPage</a></li>
         <li><a href="EasyMenu/Default.aspx">EasyMenu</a></li>
+        <li><a href="Scheduler/Default.aspx">Scheduler</a></li>
     </ul>
     </form>
 </body>
