@@ -12,30 +12,21 @@ namespace DrameTec.SlideMenu
 	/// <summary>
 	/// Ordered collection of slide menu items.
 	/// </summary>
-	public class SlideMenuItems : System.Collections.CollectionBase
+	public partial class SlideMenuItems
 	{
-		public void Add(SlideMenuItem i)
-		{
-			this.List.Add(i);
-		}
-
 		public void Remove(int i)
 		{
-			this.List.RemoveAt(i);
-		}
-
-		public SlideMenuItem this[int index]
-		{
-			get
+			SlideMenuItem item = this[i];
+			_items.RemoveAt(i);
+			if(_itemsIndex != null && item.ID != null)
 			{
-				return ((SlideMenuItem)this.List[index]);
+				_itemsIndex.Remove(item.ID);
 			}
 		}
 
-        
 		public SlideMenuItem GetItemById(string itemId)
 		{
-			foreach(SlideMenuItem item in this.List)
+			foreach(SlideMenuItem item in _items)
 			{
 				if(item.ID == itemId)
 				{
@@ -45,43 +36,5 @@ namespace DrameTec.SlideMenu
 
 			return null;
 		}
-
-
-		public void InsertItemAt(string itemId, SlideMenuItem item)
-		{
-			// index
-			int idx = 0;
-
-			// find item by id
-			SlideMenuItem smitem = GetItemById(itemId);
-
-			// throw expcetion if item not found
-			if(smitem == null)
-			{
-				throw new Exception("Slide menu item with id \"" + itemId + "\" not found.");
-			}
-
-			// if you are trying to add a child after a parent,
-			// then insert it after the parent's existing children
-			// (this way you can't add a child between two child items)
-
-			if(item is Child && smitem is Parent)
-			{
-				// get parent item position
-				idx = this.List.IndexOf(smitem) + 1;
-				
-				// find first element after the parent which is not child
-				while(idx < this.List.Count && this.List[idx] is Child)
-				{
-					idx ++;
-				}
-				this.List.Insert(idx, item);
-			}
-			else
-			{
-				this.List.Insert(this.List.IndexOf(smitem) + 1, item);
-			}
-		}
-
 	}
 }

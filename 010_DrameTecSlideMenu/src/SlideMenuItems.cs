@@ -12,7 +12,7 @@ using System.Data.Design;
 namespace DrameTec.SlideMenu
 {
     [TypeConverter(typeof(ArrayConverter))]
-    public class SlideMenuItems : IEnumerable
+    public partial class SlideMenuItems : ICollection
     {
         #region SlideMenuItems Properties
 
@@ -113,6 +113,20 @@ namespace DrameTec.SlideMenu
                 return true;
             }
             return false;
+        }
+
+        #endregion
+
+        #region ICollection
+
+        public bool IsSynchronized
+        {
+            get { return false; }
+        }
+
+        public object SyncRoot
+        {
+            get { return _items.SyncRoot; }
         }
 
         #endregion
