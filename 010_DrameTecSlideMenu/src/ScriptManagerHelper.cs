@@ -20,7 +20,7 @@ namespace DrameTec.SlideMenu
             haveSM = true;
             foreach (DictionaryEntry item in control.Page.Items)
             {
-                if (item.Key.ToString().IndexOf("Microsoft.Web.UI.ScriptManager") >= 0 || item.Key.ToString().IndexOf("System.Web.UI.ScriptManager") >= 0)
+                if (item.Key.ToString().IndexOf("Microsoft.Web.UI.ScriptManager") >= 0 || item.Key.ToString().IndexOf("System.Web.UI.ScriptManager") >= 0 || item.Key.ToString().IndexOf("System.Web.UI.IScriptManager") >= 0)
                 {
                     this.isAjax = true;
                     this.AjaxSM = item.Value;
@@ -34,6 +34,12 @@ namespace DrameTec.SlideMenu
             }
 
         }
+
+        public bool IsInAsyncCallback
+        {
+            get { return this.isAjax && (bool)this.smType.GetProperty("IsInAsyncPostBack").GetValue(this.AjaxSM, null); }
+        }
+
         public void RegisterClientScriptInclude(Control control, string key, string url)
         {
             if (this.isAjax)

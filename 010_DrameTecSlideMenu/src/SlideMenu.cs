@@ -1625,8 +1625,10 @@ namespace DrameTec.SlideMenu
 
             {
                 string scriptFile = Page.ClientScript.GetWebResourceUrl(GetType(), "DrameTec.SlideMenu.script.SlideMenu.js");
-                renderMe += "<script type=\"text/javascript\" src=\"" + scriptFile + "\"></script>";
-                if (formPresent && !CheckAjaxPageInheritance())
+                // Mono's ScriptManager reads the scripts it registers as XML: the src is attribute-encoded, the loops of f_ avoid "<" and ">".
+                // In an UpdatePanel's partial update only scripts handed to the ScriptManager run, on an alriLia page too.
+                renderMe += "<script type=\"text/javascript\" src=\"" + HttpUtility.HtmlAttributeEncode(scriptFile) + "\"></script>";
+                if (formPresent && (!CheckAjaxPageInheritance() || myScriptManager.IsInAsyncCallback))
                 {
                     myScriptManager.RegisterStartupScript(this, scriptFile, renderMe, false);
                 }
@@ -1645,7 +1647,7 @@ namespace DrameTec.SlideMenu
                 renderMe += "function f_" + rId + "() {";
                 renderMe += "var i, j, o, oc, ob;";
                 renderMe += "o = document.getElementById(\"" + rId + "\");";
-                renderMe += "for(i = 0; i < o.childNodes.length; i++) {";
+                renderMe += "for(i = 0; i != o.childNodes.length; i++) {";
                 renderMe += "oc = o.childNodes[i];";
                 renderMe += "if(oc.id.substring(0, 2) != \"__\") {";
                 renderMe += "oc.onmouseover = function() {oboutSM" + rId + ".mouseOverOutSelected(this.id, 1, true);};";
@@ -1660,7 +1662,7 @@ namespace DrameTec.SlideMenu
                 renderMe += "oc.firstChild.onclick = function() {oboutSM" + rId + ".parentClick(this.parentElement.id);};";
                 renderMe += "}";
                 renderMe += "} else ";
-                renderMe += "for(j = 0; j < oc.childNodes.length; j++) {";
+                renderMe += "for(j = 0; j != oc.childNodes.length; j++) {";
                 renderMe += "ob = oc.childNodes[j];";
                 renderMe += "ob.onmouseover = function() {oboutSM" + rId + ".mouseOverOutSelected(this.id, 4, true);};";
                 renderMe += "ob.onmouseout = function() {oboutSM" + rId + ".mouseOverOutSelected(this.id, 3, true);};";
@@ -1711,7 +1713,7 @@ namespace DrameTec.SlideMenu
                 }
                 renderMe += "</script>";
 
-                if (formPresent && !CheckAjaxPageInheritance())
+                if (formPresent && (!CheckAjaxPageInheritance() || myScriptManager.IsInAsyncCallback))
                 {
                     myScriptManager.RegisterStartupScript(this, ClientID, renderMe, false);
                 }
