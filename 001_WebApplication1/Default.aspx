@@ -12,6 +12,7 @@
         <li><a href="AJAXPage/Default.aspx">AJAXPage</a></li>
         <li><a href="EasyMenu/Default.aspx">EasyMenu</a></li>
         <li><a href="Scheduler/Default.aspx">Scheduler</a></li>
+        <li><a href="SlideMenu/Default.aspx">SlideMenu</a></li>
     </ul>
     </form>
 </body>
