@@ -11,8 +11,9 @@ using System.Web.UI.WebControls;
 using System.Collections;
 using Obout.Interface;
 using Obout.Interface.Interfaces;
-using Obout.Interface.HtmlControls;
+using Obout.Ajax.UI.HtmlControls;
 using System.Globalization;
+using System.Web.Script.Serialization;
 
 
 namespace Obout.ListBox
@@ -1004,7 +1005,7 @@ namespace Obout.ListBox
 		{
 			IsPostBack = true;
 
-			selectedValueStorage.Value = postCollection[this.UniqueID];
+			selectedValueStorage.Value = postCollection[selectedValueStorage.UniqueID];
 
 			if (!this.AllowEdit)
 			{

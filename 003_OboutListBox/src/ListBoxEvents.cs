@@ -46,6 +46,17 @@ namespace Obout.ListBox
         #endregion
     }
 
+    /// <summary>
+    /// Provides data for LoadingItems event: how many items the client holds and how many
+    /// there are in all (sent by the client and returned to it as JSON).
+    /// </summary>
+    public class ListBoxLoadingItemsEventArgs : EventArgs
+    {
+        public int ItemsLoadedCount { get; set; }
+
+        public int ItemsCount { get; set; }
+    }
+
     public delegate void ListBoxItemCreatedEventHandler(object sender, ListBoxItemEventArgs e);
 
     public delegate void ListBoxItemDataBoundEventHandler(object sender, ListBoxItemEventArgs e);

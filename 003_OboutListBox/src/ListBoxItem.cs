@@ -4,7 +4,7 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Obout.Interface;
-using Obout.Interface.HtmlControls;
+using Obout.Ajax.UI.HtmlControls;
 
 namespace Obout.ListBox
 {
@@ -263,7 +263,8 @@ namespace Obout.ListBox
 
         protected internal virtual void RenderToWriter(HtmlTextWriter writer)
         {
-            CreateControlHierarchy();
+            if (Controls.Count == 0)
+                CreateControlHierarchy();
             BindControlHierarchy();
 
             OboutHtmlTextWriter w = new OboutHtmlTextWriter(writer.InnerWriter, "");

@@ -1,9 +1,9 @@
 using System;
 using System.Web.UI;
 
-namespace Obout.ListBox
+namespace Obout.Interface
 {
-    public class ListBoxPersistentControl : IStateManager
+    public class OboutPersistentObject : IStateManager
     {
         #region Private members
 

@@ -1,0 +1,28 @@
+namespace Obout.Interface
+{
+    /// <summary>
+    /// CSS classes of a drop-down list; the controls of its family override what they render.
+    /// </summary>
+    public class OboutDropDownListCssSettings : OboutPersistentObject
+    {
+        public virtual string ItemsContainer
+        {
+            get
+            {
+                object o = this.ViewState["ItemsContainer"];
+                if (o != null)
+                    return (string)o;
+                return "";
+            }
+            set
+            {
+                this.ViewState["ItemsContainer"] = value;
+            }
+        }
+
+        public virtual string SerializeToJSON()
+        {
+            return "{}";
+        }
+    }
+}
