@@ -5,20 +5,7 @@ namespace Obout.Interface
     /// </summary>
     public class OboutDropDownListCssSettings : OboutPersistentObject
     {
-        public virtual string ItemsContainer
-        {
-            get
-            {
-                object o = this.ViewState["ItemsContainer"];
-                if (o != null)
-                    return (string)o;
-                return "";
-            }
-            set
-            {
-                this.ViewState["ItemsContainer"] = value;
-            }
-        }
+        public virtual string ItemsContainer { get; set; }
 
         public virtual string SerializeToJSON()
         {
