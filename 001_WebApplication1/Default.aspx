@@ -13,6 +13,7 @@
         <li><a href="EasyMenu/Default.aspx">EasyMenu</a></li>
         <li><a href="Scheduler/Default.aspx">Scheduler</a></li>
         <li><a href="SlideMenu/Default.aspx">SlideMenu</a></li>
+        <li><a href="Combobox/Default.aspx">ListBox</a></li>
     </ul>
     </form>
 </body>
