@@ -43,7 +43,7 @@ namespace Tests
 
         public void Dispose()
         {
-            try { Process.Start("kill", "-TERM -" + server.Id).WaitForExit(); server.WaitForExit(10000); } catch (Exception) { }
+            try { Process.Start("kill", "-s TERM -- -" + server.Id).WaitForExit(); server.WaitForExit(10000); } catch (Exception) { }
         }
     }
 
