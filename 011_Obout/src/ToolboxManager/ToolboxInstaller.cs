@@ -103,7 +103,7 @@ namespace ToolboxManager
         {
             try
             {
-                DesignTimeEnvironment2005 = (DTE)Activator.CreateInstance(Type.GetTypeFromProgID("VisualStudio.DTE.8.0"), true);
+                DesignTimeEnvironment2005 = (DTE)Activator.CreateInstance(GetTypeFromProgID("VisualStudio.DTE.8.0"), true);
             }
             catch (UnauthorizedAccessException)
             {
@@ -117,7 +117,7 @@ namespace ToolboxManager
 
             try
             {
-                DesignTimeEnvironment2008 = (DTE)Activator.CreateInstance(Type.GetTypeFromProgID("VisualStudio.DTE.9.0"), true);
+                DesignTimeEnvironment2008 = (DTE)Activator.CreateInstance(GetTypeFromProgID("VisualStudio.DTE.9.0"), true);
             }
             catch (UnauthorizedAccessException)
             {
@@ -132,7 +132,7 @@ namespace ToolboxManager
 
             try
             {
-                DesignTimeEnvironment2010 = (DTE)Activator.CreateInstance(Type.GetTypeFromProgID("VisualStudio.DTE.10.0"), true);
+                DesignTimeEnvironment2010 = (DTE)Activator.CreateInstance(GetTypeFromProgID("VisualStudio.DTE.10.0"), true);
             }
             catch (UnauthorizedAccessException)
             {
@@ -183,6 +183,29 @@ namespace ToolboxManager
             }
         }
 
+
+        /// <summary>
+        /// Type.GetTypeFromProgID, which Mono does not implement: Mono has no COM class registry,
+        /// so there a class whose ProgId fits, in the assemblies on Mono's path (MONO_PATH),
+        /// stands for the registered one. Null when there is none, as for an unregistered ProgID.
+        /// </summary>
+        private static Type GetTypeFromProgID(string progId)
+        {
+            try
+            {
+                return Type.GetTypeFromProgID(progId);
+            }
+            catch (NotImplementedException)
+            {
+                foreach (string dir in (Environment.GetEnvironmentVariable("MONO_PATH") ?? "").Split(new[] { Path.PathSeparator }, StringSplitOptions.RemoveEmptyEntries))
+                    foreach (string dll in Directory.GetFiles(dir, "*.dll"))
+                        foreach (Type type in System.Reflection.Assembly.LoadFrom(dll).GetTypes())
+                            foreach (ProgIdAttribute id in type.GetCustomAttributes(typeof(ProgIdAttribute), false))
+                                if (id.Value == progId)
+                                    return type;
+                return null;
+            }
+        }
 
         /// <summary>
         /// For example, path "&lt;Documents&gt;" with "Visual Studio 2010" targets
@@ -361,20 +384,20 @@ namespace ToolboxManager
         }
 
         /// <summary>
-        /// Releases each created DTE and passes null to CoRegisterMessageFilter to unregister the
+        /// Releases each created COM DTE and passes null to CoRegisterMessageFilter to unregister the
         /// filter. The forced collection and wait let remaining runtime-callable wrappers finalize.
         /// </summary>
         public void Dispose()
         {
             GC.SuppressFinalize(this);
 
-            if (DesignTimeEnvironment2005 != null)
+            if (DesignTimeEnvironment2005 != null && Marshal.IsComObject(DesignTimeEnvironment2005))
                 Marshal.ReleaseComObject(DesignTimeEnvironment2005);
 
-            if (DesignTimeEnvironment2008 != null)
+            if (DesignTimeEnvironment2008 != null && Marshal.IsComObject(DesignTimeEnvironment2008))
                 Marshal.ReleaseComObject(DesignTimeEnvironment2008);
 
-            if (DesignTimeEnvironment2010 != null)
+            if (DesignTimeEnvironment2010 != null && Marshal.IsComObject(DesignTimeEnvironment2010))
                 Marshal.ReleaseComObject(DesignTimeEnvironment2010);
 
             CoRegisterMessageFilter(null, out _OldOleFilter);

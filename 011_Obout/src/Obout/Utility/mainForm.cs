@@ -244,12 +244,12 @@ namespace Obout.Utility
 				{
                     // give browser server time to startup
 					Thread.Sleep(4000);
-					System.Diagnostics.Process.Start("http://localhost:" + port.ToString() + "/Default.aspx");
+					OpenUrl("http://localhost:" + port.ToString() + "/Default.aspx");
 				}
 				else
 				{
 					Thread.Sleep(1000);
-					System.Diagnostics.Process.Start("http://localhost/oboutsuite/Default.aspx");
+					OpenUrl("http://localhost/oboutsuite/Default.aspx");
 				}
 
 			}
@@ -428,13 +428,29 @@ namespace Obout.Utility
         private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             linkLabel1.LinkVisited = true;
-            System.Diagnostics.Process.Start("http://www.obout.example");
+            OpenUrl("http://www.obout.example");
         }
 
         private void linkLabel2_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             linkLabel2.LinkVisited = true;
-            System.Diagnostics.Process.Start("http://obout.example/inc/support.aspx");
+            OpenUrl("http://obout.example/inc/support.aspx");
+        }
+
+        /// <summary>
+        /// Opens the URL in the default browser. Mono on Linux can't open a URL through
+        /// Process.Start and throws; there xdg-open opens it.
+        /// </summary>
+        private static void OpenUrl(string url)
+        {
+            try
+            {
+                System.Diagnostics.Process.Start(url);
+            }
+            catch (Win32Exception)
+            {
+                System.Diagnostics.Process.Start("xdg-open", url);
+            }
         }
     }
 }

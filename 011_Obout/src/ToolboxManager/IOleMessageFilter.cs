@@ -1,0 +1,22 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace ToolboxManager
+{
+    /// <summary>
+    /// The COM message filter (IMessageFilter) that ToolboxInstaller registers through
+    /// CoRegisterMessageFilter, so that calls rejected by a busy IDE are retried.
+    /// </summary>
+    [ComImport, Guid("00000016-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IOleMessageFilter
+    {
+        [PreserveSig]
+        int HandleInComingCall(int dwCallType, IntPtr hTaskCaller, int dwTickCount, IntPtr lpInterfaceInfo);
+
+        [PreserveSig]
+        int RetryRejectedCall(IntPtr hTaskCallee, int dwTickCount, int dwRejectType);
+
+        [PreserveSig]
+        int MessagePending(IntPtr hTaskCallee, int dwTickCount, int dwPendingType);
+    }
+}
