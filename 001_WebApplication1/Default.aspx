@@ -9,6 +9,10 @@
     <h1>Examples</h1>
     <ul>
         <li><a href="WebForm1.aspx">WebForm1</a></li>
+        <li><a href="Captcha/Default.aspx">Captcha</a></li>
+        <li><a href="SmartImage/Default.aspx">SmartImage</a></li>
+        <li><a href="FileUpload/Default.aspx">FileUpload</a></li>
+        <li><a href="ProgressBar/Default.aspx">ProgressBar</a></li>
     </ul>
     </form>
 </body>

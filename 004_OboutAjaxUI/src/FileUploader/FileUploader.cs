@@ -13,6 +13,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using Obout.Ajax.UI.ProgressBar;
 using System.Resources;
+using PostedFileInfo = Obout.Ajax.UI.FileUpload.PostedFileInfo;
 
 namespace Obout.Ajax.UI.FileUploader
 {

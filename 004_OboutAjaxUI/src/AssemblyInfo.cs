@@ -1,0 +1,48 @@
+// The embedded scripts, styles and images of part 004, served through WebResource.axd / ScriptResource.axd.
+using System.Web.UI;
+
+// the script-control base and the common helpers
+[assembly: WebResource("Obout.Ajax.UI.ExtenderBase.BaseScripts.js", "text/javascript")]
+[assembly: WebResource("Obout.Ajax.UI.Common.Common.js", "text/javascript")]
+
+// ProgressBar
+[assembly: WebResource("Obout.Ajax.UI.ProgressBar.ProgressBar.js", "text/javascript")]
+[assembly: WebResource("Obout.Ajax.UI.ProgressBar.ProgressBar.css", "text/css")]
+
+// SmartImage
+[assembly: WebResource("Obout.Ajax.UI.SmartImage.SmartImage.js", "text/javascript")]
+[assembly: WebResource("Obout.Ajax.UI.SmartImage.SmartImage.css", "text/css")]
+[assembly: WebResource("Obout.Ajax.UI.SmartImage.SmartImageInDesign.gif", "image/gif")]
+
+// Captcha (its progress image is the HTML editor's wait image)
+[assembly: WebResource("Obout.Ajax.UI.Captcha.Captcha.js", "text/javascript")]
+[assembly: WebResource("Obout.Ajax.UI.Captcha.Captcha.css", "text/css")]
+[assembly: WebResource("Obout.Ajax.UI.Captcha.CaptchaInDesign.gif", "image/gif")]
+[assembly: WebResource("Obout.Ajax.UI.HTMLEditor.Images.ed_wait.gif", "image/gif")]
+
+// FileUpload
+[assembly: WebResource("Obout.Ajax.UI.FileUpload.FileUpload.js", "text/javascript")]
+[assembly: WebResource("Obout.Ajax.UI.FileUpload.FileUpload.css", "text/css")]
+[assembly: WebResource("Obout.Ajax.UI.FileUpload.Images.ButtonLeft.gif", "image/gif")]
+[assembly: WebResource("Obout.Ajax.UI.FileUpload.Images.ButtonCenter.gif", "image/gif")]
+[assembly: WebResource("Obout.Ajax.UI.FileUpload.Images.ButtonRight.gif", "image/gif")]
+[assembly: WebResource("Obout.Ajax.UI.FileUpload.Images.DefaultButton.gif", "image/gif")]
+[assembly: WebResource("Obout.Ajax.UI.FileUpload.Images.InProgress.gif", "image/gif")]
+[assembly: WebResource("Obout.Ajax.UI.FileUpload.Images.Empty.png", "image/png")]
+[assembly: WebResource("Obout.Ajax.UI.FileUpload.Images.Finished.png", "image/png")]
+[assembly: WebResource("Obout.Ajax.UI.FileUpload.Images.Info.png", "image/png")]
+[assembly: WebResource("Obout.Ajax.UI.FileUpload.Images.StopIt.png", "image/png")]
+[assembly: WebResource("Obout.Ajax.UI.FileUpload.Scripts.Uploader.swf", "application/x-shockwave-flash")]
+
+// FileUploader
+[assembly: WebResource("Obout.Ajax.UI.FileUploader.FileUploader.js", "text/javascript")]
+[assembly: WebResource("Obout.Ajax.UI.FileUploader.FileUploader.css", "text/css")]
+[assembly: WebResource("Obout.Ajax.UI.FileUploader.Images.ButtonLeft.gif", "image/gif")]
+[assembly: WebResource("Obout.Ajax.UI.FileUploader.Images.ButtonCenter.gif", "image/gif")]
+[assembly: WebResource("Obout.Ajax.UI.FileUploader.Images.ButtonRight.gif", "image/gif")]
+[assembly: WebResource("Obout.Ajax.UI.FileUploader.Images.DefaultButton.gif", "image/gif")]
+[assembly: WebResource("Obout.Ajax.UI.FileUploader.Images.InProgress.gif", "image/gif")]
+[assembly: WebResource("Obout.Ajax.UI.FileUploader.Images.Empty.png", "image/png")]
+[assembly: WebResource("Obout.Ajax.UI.FileUploader.Images.Finished.png", "image/png")]
+[assembly: WebResource("Obout.Ajax.UI.FileUploader.Images.StopIt.png", "image/png")]
+[assembly: WebResource("Obout.Ajax.UI.FileUploader.Scripts.Uploader.swf", "application/x-shockwave-flash")]
