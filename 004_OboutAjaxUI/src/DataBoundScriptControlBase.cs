@@ -41,6 +41,7 @@ namespace Obout.Ajax.UI
             base.OnPreRender(e);
             if (!DesignMode)
             {
+                EnsureID(); // the client component finds its element by ClientID
                 ScriptObjectBuilder.GetScriptManager(this).RegisterScriptControl(this);
                 ScriptObjectBuilder.RegisterCssResources(this);
             }
@@ -81,9 +82,7 @@ namespace Obout.Ajax.UI
 
         IEnumerable<ScriptDescriptor> IScriptControl.GetScriptDescriptors()
         {
-            ScriptControlDescriptor descriptor = new ScriptControlDescriptor(ScriptObjectBuilder.GetComponentType(GetType()), ClientID);
-            DescribeComponent(descriptor);
-            return new ScriptDescriptor[] { descriptor };
+            return ScriptObjectBuilder.GetScriptDescriptors(this, DescribeComponent);
         }
 
         IEnumerable<ScriptReference> IScriptControl.GetScriptReferences()

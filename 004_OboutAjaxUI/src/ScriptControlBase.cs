@@ -67,6 +67,7 @@ namespace Obout.Ajax.UI
             base.OnPreRender(e);
             if (IsDesign)
                 return;
+            EnsureID(); // the client component finds its element by ClientID
             ScriptManager.RegisterScriptControl(this);
             ScriptObjectBuilder.RegisterCssResources(this);
             if (_enableClientState)
@@ -121,17 +122,15 @@ namespace Obout.Ajax.UI
 
         IEnumerable<ScriptDescriptor> IScriptControl.GetScriptDescriptors()
         {
-            ScriptControlDescriptor descriptor = new ScriptControlDescriptor(ScriptObjectBuilder.GetComponentType(GetType()), ClientID);
             _isRenderingScript = true;
             try
             {
-                DescribeComponent(descriptor);
+                return ScriptObjectBuilder.GetScriptDescriptors(this, DescribeComponent);
             }
             finally
             {
                 _isRenderingScript = false;
             }
-            return new ScriptDescriptor[] { descriptor };
         }
 
         IEnumerable<ScriptReference> IScriptControl.GetScriptReferences()

@@ -78,13 +78,23 @@ namespace Obout.Ajax.UI
         /// <summary>
         /// The component type named by the nearest [ClientScriptResource] up the class chain.
         /// </summary>
-        internal static string GetComponentType(Type type)
+        static string GetComponentType(Type type)
         {
             foreach (Type t in Chain(type).Reverse())
                 foreach (ClientScriptResourceAttribute a in Attributes<ClientScriptResourceAttribute>(t))
                     if (!string.IsNullOrEmpty(a.ComponentType))
                         return a.ComponentType;
             return null;
+        }
+
+        /// <summary>
+        /// One descriptor of the component type for the control's element, filled by describe.
+        /// </summary>
+        internal static ScriptDescriptor[] GetScriptDescriptors(Control control, Action<ScriptComponentDescriptor> describe)
+        {
+            ScriptControlDescriptor descriptor = new ScriptControlDescriptor(GetComponentType(control.GetType()), control.ClientID);
+            describe(descriptor);
+            return new ScriptDescriptor[] { descriptor };
         }
 
         /// <summary>
