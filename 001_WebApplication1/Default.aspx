@@ -14,6 +14,10 @@
         <li><a href="Scheduler/Default.aspx">Scheduler</a></li>
         <li><a href="SlideMenu/Default.aspx">SlideMenu</a></li>
         <li><a href="Combobox/Default.aspx">ListBox</a></li>
+        <li><a href="Captcha/Default.aspx">Captcha</a></li>
+        <li><a href="SmartImage/Default.aspx">SmartImage</a></li>
+        <li><a href="FileUpload/Default.aspx">FileUpload</a></li>
+        <li><a href="ProgressBar/Default.aspx">ProgressBar</a></li>
     </ul>
     </form>
 </body>
