@@ -9,6 +9,7 @@
     <h1>Examples</h1>
     <ul>
         <li><a href="WebForm1.aspx">WebForm1</a></li>
+        <li><a href="FileUploadProgress/Default.aspx">FileUploadProgress</a></li>
     </ul>
     </form>
 </body>

@@ -15,6 +15,7 @@ using System.Resources;
 using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
+using valtaVio;
 
 namespace DrameTec.FileUpload
 {
@@ -101,6 +102,21 @@ namespace DrameTec.FileUpload
 					_Files = new OboutFileCollection();
 				}
 				return (OboutFileCollection)_Files;
+			}
+		}
+
+		
+		[System.ComponentModel.Browsable(false), System.ComponentModel.Description("Names of the posted files (the value validators check).")]
+		public string Content
+		{
+			get
+			{
+				string content = "";
+				for (int i = 0; i < Files.Count; i++)
+				{
+					content += (i > 0 ? ";" : "") + Files[i].FileName;
+				}
+				return content;
 			}
 		}
 
@@ -391,7 +407,7 @@ namespace DrameTec.FileUpload
 					return;
 				}
 
-				string tmpDir = UploadProgressModule.getTempFolderName() + "\\";
+				string tmpDir = UploadProgressModule.getTempFolderName() + Path.DirectorySeparatorChar;
 
 				int i = 0;
 				while (File.Exists(tmpDir + "content_" + formSessionId + "_" + i + ".OboutUploadTemp"))
@@ -536,7 +552,7 @@ namespace DrameTec.FileUpload
 				}
 				FieldsReader localizationReader = new FieldsReader(Page, LocalizationFile, Design());
 
-				if (!Page.ClientScript.IsClientScriptBlockRegistered("valtaVioProgress"))
+				if (!Page.ClientScript.IsClientScriptBlockRegistered(this.GetType(), "valtaVioProgress"))
 				{
 					Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "valtaVioProgress", "");
 					writer.Write("<script type=\"text/javascript\" src=\"" + Page.ClientScript.GetWebResourceUrl(this.GetType(), "DrameTec.FileUpload.Resources.obfus.ClientSide.js") + "\"></script>");

@@ -546,7 +546,7 @@ namespace DrameTec.FileUpload
                         goAgain = false;
                         try
                         {
-                            foreach (String file in Directory.GetFiles(getTempFolderName() + "\\", "*" + UploadProgressModule.GuidExtension))
+                            foreach (String file in Directory.GetFiles(getTempFolderName(), "*" + UploadProgressModule.GuidExtension))
                             {
                                 current = file;
                                 if (DateTime.Compare(DateTime.Now, File.GetLastWriteTime(current).AddHours(1)) > 0)
@@ -571,7 +571,7 @@ namespace DrameTec.FileUpload
                         goAgain = false;
                         try
                         {
-                            foreach (String file in Directory.GetFiles(getTempFolderName() + "\\", "*" + UploadProgressModule.TempExtension))
+                            foreach (String file in Directory.GetFiles(getTempFolderName(), "*" + UploadProgressModule.TempExtension))
                             {
                                 current = file;
                                 if (DateTime.Compare(DateTime.Now, File.GetLastWriteTime(current).AddHours(1)) > 0)
@@ -611,7 +611,7 @@ namespace DrameTec.FileUpload
                 }
                 return restult;
             }
-            foreach (String file in Directory.GetFiles(getTempFolderName() + "\\", "*" + UploadProgressModule.GuidExtension))
+            foreach (String file in Directory.GetFiles(getTempFolderName(), "*" + UploadProgressModule.GuidExtension))
             {
                 string fileName = System.IO.Path.GetFileNameWithoutExtension(file);
                 if (fileName == key)
@@ -638,7 +638,7 @@ namespace DrameTec.FileUpload
                 }
                 return restult;
             }
-            foreach (String file in Directory.GetFiles(getTempFolderName() + "\\", "*" + UploadProgressModule.GuidExtension))
+            foreach (String file in Directory.GetFiles(getTempFolderName(), "*" + UploadProgressModule.GuidExtension))
             {
                 string fileName = System.IO.Path.GetFileNameWithoutExtension(file);
                 try
@@ -678,7 +678,7 @@ namespace DrameTec.FileUpload
 
                     if (IsWebGarden())
                     {
-                        string file = UploadProgressModule.getTempFolderName() + "\\" + key + UploadProgressModule.GuidExtension;
+                        string file = Path.Combine(UploadProgressModule.getTempFolderName(), key + UploadProgressModule.GuidExtension);
                         if (File.Exists(file))
                         {
                             File.Delete(file);
@@ -745,7 +745,7 @@ namespace DrameTec.FileUpload
                         goAgain = false;
                         if (IsWebGarden())
                         {
-                            foreach (String file in Directory.GetFiles(getTempFolderName() + "\\", "*" + UploadProgressModule.GuidExtension))
+                            foreach (String file in Directory.GetFiles(getTempFolderName(), "*" + UploadProgressModule.GuidExtension))
                             {
                                 string fileName = System.IO.Path.GetFileNameWithoutExtension(file);
                                 if (guid == fileName)
@@ -962,7 +962,7 @@ namespace DrameTec.FileUpload
 				do_request(app);
 		}
 
-		private void do_request(HttpApplication app)
+		internal void do_request(HttpApplication app)
 		{
 			foreach (string _key in app.Context.Request.QueryString.AllKeys)
 			{
@@ -1668,7 +1668,7 @@ namespace DrameTec.FileUpload
         {
             if (String.IsNullOrEmpty(guid) || guid.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
                 return;
-            string TempFolderFolder = UploadProgressModule.getTempFolderName() + "\\";
+            string TempFolderFolder = UploadProgressModule.getTempFolderName() + Path.DirectorySeparatorChar;
             for (int i = 0; File.Exists(TempFolderFolder + "content_" + guid + "_" + i + TempExtension); i++)
             {
                 string tempEx = i.ToString() + TempExtension;
@@ -1703,7 +1703,7 @@ namespace DrameTec.FileUpload
             long counting = mem.Position;
             mem.Position = contentStart;
             string Index = fileN.ToString();
-            string saveTempPathLocal = UploadProgressModule.getTempFolderName() + "\\";
+            string saveTempPathLocal = UploadProgressModule.getTempFolderName() + Path.DirectorySeparatorChar;
 
 
             FileStream fs = new FileStream(saveTempPathLocal + "content_" + guid + "_" + Index + TempExtension, FileMode.Create, FileAccess.Write);
@@ -2028,14 +2028,25 @@ namespace DrameTec.FileUpload
                         .SetValue (httpApplication.Context.Request, filterWorkerRequest);
                 }
             }
+            else
+            {
+                // other hosts (Mono's HttpRequest): read the trimmed body again, from a worker request that serves it
+                var hr = httpApplication.Context.Request;
+                var hrType = hr.GetType();
+                hrType.GetField("worker_request", nonPublicInstance).SetValue(hr, new FilteredHttpWorkerRequest(request, textParts));
+                hrType.GetField("content_length", nonPublicInstance).SetValue(hr, -1);
+                hrType.GetField("input_stream", nonPublicInstance).SetValue(hr, null);
+            }
         }
 
         private static void CloseConnectionAfterError(HttpResponse httpResponse)
         {
             const BindingFlags nonPublicStatic = BindingFlags.Static | BindingFlags.NonPublic;
             var type = typeof(HttpRuntime);
-            var useIntegratedPipeline = (bool)type.GetField("_useIntegratedPipeline", nonPublicStatic)
-                                              .GetValue(null);
+            var useIntegratedPipelineField = type.GetField("_useIntegratedPipeline", nonPublicStatic);
+            if (useIntegratedPipelineField == null)
+                return;
+            var useIntegratedPipeline = (bool)useIntegratedPipelineField.GetValue(null);
             if (!useIntegratedPipeline)
             {
                 const BindingFlags nonPublicInstance = BindingFlags.NonPublic | BindingFlags.Instance;

@@ -1,8 +1,8 @@
 /*
- * Defines an internal ASP.NET health-monitoring request error event for upload failures. Both
- * constructors pass their arguments unchanged to WebRequestErrorEvent, and the Raise and
- * formatting overrides only call the base implementations, so the event behaves exactly like its
- * base type.
+ * Defines an internal ASP.NET health-monitoring event for upload failures. It derives from
+ * WebBaseEvent, which both .NET and Mono's System.Web have (Mono's lacks WebRequestErrorEvent, and
+ * a module that names it fails to load there), and keeps the exception it was raised for. Mono does
+ * not implement raising web events, so Raise does nothing there.
  */
 using System;
 using System.Web.Management;
@@ -14,21 +14,31 @@ namespace DrameTec.FileUpload
     /// in processing the request (web page or any other resource
     /// mapped to ASP.NET). Not for general use.
     /// </summary>
-    internal class UploadRequestErrorEvent : WebRequestErrorEvent
+    internal class UploadRequestErrorEvent : WebBaseEvent
     {
+        public readonly Exception ErrorException;
+
         public UploadRequestErrorEvent(String msg, Object eventSource, int eventCode, Exception e)
-            : base(msg, eventSource, eventCode, e)
+            : base(msg, eventSource, eventCode)
         {
+            ErrorException = e;
         }
 
         public UploadRequestErrorEvent(String msg, Object eventSource, int eventCode, int detailedCode, Exception e)
-            : base(msg, eventSource, eventCode, detailedCode, e)
+            : base(msg, eventSource, eventCode, detailedCode)
         {
+            ErrorException = e;
         }
 
         public override void Raise()
         {
-            base.Raise();
+            try
+            {
+                base.Raise();
+            }
+            catch (NotImplementedException)
+            {
+            }
         }
 
         public override void FormatCustomEventDetails(WebEventFormatter formatter)
