@@ -18,6 +18,8 @@
         <li><a href="SmartImage/Default.aspx">SmartImage</a></li>
         <li><a href="FileUpload/Default.aspx">FileUpload</a></li>
         <li><a href="ProgressBar/Default.aspx">ProgressBar</a></li>
+        <li><a href="ColorPicker/Default.aspx">ColorPicker</a></li>
+        <li><a href="Poll/Default.aspx">Poll</a></li>
     </ul>
     </form>
 </body>

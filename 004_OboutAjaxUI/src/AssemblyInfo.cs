@@ -14,6 +14,13 @@ using System.Web.UI;
 [assembly: WebResource("Obout.Ajax.UI.SmartImage.SmartImage.css", "text/css")]
 [assembly: WebResource("Obout.Ajax.UI.SmartImage.SmartImageInDesign.gif", "image/gif")]
 
+// ColorPicker
+[assembly: WebResource("Obout.Ajax.UI.ColorPicker.ColorPicker.js", "text/javascript")]
+[assembly: WebResource("Obout.Ajax.UI.ColorPicker.ColorPicker.css", "text/css")]
+
+// Poll
+[assembly: WebResource("Obout.Ajax.UI.Poll.Poll.css", "text/css")]
+
 // Captcha (its progress image is the HTML editor's wait image)
 [assembly: WebResource("Obout.Ajax.UI.Captcha.Captcha.js", "text/javascript")]
 [assembly: WebResource("Obout.Ajax.UI.Captcha.Captcha.css", "text/css")]
