@@ -19,6 +19,8 @@
         <li><a href="FileUpload/Default.aspx">FileUpload</a></li>
         <li><a href="ProgressBar/Default.aspx">ProgressBar</a></li>
         <li><a href="FileUploadProgress/Default.aspx">FileUploadProgress</a></li>
+        <li><a href="ColorPicker/Default.aspx">ColorPicker</a></li>
+        <li><a href="Poll/Default.aspx">Poll</a></li>
     </ul>
     </form>
 </body>
