@@ -70,7 +70,7 @@ namespace Tests
         string Window(string name)
         {
             string id = "";
-            WaitUntil(() => (id = Run("xdotool", "search --name \"" + name + "\"")) != "", "a window " + name);
+            WaitUntil(() => (id = Run("xdotool", "search --onlyvisible --name \"" + name + "\"")) != "", "a window " + name);
             return id.Split('\n')[0];
         }
 
