@@ -1182,7 +1182,7 @@ namespace DrameTec.ImageZoom
             // raised before Update, so handlers run before the gallery is rebuilt.
             var btn = (LinkButton) sender;
             this.CurrentPageIndex = int.Parse(btn.ID);
-            this.RaiseEvent(PageChanged, this, new PageChangedEventArgs(this.CurrentPageIndex, PagedEventInvoker.Pager));
+            RaiseEvent(PageChanged, this, new PageChangedEventArgs(this.CurrentPageIndex, PagedEventInvoker.Pager));
             Update();
         }
 
@@ -1196,7 +1196,7 @@ namespace DrameTec.ImageZoom
             // Moves forward only while below the page count. PageChanged fires even when the index
             // did not change.
             if (CurrentPageIndex < this.TotalPagesToShow) CurrentPageIndex += 1;
-            this.RaiseEvent(this.PageChanged, this, new PageChangedEventArgs(this.CurrentPageIndex, PagedEventInvoker.Next));
+            RaiseEvent(this.PageChanged, this, new PageChangedEventArgs(this.CurrentPageIndex, PagedEventInvoker.Next));
             this.Update();
         }
 
@@ -1209,7 +1209,7 @@ namespace DrameTec.ImageZoom
         {
             // Stays at page 1 rather than going below it; PageChanged is still raised.
             if (CurrentPageIndex > 1) CurrentPageIndex -= 1;
-            this.RaiseEvent(this.PageChanged, this, new PageChangedEventArgs(this.CurrentPageIndex, PagedEventInvoker.Previous));
+            RaiseEvent(this.PageChanged, this, new PageChangedEventArgs(this.CurrentPageIndex, PagedEventInvoker.Previous));
 
             Update();
         }
@@ -1222,7 +1222,7 @@ namespace DrameTec.ImageZoom
         private void First_Click(object sender, EventArgs e)
         {
             CurrentPageIndex = 1;
-            this.RaiseEvent(this.PageChanged, this, new PageChangedEventArgs(CurrentPageIndex, PagedEventInvoker.First));
+            RaiseEvent(this.PageChanged, this, new PageChangedEventArgs(CurrentPageIndex, PagedEventInvoker.First));
             Update();
         }
 
@@ -1235,7 +1235,7 @@ namespace DrameTec.ImageZoom
         {
             // Jumps to the page count: 25 items with PageSize 10 gives page 3.
             this.CurrentPageIndex = TotalPagesToShow;
-            this.RaiseEvent(this.PageChanged, this, new PageChangedEventArgs(this.CurrentPageIndex, PagedEventInvoker.Last));
+            RaiseEvent(this.PageChanged, this, new PageChangedEventArgs(this.CurrentPageIndex, PagedEventInvoker.Last));
             this.Update();
         }
 
