@@ -425,8 +425,7 @@ namespace DrameTec.ImageZoom
         /// <summary>
         /// Loads the current page through BindParent, then builds a ul with one li per image on
         /// that page and records each entry's client id. Entry IDs encode the page and the slot:
-        /// page 2, slot 3 gives "ImageZoomEntry23". During a callback the ID is also prefixed with
-        /// ClientID and "_".
+        /// page 2, slot 3 gives "ImageZoomEntry23", prefixed with ClientID and "_".
         /// </summary>
         private Control GetGalleryControl()
         {
@@ -461,11 +460,7 @@ namespace DrameTec.ImageZoom
                 // Uses the bound description list when one was filled, indexed by the same x as
                 // the page slice; otherwise every image gets the shared Description.
                 string description = DataDescriptionList.Count > 0? DataDescriptionList[x] : Description;
-                ImageZoomEntry ZoomEntry;
-                if (this.IsCallback)
-                    ZoomEntry = GetZoomEntry(string.Format("{0}ImageZoomEntry{1}{2}", this.ClientID + "_", CurrentPageIndex, j), imagePath, description);
-                else
-                    ZoomEntry = GetZoomEntry(string.Format("ImageZoomEntry{0}{1}", CurrentPageIndex, j), imagePath, description);
+                ImageZoomEntry ZoomEntry = GetZoomEntry(string.Format("{0}ImageZoomEntry{1}{2}", this.ClientID + "_", CurrentPageIndex, j), imagePath, description);
                 li.Controls.Add(ZoomEntry);
                 // In callback mode each entry's startup script is collected into EntryScripts so
                 // GetCallbackResult can return it in its own section.
@@ -475,12 +470,8 @@ namespace DrameTec.ImageZoom
                 }
                 div.Controls.Add(li);
 
-                // The recorded id carries the ClientID prefix in both branches: during a callback
-                // it is already in the entry ID, otherwise it is added here.
-                if (this.IsCallback)
-                    _imageZoomEntry.Add(ZoomEntry.ClientID);
-                else
-                    _imageZoomEntry.Add(this.ClientID + "_" + ZoomEntry.ClientID);
+                // The entry's ID carries the ClientID prefix and is its client id as it is.
+                _imageZoomEntry.Add(ZoomEntry.ClientID);
                 x++;
             }
             return div;
@@ -564,7 +555,7 @@ namespace DrameTec.ImageZoom
                 {
 
                     // Single mode uses a one-item list with fixed class names and an entry whose
-                    // ID is always "ImageZoom".
+                    // ID is the ClientID followed by "_ImageZoom".
                     HtmlGenericControl div = new HtmlGenericControl("ul");
                     div.Attributes.Add("class", "ImageZoomEntryRow");
 
@@ -575,7 +566,7 @@ namespace DrameTec.ImageZoom
                     {
                         ImageZoomEntry ExtenderEntry;
                         ExtenderEntry = dzm;
-                        dzm.ID = "ImageZoom";
+                        dzm.ID = this.ClientID + "_ImageZoom";
                         SetImageZoomProperties(ExtenderEntry);
                         ExtenderEntry.Description = Description;
                         ExtenderEntry.AlternateText = "";
@@ -587,9 +578,7 @@ namespace DrameTec.ImageZoom
                         ExtenderEntry.ImageStream = this.ImageStream;
                         li.Controls.Add(ExtenderEntry);
                         div.Controls.Add(li);
-                        // Here the record joins this control's ClientID and the entry's ClientID
-                        // as they are, with no separator.
-                        this._imageZoomEntry.Add(this.ClientID + ExtenderEntry.ClientID);
+                        this._imageZoomEntry.Add(ExtenderEntry.ClientID);
                     }
                     this.Controls.Add(div);
                 }
@@ -798,7 +787,7 @@ namespace DrameTec.ImageZoom
                     string callBackString = this.Page.ClientScript.GetCallbackEventReference(this, "arg",
                                                                                  this.ClientID + ".IZOnPaged",
                                                                                  "context", "CallbackError", true);
-                    _lbtn.Attributes.Add("href", string.Format("javascript:{0}.page(" + i.ToString() + ")", this.ClientID));
+                    _lbtn.OnClientClick = string.Format("{0}.page(" + i.ToString() + ");return false;", this.ClientID);
                     sw.Append(" = function(arg,context){ " + callBackString + "};");
                     
                     Page.ClientScript.RegisterStartupScript(typeof(ImageZoom), "_izP" + i.ToString(), sw.ToString(), true);
@@ -1094,15 +1083,10 @@ namespace DrameTec.ImageZoom
                                                              sw.ToString(), true);
 
                 // Assign click for first, previous, next, last  and reference it over in the startup script
-                _first.Attributes.Add("href",
-                                      string.Format("javascript:{0}.FirstPage()", this.ClientID));
-                _last.Attributes.Add("href",
-                                     string.Format("javascript:{0}.LastPage()",
-                                                   this.ClientID));
-                _next.Attributes.Add("href",
-                                     string.Format("javascript:{0}.NextPage()", this.ClientID));
-                _previous.Attributes.Add("href",
-                                         string.Format("javascript:{0}.PrevPage()", this.ClientID));
+                _first.OnClientClick = string.Format("{0}.FirstPage();return false;", this.ClientID);
+                _last.OnClientClick = string.Format("{0}.LastPage();return false;", this.ClientID);
+                _next.OnClientClick = string.Format("{0}.NextPage();return false;", this.ClientID);
+                _previous.OnClientClick = string.Format("{0}.PrevPage();return false;", this.ClientID);
 
                 // Client-only selection: AutoPostBack is turned off, and the change handler passes
                 // the chosen option's text to the client object's onPSC, or onImgSC for image
@@ -1585,17 +1569,17 @@ namespace DrameTec.ImageZoom
                 PageSize = int.Parse(args[3]);
                 Update();
             }
-            // Format "NextPage,current,WxH,n": n is both the limit for moving forward and the new
-            // PageSize, so "NextPage,2,100X100,10" goes to page 3 with PageSize 10.
+            // Format "NextPage,current,WxH,pageSize", read in the same order as PrevPage; the index
+            // stops at the page count for that page size, so "NextPage,2,100X100,10" goes to page 3.
             if (args[0] == "NextPage")
             {
                 CurrentPageIndex = int.Parse(args[1]);
-                if (CurrentPageIndex < int.Parse(args[3])) CurrentPageIndex += 1;
+                PageSize = int.Parse(args[3]);
+                if (CurrentPageIndex < TotalPagesToShow) CurrentPageIndex += 1;
                 RaiseEvent(PageChanged, this, new PageChangedEventArgs(CurrentPageIndex, PagedEventInvoker.Next));
                 size = args[2].Split(Convert.ToChar("X"));
                 ThumbnailWidth = Convert.ToInt32(size[0]);
                 ThumbnailHeight = Convert.ToInt32(size[1]);
-                PageSize = int.Parse(args[3]);
                 Update();
             }
             // Format "LastPage,WxH,pageSize,lastPage"; the page index is taken directly from the
@@ -1682,8 +1666,8 @@ namespace DrameTec.ImageZoom
         {
             // Adds one literal to the page head holding the stylesheet link and the library
             // script, under ID "izScript", so several controls on a page add it only once. This
-            // needs a server-side head, because it uses Page.Header. The callback script is added
-            // only if the control that creates the literal is in callback mode.
+            // needs a server-side head, because it uses Page.Header. The callback script goes in
+            // a literal of its own, "izCbScript", added by the first control in callback mode.
             HtmlHead header = this.Page.Header;
             if (header.FindControl("izScript") == null)
             {
@@ -1693,12 +1677,12 @@ namespace DrameTec.ImageZoom
                                                    RegisterCss(),
                                                    Page.ClientScript.GetWebResourceUrl(typeof (ImageZoom),
                                                                                        "DrameTec.ImageZoom.Resources.javascript.imagezoom.min.js"));
-                if (CallbackMode)
-                    scriptLiteral.Text += string.Format("<script src=\"{0}\" type=\"text/javascript\" ></script>",
-                                                        Page.ClientScript.GetWebResourceUrl(typeof (ImageZoom),
-                                                                                            "DrameTec.ImageZoom.Resources.javascript.IzCallBack.min.js"));
                 header.Controls.Add(scriptLiteral);
             }
+            if (CallbackMode && header.FindControl("izCbScript") == null)
+                header.Controls.Add(new Literal { ID = "izCbScript", Text = string.Format("<script src=\"{0}\" type=\"text/javascript\" ></script>",
+                                                        Page.ClientScript.GetWebResourceUrl(typeof (ImageZoom),
+                                                                                            "DrameTec.ImageZoom.Resources.javascript.IzCallBack.min.js")) });
             _izScriptManager = new ScriptManagerHelper(this);
             // Registers for control state. It also hooks BoundControl_DataBound when items already
             // exist at this point, so a later DataBind pages over them.

@@ -171,7 +171,7 @@ namespace DrameTec.ImageZoom
                 string fmts = string.Format(parmss, imgUrl, _thumbnailheight, _thumbnailwidth,
                                             _imageZoom.EnableCacheDirectory, false, "", CacheDir, streamKey,
                                             isStream);
-                fmts = Encryption.Encryption.Base64Encode(fmts);
+                fmts = HttpUtility.UrlEncode(Encryption.Encryption.Base64Encode(fmts));
 
                 // HttpHandler mode points at the configured handler, and with no handler name the
                 // URL stays empty. Default mode points back at the current request URL, which this
@@ -183,7 +183,7 @@ namespace DrameTec.ImageZoom
                             thumbnailUrl = string.Format("{0}?oboutizf={1}", _imageZoom.HttpHandlerName, fmts);
                         break;
                     case RenderingModes.Default:
-                        thumbnailUrl = string.Format("{0}?oboutizf={1}", Context.Request.RawUrl, fmts);
+                        thumbnailUrl = string.Format("{0}{1}oboutizf={2}", Context.Request.RawUrl, Context.Request.RawUrl.Contains("?") ? "&" : "?", fmts);
                         break;
                 }
 
@@ -234,7 +234,7 @@ namespace DrameTec.ImageZoom
 
                         string fmts = string.Format(parms, url, height, width, false, true, _imageZoom.WatermarkText, "");
 
-                        fmts = Encryption.Encryption.Base64Encode(fmts);
+                        fmts = HttpUtility.UrlEncode(Encryption.Encryption.Base64Encode(fmts));
 
                         switch (_imageZoom.RenderingMode)
                         {
@@ -243,7 +243,7 @@ namespace DrameTec.ImageZoom
                                     url = string.Format("{0}?oboutizf={1}", _imageZoom.HttpHandlerName, fmts);
                                 break;
                             case RenderingModes.Default:
-                                url = string.Format("{0}?oboutizf={1}", Context.Request.RawUrl, fmts);
+                                url = string.Format("{0}{1}oboutizf={2}", Context.Request.RawUrl, Context.Request.RawUrl.Contains("?") ? "&" : "?", fmts);
                                 break;
                         }
 
@@ -536,6 +536,8 @@ namespace DrameTec.ImageZoom
         public ImageZoomEntry(ImageZoom iz)
         {
             _imageZoom = iz;
+            // The owner gives each entry an ID that is already its client id.
+            ClientIDMode = ClientIDMode.Static;
         }
 
         /// <summary>

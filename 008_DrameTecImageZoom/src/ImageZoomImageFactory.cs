@@ -74,8 +74,8 @@ namespace DrameTec.ImageZoom
                     _imagePath = IzhttpContext.Server.MapPath(ThumbnailPath);
                 }
 
-                _width = int.Parse(_paramList[1].Split('=')[1]);
-                _height = int.Parse(_paramList[2].Split('=')[1]);
+                _height = int.Parse(_paramList[1].Split('=')[1]);
+                _width = int.Parse(_paramList[2].Split('=')[1]);
                 _enableDiskCaching = Convert.ToBoolean(_paramList[3].Split('=')[1]);
                 _isBig = Convert.ToBoolean(_paramList[4].Split('=')[1]);
                 _waterMarkText = _paramList[5].Split('=')[1];
