@@ -18,6 +18,7 @@
         <li><a href="SmartImage/Default.aspx">SmartImage</a></li>
         <li><a href="FileUpload/Default.aspx">FileUpload</a></li>
         <li><a href="ProgressBar/Default.aspx">ProgressBar</a></li>
+        <li><a href="ImageZoom/Default.aspx">ImageZoom</a></li>
     </ul>
     </form>
 </body>

@@ -457,9 +457,9 @@ namespace DrameTec.ImageZoom
                 imagePath = ImageUrl != string.Empty
                                 ? string.Format("{0}/{1}", ImageUrl, datasource[x])
                                 : datasource[x];
-                // Uses the bound description list when one was filled, indexed by the same x as
-                // the page slice; otherwise every image gets the shared Description.
-                string description = DataDescriptionList.Count > 0? DataDescriptionList[x] : Description;
+                // Uses the bound description list when one was filled, at the item's place in the
+                // whole list; otherwise every image gets the shared Description.
+                string description = DataDescriptionList.Count > 0? DataDescriptionList[StartRow - 1 + x] : Description;
                 ImageZoomEntry ZoomEntry = GetZoomEntry(string.Format("{0}ImageZoomEntry{1}{2}", this.ClientID + "_", CurrentPageIndex, j), imagePath, description);
                 li.Controls.Add(ZoomEntry);
                 // In callback mode each entry's startup script is collected into EntryScripts so
