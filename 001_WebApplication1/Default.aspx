@@ -18,6 +18,8 @@
         <li><a href="SmartImage/Default.aspx">SmartImage</a></li>
         <li><a href="FileUpload/Default.aspx">FileUpload</a></li>
         <li><a href="ProgressBar/Default.aspx">ProgressBar</a></li>
+        <li><a href="ASPTreeView/Default.aspx">Tree</a></li>
+        <li><a href="SiteMap/Default.aspx">SiteMap</a></li>
     </ul>
     </form>
 </body>

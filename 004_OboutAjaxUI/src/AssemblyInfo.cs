@@ -46,3 +46,12 @@ using System.Web.UI;
 [assembly: WebResource("Obout.Ajax.UI.FileUploader.Images.Finished.png", "image/png")]
 [assembly: WebResource("Obout.Ajax.UI.FileUploader.Images.StopIt.png", "image/png")]
 [assembly: WebResource("Obout.Ajax.UI.FileUploader.Scripts.Uploader.swf", "application/x-shockwave-flash")]
+
+// TreeView (one style sheet serves the three themes) and SiteMap (its blank icons are the HTML editor's 1x1 image)
+[assembly: WebResource("Obout.Ajax.UI.TreeView.Script.OboutTree.js", "text/javascript")]
+[assembly: WebResource("Obout.Ajax.UI.TreeView.Script.DragDrop.js", "text/javascript")]
+[assembly: WebResource("Obout.Ajax.UI.TreeView.Style.Default.default.css", "text/css")]
+[assembly: WebResource("Obout.Ajax.UI.TreeView.Style.MSDN.msdn.css", "text/css")]
+[assembly: WebResource("Obout.Ajax.UI.TreeView.Style.Vista.vista.css", "text/css")]
+[assembly: WebResource("Obout.Ajax.UI.SiteMap.SiteMap.js", "text/javascript")]
+[assembly: WebResource("Obout.Ajax.UI.HTMLEditor.Images.ed_1x1.gif", "image/gif")]

@@ -3,6 +3,7 @@ namespace Obout.Ajax.UI.TreeView
     internal enum NodeDropTargetType
     {
         HtmlElement = 1,
-        OboutTree = 0
+        ObTreeView = 0,
+        ObListBox = 2
     }
 }

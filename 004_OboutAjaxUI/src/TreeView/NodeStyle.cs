@@ -12,11 +12,12 @@ using System.Drawing.Design;
 using System.Security.Permissions;
 using System.Web;
 using System.Web.UI;
+using System.Web.Script.Serialization;
 
 namespace Obout.Ajax.UI.TreeView
 {
 	[AspNetHostingPermission(SecurityAction.LinkDemand, Level = AspNetHostingPermissionLevel.Minimal)]
-	[TypeConverter(typeof(EmptyStringExpandableObjectConverter))]
+	[TypeConverter(typeof(Obout.Ajax.UI.HTMLEditor.OboutInnerPropertyConverter))]
 	public class NodeStyle : IStateManager
 	{
 		#region Private Fields

@@ -11,8 +11,10 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.Util;
+using System.Web.Script.Serialization;
 
 using Obout.Ajax.UI.Common;
+using Obout.Interface;
 
 using System.Web.Security;
 using System.Text.RegularExpressions;
@@ -710,6 +712,15 @@ namespace Obout.Ajax.UI.TreeView
       get
       {
         return _selectedNode;
+      }
+    }
+
+    [Browsable(false)]
+    public string SelectedValue
+    {
+      get
+      {
+        return SelectedNode == null ? String.Empty : SelectedNode.Value;
       }
     }
 
