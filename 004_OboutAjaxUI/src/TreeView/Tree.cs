@@ -295,13 +295,13 @@ namespace Obout.Ajax.UI.TreeView
       }
       set
       {
-
+        List<Node> selected = this.SelectedNodes;
         SetPropertyValue("EnableMultiNodeSelection", value);
 
-        if (value == false && this.SelectedNodes.Count > 1)
+        if (value == false && selected.Count > 1)
         {
           //get the last selected node in teh nodes collection 
-          this.SetSelectedNode(this.SelectedNodes[this.SelectedNodes.Count - 1]);
+          this.SetSelectedNode(selected[selected.Count - 1]);
         }
 
       }
