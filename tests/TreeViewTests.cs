@@ -35,8 +35,13 @@ namespace Tests
 
         string Outline(string id = "Tree1") => Outline(b.Html, id);
 
-        string Event(string argument, string state = null)
-            => b.Post(Page, "__EVENTTARGET", Tree1, "__EVENTARGUMENT", argument, State, state ?? b.Hidden()[State]);
+        // posts an event as the client does, then checks the page's log and the tree
+        void Event(string argument, string log, string outline, string state = null)
+        {
+            b.Post(Page, "__EVENTTARGET", Tree1, "__EVENTARGUMENT", argument, State, state ?? b.Hidden()[State]);
+            Assert.Contains(log, b.Html);
+            if (outline != null) Assert.Equal(outline, Outline());
+        }
 
         const string Start = "Fruits(Apple Pear) Links[Examples] On demand On postback Added in code";
 
@@ -88,16 +93,12 @@ namespace Tests
         public void PostbackEventsSelectExpandEditAndDropNodes()
         {
             b.Get(Page);
-            Event("{\"type\":5,\"NodeIndex\":\"0:1\"}");
-            Assert.Contains("Selected Pear (value pear)", b.Html);
-            Event("{\"type\":4,\"NodeIndex\":\"3\"}");
-            Assert.Contains("Expanded On postback", b.Html);
-            Event("{\"type\":6,\"NodeIndex\":\"0:0\",\"NewText\":\"Quince\"}");
-            Assert.Contains("Edited Apple to Quince", b.Html);
-            Assert.Equal("Fruits(Quince Pear*) Links[Examples] On demand On postback(On postback 1 On postback 2) Added in code", Outline());
-            Event("{\"type\":0,\"sourceNodeIndex\":\"0:1\",\"targetNodeIndex\":\"1\"}");
-            Assert.Contains("Dropped Pear on Links", b.Html);
-            Assert.Equal("Fruits(Quince) Links(Examples Pear*) On demand On postback(On postback 1 On postback 2) Added in code", Outline());
+            Event("{\"type\":5,\"NodeIndex\":\"0:1\"}", "Selected Pear (value pear)", null);
+            Event("{\"type\":4,\"NodeIndex\":\"3\"}", "Expanded On postback", null);
+            Event("{\"type\":6,\"NodeIndex\":\"0:0\",\"NewText\":\"Quince\"}", "Edited Apple to Quince",
+                "Fruits(Quince Pear*) Links[Examples] On demand On postback(On postback 1 On postback 2) Added in code");
+            Event("{\"type\":0,\"sourceNodeIndex\":\"0:1\",\"targetNodeIndex\":\"1\"}", "Dropped Pear on Links",
+                "Fruits(Quince) Links(Examples Pear*) On demand On postback(On postback 1 On postback 2) Added in code");
         }
 
         [Fact]
@@ -105,21 +106,15 @@ namespace Tests
         {
             b.Get(Page);
             // an edit the page handles (an empty text) keeps the old text; an index of no node raises nothing
-            Event("{\"type\":6,\"NodeIndex\":\"0:0\",\"NewText\":\" \"}");
-            Assert.Contains("Edited Apple to  <", b.Html);
-            Event("{\"type\":5,\"NodeIndex\":\"0:9\"}");
-            Assert.Contains("<span id=\"ctl00_ContentPlaceHolder1_Log\"></span>", b.Html);
-            Assert.Equal(Start, Outline());
+            Event("{\"type\":6,\"NodeIndex\":\"0:0\",\"NewText\":\" \"}", "Edited Apple to  <", Start);
+            Event("{\"type\":5,\"NodeIndex\":\"0:9\"}", "<span id=\"ctl00_ContentPlaceHolder1_Log\"></span>", Start);
             // a drop moves the nodes selected in the client state, to a node of another tree or ...
-            Event("{\"type\":1,\"sourceNodeIndex\":\"0:0\",\"targetNodeIndex\":\"1\",\"targetControlId\":\"FlatTree\"}",
-                "{\"Selected\":[{\"Index\":\"0:0\",\"Value\":true}]}");
-            Assert.Contains("Dropped Apple on Asia", b.Html);
-            Assert.Equal("Fruits(Pear) Links[Examples] On demand On postback Added in code", Outline());
+            Event("{\"type\":1,\"sourceNodeIndex\":\"0:0\",\"targetNodeIndex\":\"1\",\"targetControlId\":\"FlatTree\"}", "Dropped Apple on Asia",
+                "Fruits(Pear) Links[Examples] On demand On postback Added in code", "{\"Selected\":[{\"Index\":\"0:0\",\"Value\":true}]}");
             Assert.Equal("Europe[France] Asia(Japan Apple*)", Outline("FlatTree"));
             // ... hands a drop on another control to the page (which removes the node)
-            Event("{\"type\":2,\"sourceNodeIndex\":\"4\",\"targetControlId\":\"Bin\"}");
-            Assert.Contains("Dropped Added in code on Bin", b.Html);
-            Assert.Equal("Fruits(Pear) Links[Examples] On demand On postback", Outline());
+            Event("{\"type\":2,\"sourceNodeIndex\":\"4\",\"targetControlId\":\"Bin\"}", "Dropped Added in code on Bin",
+                "Fruits(Pear) Links[Examples] On demand On postback");
         }
 
         [Fact]
