@@ -22,6 +22,8 @@
         <li><a href="ColorPicker/Default.aspx">ColorPicker</a></li>
         <li><a href="Poll/Default.aspx">Poll</a></li>
         <li><a href="ImageZoom/Default.aspx">ImageZoom</a></li>
+        <li><a href="ASPTreeView/Default.aspx">Tree</a></li>
+        <li><a href="SiteMap/Default.aspx">SiteMap</a></li>
     </ul>
     </form>
 </body>
