@@ -24,6 +24,7 @@
         <li><a href="ImageZoom/Default.aspx">ImageZoom</a></li>
         <li><a href="ASPTreeView/Default.aspx">Tree</a></li>
         <li><a href="SiteMap/Default.aspx">SiteMap</a></li>
+        <li><a href="TreeDB/Default.aspx">TreeDB</a></li>
     </ul>
     </form>
 </body>

@@ -180,13 +180,13 @@ namespace Obout.Tree_DB
             fieldTypesOk.Add("FieldName_Expanded", false);
             fieldTypesOk.Add("FieldName_NodePosition", false);
 
-            fieldsSpecified.Add("FieldName_ID", false);
-            fieldsSpecified.Add("FieldName_Parent", false);
-            fieldsSpecified.Add("FieldName_Html", false);
-            fieldsSpecified.Add("FieldName_Icon", false);
-            fieldsSpecified.Add("FieldName_LevelIndex", false);
-            fieldsSpecified.Add("FieldName_Expanded", false);
-            fieldsSpecified.Add("FieldName_NodePosition", false);
+            fieldsSpecified.Add("FieldName_ID", !String.IsNullOrEmpty(NodeIdField));
+            fieldsSpecified.Add("FieldName_Parent", !String.IsNullOrEmpty(NodeParentField));
+            fieldsSpecified.Add("FieldName_Html", !String.IsNullOrEmpty(NodeHtmlField));
+            fieldsSpecified.Add("FieldName_Icon", !String.IsNullOrEmpty(NodeIconField));
+            fieldsSpecified.Add("FieldName_LevelIndex", !String.IsNullOrEmpty(NodeLevelIndexField));
+            fieldsSpecified.Add("FieldName_Expanded", !String.IsNullOrEmpty(NodeExpandedField));
+            fieldsSpecified.Add("FieldName_NodePosition", !String.IsNullOrEmpty(NodePositionField));
 
             for (int i = 0; i < dr.FieldCount; i++)
             {
@@ -257,7 +257,7 @@ namespace Obout.Tree_DB
             // check if the fields corresponding to specified types are ok
             foreach (DictionaryEntry i in fieldTypesOk)
             {
-                if (((bool)fieldsSpecified[i.Key]) && (!(bool)i.Value))
+                if (((bool)fieldsFound[i.Key]) && (!(bool)i.Value))
                 {
                     this.sConnectionErrorMessage += "Wrong field type in the \"" + i.Key + "\" method. <br />";
                 }
@@ -757,38 +757,41 @@ namespace Obout.Tree_DB
             cmd1.CommandText = sSQL;
             cmd1.ExecuteNonQuery();
 
-            sSQL = "SELECT " + NodeIdField + " FROM " + TableName + " WHERE " + NodeParentField + " IN (" + IDs + ")";
-            DbCommand cmd3 = oFactory.CreateCommand();
-            cmd3.CommandText = sSQL;
-            cmd3.Connection = Connection;
-            DbDataReader dr1 = cmd3.ExecuteReader();
-            IDs = "";
-            while (dr1.Read())
+            do
             {
-                string sTemp = null;
-                if (IDs != "") { IDs += ", "; }
-                if (NodeIdFieldType == "text" || NodeIdFieldType == "unicode")
+                sSQL = "SELECT " + NodeIdField + " FROM " + TableName + " WHERE " + NodeParentField + " IN (" + IDs + ")";
+                DbCommand cmd3 = oFactory.CreateCommand();
+                cmd3.CommandText = sSQL;
+                cmd3.Connection = Connection;
+                DbDataReader dr1 = cmd3.ExecuteReader();
+                IDs = "";
+                while (dr1.Read())
                 {
-                    sTemp = dr1.GetString(0);
-                    if (NodeIdFieldType == "unicode") { IDs += " N"; }
-                    IDs += "'" + sTemp.Replace("'", "''") + "'";
+                    string sTemp = null;
+                    if (IDs != "") { IDs += ", "; }
+                    if (NodeIdFieldType == "text" || NodeIdFieldType == "unicode")
+                    {
+                        sTemp = dr1.GetString(0);
+                        if (NodeIdFieldType == "unicode") { IDs += " N"; }
+                        IDs += "'" + sTemp.Replace("'", "''") + "'";
+                    }
+                    else
+                    {
+                        sTemp = dr1.GetInt32(0).ToString();
+                        IDs = IDs + sTemp;
+                    }
                 }
-                else
-                {
-                    sTemp = dr1.GetInt32(0).ToString();
-                    IDs = IDs + sTemp;
-                }
-            }
-            dr1.Close();
+                dr1.Close();
 
-            if (IDs != "")
-            {
-                sSQL = "DELETE FROM " + TableName + " WHERE " + NodeIdField + " IN (" + IDs + ")";
-                DbCommand cmd2 = oFactory.CreateCommand();
-                cmd2.Connection = Connection;
-                cmd2.CommandText = sSQL;
-                cmd2.ExecuteNonQuery();
-            }
+                if (IDs != "")
+                {
+                    sSQL = "DELETE FROM " + TableName + " WHERE " + NodeIdField + " IN (" + IDs + ")";
+                    DbCommand cmd2 = oFactory.CreateCommand();
+                    cmd2.Connection = Connection;
+                    cmd2.CommandText = sSQL;
+                    cmd2.ExecuteNonQuery();
+                }
+            } while (IDs != "");
 
             RefreshIgnoreFields();
             return 1;
