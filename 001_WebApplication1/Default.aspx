@@ -21,6 +21,7 @@
         <li><a href="FileUploadProgress/Default.aspx">FileUploadProgress</a></li>
         <li><a href="ColorPicker/Default.aspx">ColorPicker</a></li>
         <li><a href="Poll/Default.aspx">Poll</a></li>
+        <li><a href="Editor/Default.aspx">Editor</a></li>
     </ul>
     </form>
 </body>

@@ -92,7 +92,7 @@ namespace Obout.Ajax.UI
         /// </summary>
         internal static ScriptDescriptor[] GetScriptDescriptors(Control control, Action<ScriptComponentDescriptor> describe)
         {
-            ScriptControlDescriptor descriptor = new ScriptControlDescriptor(GetComponentType(control.GetType()), control.ClientID);
+            ScriptControlDescriptor descriptor = new HTMLEditor.Popups.DemandScriptDescriptor(GetComponentType(control.GetType()), control.ClientID);
             describe(descriptor);
             return new ScriptDescriptor[] { descriptor };
         }

@@ -166,7 +166,7 @@ namespace Obout.Ajax.UI.HTMLEditor {
 				}
 				return _quickFormatting;
 			}
-			protected set { _quickFormatting = value; }
+			set { _quickFormatting = value; }
 		}
 
 		/// <summary>
@@ -203,7 +203,7 @@ namespace Obout.Ajax.UI.HTMLEditor {
 				}
 				return _editPanel;
 			}
-			protected set { _editPanel = value; }
+			set { _editPanel = value; }
 		}
 
 		/// <summary>
@@ -221,7 +221,7 @@ namespace Obout.Ajax.UI.HTMLEditor {
 				}
 				return _bottomToolbar;
 			}
-			protected set { _bottomToolbar = value; }
+			set { _bottomToolbar = value; }
 		}
 
 		/// <summary>
@@ -239,7 +239,7 @@ namespace Obout.Ajax.UI.HTMLEditor {
 				}
 				return _topToolbar;
 			}
-			protected set { _topToolbar = value; }
+			set { _topToolbar = value; }
 		}
 
 		[PersistenceMode(PersistenceMode.InnerProperty)]
@@ -262,7 +262,7 @@ namespace Obout.Ajax.UI.HTMLEditor {
 						EnsureChildControls();
 					}
 					if (_popupHolder == null) {
-						_popupHolder = new EditorPopupHolder(TopToolbar.Appearance == EditorTopToolbar.AppearanceType.Classic || TopToolbar.Appearance == EditorTopToolbar.AppearanceType.Lite, TopToolbar.Appearance == EditorTopToolbar.AppearanceType.Full);
+						_popupHolder = new EditorPopupHolder(TopToolbar.Appearance == EditorTopToolbar.AppearanceType.Full || TopToolbar.Appearance == EditorTopToolbar.AppearanceType.Lite, TopToolbar.Appearance == EditorTopToolbar.AppearanceType.Full);
 						_popupHolder._rm = this._rm;
 					}
 				}
@@ -433,9 +433,11 @@ namespace Obout.Ajax.UI.HTMLEditor {
 					PopupHolder = popupHolder;
 					PopupHolder._rm = this._rm;
 				}
+			}
+			// the edit panel must be there for the post data and postback events read after Load
+			if (!IsDesign) {
 				EnsureChildControls();
 			}
-			
 		}
 
 		protected virtual void OnPopupsAdded(object sender, PopupsAddedEventArgs e) {

@@ -246,7 +246,7 @@ namespace Obout.Ajax.UI.HTMLEditor
 
             col.Add(new FontName());
             col.Add(new HorizontalSeparator());
-            col.Add(new FontSize());
+            col.Add(new ToolbarButton.FontSize());
             col.Add(new HorizontalSeparator());
             col.Add(new Header());
             col.Add(new HorizontalSeparator());
@@ -290,7 +290,7 @@ namespace Obout.Ajax.UI.HTMLEditor
 
             gr = new ButtonsGroup();
             gr.Buttons.Add(new OrderedList());
-            gr.Buttons.Add(new BulletedList());
+            gr.Buttons.Add(new ToolbarButton.BulletedList());
             gr.Buttons.Add(new HorizontalSeparator());
             col.Add(gr);
 

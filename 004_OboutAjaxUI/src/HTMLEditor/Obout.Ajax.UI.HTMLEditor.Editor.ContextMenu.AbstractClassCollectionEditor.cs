@@ -339,10 +339,10 @@ namespace Obout.Ajax.UI.HTMLEditor
 
 			// Types without ButtonsListAttribute are listed; when it is present, ShowInList
 			// decides. Passing inherit true means an attribute on a base class also counts.
-			object[] attributes = type.GetCustomAttributes(typeof(HTMLEditor.ToolbarButton.ButtonsListAttribute), true);
+			object[] attributes = type.GetCustomAttributes(typeof(ToolbarButton.ButtonsListAttribute), true);
 			if (null != attributes && attributes.Length > 0)
 			{
-				HTMLEditor.ToolbarButton.ButtonsListAttribute attribute = attributes[0] as HTMLEditor.ToolbarButton.ButtonsListAttribute;
+				ToolbarButton.ButtonsListAttribute attribute = attributes[0] as ToolbarButton.ButtonsListAttribute;
 				result = attribute.ShowInList;
 			}
 

@@ -55,7 +55,7 @@ namespace Obout.Ajax.UI.HTMLEditor
 				object instForProp = this.GetPropertyOwner(propDesc);
 
 				//If the object is not null and the object is of type EditorEditPanel
-				if (null != instForProp && instForProp is HTMLEditor.EditorEditPanel)
+				if (null != instForProp && instForProp is EditorEditPanel)
 				{
 					// Because of the owner check, a standalone panel shows all its properties;
 					// only a panel whose owner is set gets the listed ones hidden.
@@ -198,7 +198,7 @@ namespace Obout.Ajax.UI.HTMLEditor
 				object instForProp = this.GetPropertyOwner(propDesc);
 
 				//If the object is not null and the object is of type EditorToolbar
-				if (null != instForProp && instForProp is HTMLEditor.EditorToolbar)
+				if (null != instForProp && instForProp is EditorToolbar)
 				{
 					// Only a toolbar whose owner is set has its properties hidden; a standalone
 					// toolbar shows all of them.
@@ -468,7 +468,7 @@ namespace Obout.Ajax.UI.HTMLEditor
 				object instForProp = this.GetPropertyOwner(propDesc);
 
 				//If the object is not null and the object is of type EditorQuickFormatting
-				if (null != instForProp && instForProp is HTMLEditor.EditorQuickFormatting)
+				if (null != instForProp && instForProp is EditorQuickFormatting)
 				{
 					// Hiding applies only when the quick-formatting control has an owner set.
 					EditorQuickFormatting pnlButtonField = (EditorQuickFormatting)instForProp;

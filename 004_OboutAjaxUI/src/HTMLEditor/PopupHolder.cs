@@ -14,7 +14,6 @@ namespace Obout.Ajax.UI.HTMLEditor {
     using System.Web.UI;
     using System.Web.UI.HtmlControls;
     using System.Web.UI.WebControls;
-    using System.Web.UI.WebControls.Design;
 
     [ToolboxData("<{0}:PopupHolder runat=\"server\"></{0}:PopupHolder>")]
     [RequiredScript(typeof(HTMLEditor))]
@@ -222,7 +221,7 @@ namespace Obout.Ajax.UI.HTMLEditor {
         }
 
         private bool _changingOnLoad = false;
-        [NotifyParentProperty(true), Category("Appearance"), Description("Whether some control's properties could be changed in the Page's 'OnLoad' and 'OnInit' event handlers."), DefaultValue(false), ExtenderControlProperty, ClientPropertyName("keepPaternity")]
+        [NotifyParentProperty(true), Category("Appearance"), Description("Whether some control's properties could be changed in the Page's 'OnLoad' and 'OnInit' event handlers."), DefaultValue(false), ExtenderControlProperty, ClientPropertyName("changingOnLoad")]
         public virtual bool ChangingOnLoad {
             get {
                 return this._changingOnLoad;

@@ -30,7 +30,7 @@ namespace Obout.Ajax.UI.HTMLEditor
     [RequiredScript(typeof(HTMLEditor))]
     [RequiredScript(typeof(CommonToolkitScripts))]
     [RequiredScript(typeof(ToolbarButton.CommonButton))]
-    public class Toolbar : ScriptControlBase, IPopupsHandler
+    public class Toolbar : ScriptControlBase, IPopupsHandler, INamingContainer
     {
         #region Private Variables
         Collection<Control>
@@ -101,6 +101,17 @@ namespace Obout.Ajax.UI.HTMLEditor
             set { __rm = value; }
         }
 
+
+        /// <summary>
+        /// The toolbar names its buttons; other IDs (a popup holder's) are looked for around it.
+        /// </summary>
+        public override Control FindControl(string id)
+        {
+            Control control = base.FindControl(id);
+            if (control == null && NamingContainer != null)
+                control = NamingContainer.FindControl(id);
+            return control;
+        }
 
         #region Properties
         /// <summary>
@@ -613,7 +624,7 @@ namespace Obout.Ajax.UI.HTMLEditor
                 e.AddToPopupHolder(PopupHolder, this);
         }
 
-        List<SmallScriptDescriptor> _scriptDescriptors;
+        List<Popups.DemandScriptDescriptor> _scriptDescriptors;
         protected override void OnPreRender(EventArgs e)
         {
             try
@@ -625,7 +636,7 @@ namespace Obout.Ajax.UI.HTMLEditor
         }
         protected override void Render(HtmlTextWriter output)
         {
-            _scriptDescriptors = new List<SmallScriptDescriptor>();
+            _scriptDescriptors = new List<Popups.DemandScriptDescriptor>();
             if (!_wasPreRender)
             {
                 OnPreRender(new EventArgs());
@@ -677,7 +688,7 @@ namespace Obout.Ajax.UI.HTMLEditor
             string _js1 = "";
             string _type2;
             string _iid;
-            foreach (SmallScriptDescriptor item in _scriptDescriptors)
+            foreach (Popups.DemandScriptDescriptor item in _scriptDescriptors)
             {
                 _type2 = item.Type.LastIndexOf(".") > 0 ? item.Type.Substring(0, item.Type.LastIndexOf(".")) : "";
                 _iid = item.Type.LastIndexOf(".") > 0 ? item.Type.Substring(item.Type.LastIndexOf(".") + 1) : item.Type;

@@ -34,7 +34,7 @@ namespace Obout.Ajax.UI.HTMLEditor.ContextMenu
         public abstract string ElementTagName { get; }
         /// <summary>
         /// Each concrete item supplies this value; it is passed to the client as imageSrc only when
-        /// non-empty.
+        /// non-empty, a WebResource expression as the resource's URL.
         /// </summary>
         protected abstract string ImageSrc { get; }
         #endregion
@@ -115,7 +115,7 @@ namespace Obout.Ajax.UI.HTMLEditor.ContextMenu
             }
             if (ImageSrc.Length > 0)
             {
-                descriptor.AddProperty("imageSrc", ImageSrc);
+                descriptor.AddProperty("imageSrc", ResolveImageSrc(ImageSrc));
             }
             // Read from the current thread's UI culture on every call; nothing is sent for
             // left-to-right cultures.

@@ -64,7 +64,7 @@ namespace Obout.Ajax.UI.HTMLEditor.ContextMenu {
 		
 		protected override string ImageSrc {
 			get {
-				return "<%$ WebResource:Obout.Ajax.IU.HTMLEditor.ContextMenu.Edit_FlashVideo.gif,image/gif %>";
+				return "<%$ WebResource:Obout.Ajax.UI.HTMLEditor.ContextMenu.Edit_FlashVideo.gif,image/gif %>";
 			}
 		}
 

@@ -14,7 +14,7 @@ namespace Obout.Ajax.UI.HTMLEditor.ContextMenu {
 		
 		protected override string ImageSrc {
 			get {
-				return "<%$ WebResource:Obout.Ajax.UI.HTMLEditor.ContextMenu.MakeEditable, image/gif %>";
+				return "<%$ WebResource:Obout.Ajax.UI.HTMLEditor.ContextMenu.MakeEditable.gif,image/gif %>";
 			}
 		}
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Obout.Ajax.UI.HTMLEditor.Popups;
 using System.Web.UI;
-using Obout.Ajax.UI.HTMLEditor.ToolbarButtons;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.ComponentModel;

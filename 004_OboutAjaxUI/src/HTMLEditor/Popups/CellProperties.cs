@@ -2,7 +2,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.ComponentModel;
-using Obout.Ajax.UI.HTMLEditor.Popups.Generic;
 
 namespace Obout.Ajax.UI.HTMLEditor.Popups
 {

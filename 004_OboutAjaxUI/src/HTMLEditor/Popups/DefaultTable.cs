@@ -860,7 +860,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
                 result = (result + (("columns: '" + Columns.ToString() + "', ")));
                 // Enums are written as their names lowercased with ToLower, which follows the
                 // current culture. NotSet becomes an empty string.
-                result = (result + (("borderCollapse: '" + ((BorderCollapse == BorderCollapseStyles.NotSet)
+                result = (result + (("borderCollapse: '" + ((BorderCollapse == BorderCollapseStyles.Empty)
                         ? ("") : (BorderCollapse.ToString().ToLower())) + "', ")));
                 // Unit.ToString gives the number with its unit, such as '100%' or '1px', and ''
                 // for an empty Unit. This entry has no space after its comma, which the script
@@ -871,7 +871,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
                 // Colours come from the string properties, not the Color fields, so the client
                 // sees the text exactly as it was last stored, including the caller's letter case.
                 result = (result + (("tableBorderColor: '" + TableBorderColor + "', ")));
-                result = (result + (("tableBorderStyle: '" + ((TableBorderStyle == BorderStyles.NotSet)
+                result = (result + (("tableBorderStyle: '" + ((TableBorderStyle == BorderStyles.Empty)
                         ? ("") : (TableBorderStyle.ToString().ToLower())) + "', ")));
                 result = (result + (("tableBackgroundColor: '" + TableBackgroundColor + "', ")));
                 result = (result + (("tableBackgroundImage: '" + TableBackgroundImage + "', ")));
@@ -882,7 +882,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
                 result = (result + (("cellHeight: '" + CellHeight.ToString() + "', ")));
                 result = (result + (("cellBorderWidth: '" + CellBorderWidth.ToString() + "', ")));
                 result = (result + (("cellBorderColor: '" + CellBorderColor + "', ")));
-                result = (result + (("cellBorderStyle: '" + ((CellBorderStyle == BorderStyles.NotSet)
+                result = (result + (("cellBorderStyle: '" + ((CellBorderStyle == BorderStyles.Empty)
                         ? ("") : (CellBorderStyle.ToString().ToLower())) + "', ")));
                 result = (result + (("cellBackgroundColor: '" + CellBackgroundColor + "', ")));
                 // The last entry has no trailing comma before the closing brace, so adding a key

@@ -1,7 +1,6 @@
 using System;
 using System.Web.UI;
 using System.ComponentModel;
-using Obout.Ajax.UI.HTMLEditor.Popups.Generic;
 
 namespace Obout.Ajax.UI.HTMLEditor.Popups
 {

@@ -3,7 +3,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.ComponentModel;
-using Obout.Ajax.UI.HTMLEditor.Popups.Generic;
 
 namespace Obout.Ajax.UI.HTMLEditor.Popups
 {

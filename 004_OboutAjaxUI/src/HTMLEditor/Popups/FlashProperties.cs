@@ -5,7 +5,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.ComponentModel;
 using System.Resources;
-using Obout.Ajax.UI.Resources;
 using Obout.Ajax.UI.HTMLEditor.Popups;
 #endregion
 

@@ -3,7 +3,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.ComponentModel;
-using System.Web.Design;
 
 namespace Obout.Ajax.UI.HTMLEditor.Popups
 {

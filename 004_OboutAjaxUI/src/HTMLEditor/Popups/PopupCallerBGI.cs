@@ -59,6 +59,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
         /// Returns the ClientId of the owner popup
         /// </summary>
         [Browsable(false)]
+        [ExtenderControlProperty]
         [ClientPropertyName("ownerPopupClientID")]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         [EditorBrowsable(EditorBrowsableState.Never)]
@@ -72,7 +73,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
 
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public bool ShouldSerializeOwnerPopup()
+        public bool ShouldSerializeOwnerPopupClientID()
         {
             return IsRenderingScript;
         }

@@ -5,7 +5,6 @@
 using System;
 using System.Web.UI;
 using System.ComponentModel;
-using Obout.Ajax.BundledTools;
 
 
 namespace Obout.Ajax.UI.HTMLEditor.ToolbarButton

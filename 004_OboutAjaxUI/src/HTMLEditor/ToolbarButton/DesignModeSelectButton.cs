@@ -4,7 +4,6 @@
  */
 using System.Collections.ObjectModel;
 using System.Web.UI;
-using Obout.Ajax.BundledTools;
 
 
 namespace Obout.Ajax.UI.HTMLEditor.ToolbarButton

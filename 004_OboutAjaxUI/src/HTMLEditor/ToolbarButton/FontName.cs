@@ -6,7 +6,6 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Web.UI;
-using Obout.Ajax.BundledTools;
 
 
 namespace Obout.Ajax.UI.HTMLEditor.ToolbarButton

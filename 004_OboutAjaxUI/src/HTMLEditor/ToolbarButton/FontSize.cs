@@ -8,7 +8,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Obout.Ajax.BundledTools;
 
 
 namespace Obout.Ajax.UI.HTMLEditor.ToolbarButton

@@ -10,7 +10,6 @@ using System.Security.Permissions;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
-using Obout.Ajax.BundledTools;
 
 namespace Obout.Ajax.UI.HTMLEditor.ToolbarButton
 {

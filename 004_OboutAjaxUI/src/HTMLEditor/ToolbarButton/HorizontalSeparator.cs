@@ -5,7 +5,6 @@ namespace Obout.Ajax.UI.HTMLEditor.ToolbarButton {
 	using System.Web.UI;
 	using System.Web.UI.WebControls;
 	using System.Web.UI.HtmlControls;
-	using Obout.Ajax.UI.Control;
     using System.Web;
 	
 	#region Html 

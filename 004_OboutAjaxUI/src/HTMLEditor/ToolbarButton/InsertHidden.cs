@@ -2,7 +2,6 @@ namespace Obout.Ajax.UI.HTMLEditor.ToolbarButton {
 	using System.ComponentModel;
 	using System.Web.UI;
 	using System.Web.UI.WebControls;
-	using Obout.Ajax.UI.Control;
 	using Obout.Ajax.UI.HTMLEditor;
 	using Obout.Ajax.UI.HTMLEditor.Popups;
     using System.Web;

@@ -7,7 +7,7 @@ namespace Obout.Ajax.UI.HTMLEditor.ToolbarButton
     /// </summary>
 
     [ClientScriptResource("Obout.Ajax.UI.HTMLEditor.ToolbarButton.JustifyLeft", "Obout.Ajax.UI.HTMLEditor.Toolbar_buttons.ToolbarButtonsCommon.js")]
-    [RequiredScript(typeof(Obout.Ajax.UI.HTMLEditor.ToolbarButton.CommonToolkitScripts))]
+    [RequiredScript(typeof(CommonToolkitScripts))]
     [ButtonsList(true)]
     [System.Web.UI.ParseChildren(true)]
     [System.Web.UI.PersistChildren(false)]

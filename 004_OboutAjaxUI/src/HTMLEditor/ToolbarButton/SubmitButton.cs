@@ -17,7 +17,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Globalization;
-using Obout.Ajax.BundledTools;
 
 namespace Obout.Ajax.UI.HTMLEditor.ToolbarButton
 {
