@@ -21,6 +21,9 @@
         <li><a href="FileUploadProgress/Default.aspx">FileUploadProgress</a></li>
         <li><a href="ColorPicker/Default.aspx">ColorPicker</a></li>
         <li><a href="Poll/Default.aspx">Poll</a></li>
+        <li><a href="ImageZoom/Default.aspx">ImageZoom</a></li>
+        <li><a href="ASPTreeView/Default.aspx">Tree</a></li>
+        <li><a href="SiteMap/Default.aspx">SiteMap</a></li>
         <li><a href="Editor/Default.aspx">Editor</a></li>
     </ul>
     </form>
