@@ -27,7 +27,7 @@
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:ScriptManager ID="ScriptManager1" runat="server" />
     <h2>Editor</h2>
-    <ed:EditorPopupHolder ID="Holder" runat="server" />
+    <ed:EditorPopupHolder ID="Holder" runat="server" ChangingOnLoad="true" />
     <ed:Editor ID="Editor1" runat="server" Height="300px" Width="100%" PopupHolderID="Holder" ShowQuickFormatting="true">
         <BottomToolbar ShowSubmitButton="true" ShowCancelButton="true">
             <AddButtons>
@@ -46,8 +46,9 @@
     <p>Content: <asp:Label ID="Shown" runat="server" /><br />
         Plain text: <asp:Label ID="Plain" runat="server" /><br />
         Events: <asp:Label ID="Log" runat="server" EnableViewState="false" /></p>
-    <h3>Lite toolbar, sharing the popup holder</h3>
+    <h3>Lite toolbar, starting in HTML mode, sharing the popup holder</h3>
     <ed:Editor ID="Editor2" runat="server" Height="200px" Width="100%" PopupHolderID="Holder">
+        <EditPanel ActiveMode="Html" />
         <TopToolbar Appearance="Lite">
             <RemovePredefinedButtons><btn:StrikeThrough /></RemovePredefinedButtons>
             <EditPredefinedButtons><btn:Bold ToolTip="Strong" /></EditPredefinedButtons>
