@@ -25,6 +25,7 @@
         <li><a href="ASPTreeView/Default.aspx">Tree</a></li>
         <li><a href="SiteMap/Default.aspx">SiteMap</a></li>
         <li><a href="TreeDB/Default.aspx">TreeDB</a></li>
+        <li><a href="Editor/Default.aspx">Editor</a></li>
     </ul>
     </form>
 </body>
