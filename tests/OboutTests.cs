@@ -82,7 +82,7 @@ namespace Tests
         public void StartTakesTheTitleFromExamplesXmlAndWritesItsFolderThere()
         {
             Start();
-            Window("^oboutSuite examples$");
+            Window("^Control examples$");
             Assert.Contains(">" + site + "<", ExamplesXml());
         }
 
@@ -111,8 +111,8 @@ namespace Tests
             WaitUntil(() => Output().Contains("Quit()"), "the install");
             Window("^Obout Software Inc$");
             Assert.Equal("", Run("xdotool", "search --name \"^Installation Aborted$\""));
-            Assert.Contains("Item(oboutSuite examples)\nVisualStudio.DTE.10.0: Activate()\nVisualStudio.DTE.10.0: Activate()\nVisualStudio.DTE.10.0: ExecuteCommand(Tools.DeleteTab, )\nVisualStudio.DTE.10.0: ExecuteCommand(Tools.InstallCommunityControls, )", Output());
-            var copied = Directory.GetFiles(Path.Combine(home, "Visual Studio 2010", "Controls", "oboutSuite examples"));
+            Assert.Contains("Item(Control examples)\nVisualStudio.DTE.10.0: Activate()\nVisualStudio.DTE.10.0: Activate()\nVisualStudio.DTE.10.0: ExecuteCommand(Tools.DeleteTab, )\nVisualStudio.DTE.10.0: ExecuteCommand(Tools.InstallCommunityControls, )", Output());
+            var copied = Directory.GetFiles(Path.Combine(home, "Visual Studio 2010", "Controls", "Control examples"));
             var dlls = Directory.GetFiles(Path.Combine(site, "bin"), "obout*.dll");
             Assert.NotEmpty(dlls);
             Assert.Equal(dlls.Select(Path.GetFileName).OrderBy(n => n), copied.Select(Path.GetFileName).OrderBy(n => n));
