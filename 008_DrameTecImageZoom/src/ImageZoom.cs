@@ -1550,8 +1550,8 @@ namespace DrameTec.ImageZoom
         public void RaiseCallbackEvent(string eventArgument)
         {
             // The argument is split on commas, with a command name first. IsCallback is set so
-            // GetGalleryControl prefixes the ids, and EntryScripts is reset so the result holds
-            // only this request's scripts. An unknown command changes nothing else.
+            // the entries register no start-up scripts of their own, and EntryScripts is reset so
+            // the result holds only this request's scripts. An unknown command changes nothing else.
             string[] args = eventArgument.Split(",".ToCharArray());
             IsCallback = true;
             EntryScripts = new StringBuilder();
