@@ -7,8 +7,8 @@ using Obout.Interface.Interfaces;
 namespace Obout.Interface
 {
     /// <summary>
-    /// The steps the Obout controls share: client object names, the style sheet link in the page
-    /// head, the script container and the rendering of the control with its client script.
+    /// The steps the IOboutControl controls share: client object names, the style sheet link in the
+    /// page head, the script container and the rendering of the control with its client script.
     /// </summary>
     public static class OboutControlFactory
     {
