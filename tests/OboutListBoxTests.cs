@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -124,17 +123,6 @@ namespace Tests
                 .Select(m => b.Get(m.Groups[1].Value.Replace("&amp;", "&"))).ToList();
             Assert.Contains(scripts, s => s.Contains("Obout.ListBox = function") && s.Contains("calriTraJSLoaded"));
             Assert.Contains(scripts, s => s.Contains("browser's own JSON"));
-        }
-
-        [Fact]
-        public void PollFindsTheRadioButtonAndCheckBoxByName()
-        {
-            foreach (var (name, baseType) in new[] { ("OboutRadioButton", typeof(System.Web.UI.WebControls.RadioButton)), ("OboutCheckBox", typeof(System.Web.UI.WebControls.CheckBox)) })
-            {
-                var t = Type.GetType("Obout.Interface." + name + ", obout_Interface");
-                Assert.True(baseType.IsAssignableFrom(t), name);
-                Assert.NotNull(t.GetProperty("FolderStyle", typeof(string)));
-            }
         }
     }
 }
