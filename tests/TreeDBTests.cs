@@ -25,7 +25,7 @@ namespace Tests
         public void Dispose() { File.Delete(file); }
 
         // runs SQL through the provider; the first column of a query's rows
-        string Sql(string sql)
+        string Sql(string sql, string id = null)
         {
             var factory = DbProviderFactories.GetFactory("TreeDBProvider");
             using (var c = factory.CreateConnection())
@@ -35,6 +35,13 @@ namespace Tests
                 var cmd = factory.CreateCommand();
                 cmd.Connection = c;
                 cmd.CommandText = sql;
+                if (id != null)
+                {
+                    var p = cmd.CreateParameter();
+                    p.ParameterName = "@id";
+                    p.Value = id;
+                    cmd.Parameters.Add(p);
+                }
                 var rows = new List<string>();
                 using (var r = cmd.ExecuteReader())
                     while (r.Read()) rows.Add(r[0].ToString());
@@ -76,7 +83,7 @@ namespace Tests
             Tree();
             Assert.Equal("1", Run(E.Add, "e", "root_", "E"));
             Assert.Equal("a<root 1@0, b<a 2@0, c<b 3@0, d<root 1@1, e<root 1@2, root< 0@0", Rows());
-            Assert.Equal("E", Sql("SELECT NodeHTML FROM tree WHERE NodeID = 'e'"));
+            Assert.Equal("E", Sql("SELECT NodeHTML FROM tree WHERE NodeID = @id", "e"));
         }
 
         [Fact]
@@ -86,7 +93,7 @@ namespace Tests
             var db = Db();
             db.Fields[F.HTMLValue].SetProperties("NodeHTML", "unicode"); // N'...' literals
             Assert.Equal("1", Run(E.Edit, "b", text: "L'été", db: db));
-            Assert.Equal("L'été", Sql("SELECT NodeHTML FROM tree WHERE NodeID = 'b'"));
+            Assert.Equal("L'été", Sql("SELECT NodeHTML FROM tree WHERE NodeID = @id", "b"));
         }
 
         [Fact]
