@@ -2,7 +2,6 @@ using System;
 using System.Collections.Specialized;
 using System.Configuration;
 using System.IO;
-using System.Net.Http;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -122,16 +121,9 @@ namespace Tests
         {
             Assert.Contains("Evaluation has expired.", b.Get("FileUploadProgress/Default.aspx"));
             Assert.DoesNotContain("__DrameTecFileUploadKey__", b.Html);
-            var d = b.Hidden();
-            var parts = new string[d.Count + 2][];
-            int i = 0;
-            foreach (var kv in d) parts[i++] = new[] { kv.Key, null, kv.Value };
-            parts[i++] = new[] { "ctl00$ContentPlaceHolder1$Upload", null, "Upload" };
-            parts[i] = new[] { "ctl00$ContentPlaceHolder1$File1", "a.bin", new string('x', 3000) };
-            var content = new ByteArrayContent(Body(parts));
-            content.Headers.TryAddWithoutValidation("Content-Type", "multipart/form-data; boundary=" + Boundary);
             // with an upload key the module, were it running, would cut the file out (the key is unknown)
-            b.Send(new HttpRequestMessage(HttpMethod.Post, "FileUploadProgress/Default.aspx?DrameTecFileUploadSessionId=1") { Content = content });
+            b.PostFile("FileUploadProgress/Default.aspx?DrameTecFileUploadSessionId=1", "ctl00$ContentPlaceHolder1$File1", "a.bin", new byte[3000],
+                "ctl00$ContentPlaceHolder1$Upload", "Upload");
             Assert.Contains("a.bin: 3000 bytes", b.Html);
         }
 
