@@ -9,12 +9,6 @@ namespace DrameTec.EasyMenu_Pro {
         private string _DataParentIdField = "";
 
         /// <summary>
-        /// Creates a new MenuItemData instance with no fields.
-        /// </summary>
-        public MenuItemData() {
-        }
-
-        /// <summary>
         /// Creates a new MenuItemData instance with the given fields.
         /// </summary>
         public MenuItemData(string dataIdField, string dataTextField, string dataUrlField, string dataParentIdField) {

@@ -1,8 +1,8 @@
 /*
  * Defines an internal ASP.NET health-monitoring event for upload failures. It derives from
  * WebBaseEvent, which both .NET and Mono's System.Web have (Mono's lacks WebRequestErrorEvent, and
- * a module that names it fails to load there), and keeps the exception it was raised for. Mono does
- * not implement raising web events, so Raise does nothing there.
+ * a module that names it fails to load there). Mono does not implement raising web events, so Raise
+ * does nothing there.
  */
 using System;
 using System.Web.Management;
@@ -16,18 +16,14 @@ namespace DrameTec.FileUpload
     /// </summary>
     internal class UploadRequestErrorEvent : WebBaseEvent
     {
-        public readonly Exception ErrorException;
-
         public UploadRequestErrorEvent(String msg, Object eventSource, int eventCode, Exception e)
             : base(msg, eventSource, eventCode)
         {
-            ErrorException = e;
         }
 
         public UploadRequestErrorEvent(String msg, Object eventSource, int eventCode, int detailedCode, Exception e)
             : base(msg, eventSource, eventCode, detailedCode)
         {
-            ErrorException = e;
         }
 
         public override void Raise()
