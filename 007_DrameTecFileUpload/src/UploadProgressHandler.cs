@@ -67,15 +67,10 @@ namespace DrameTec.FileUpload
                 response.Write("{\"Lost\":false,\"TotalSize\":" + key.TotalSize + ",\"CurrentSize\":" + key.CurrentSize +
                     ",\"CurrentFileNumber\":" + key.CurrentFileNumber + ",\"CurrentFileName\":\"" + key.CurrentFileName +
                     "\",\"CurrentServerWork\":\"" + key.CurrentServerWork + "\",\"UploadedList\":\"" + key.UploadedList +
-                    "\",\"CurrentFileHeader\":\"" + (escape ? Escape(key.CurrentFileHeader) : key.CurrentFileHeader) +
-                    "\",\"CurrentException\":\"" + (escape ? Escape(key.CurrentException) : key.CurrentException) + "\"}");
+                    "\",\"CurrentFileHeader\":\"" + (escape ? UploadProgressModule.Escape(key.CurrentFileHeader) : key.CurrentFileHeader) +
+                    "\",\"CurrentException\":\"" + (escape ? UploadProgressModule.Escape(key.CurrentException) : key.CurrentException) + "\"}");
             }
             response.End();
-        }
-
-        private static string Escape(string text)
-        {
-            return text.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", "");
         }
     }
 }

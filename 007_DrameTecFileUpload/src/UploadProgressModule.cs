@@ -392,6 +392,12 @@ namespace DrameTec.FileUpload
             }
         }
 
+        // a text as a script string's content (the file store keeps CurrentFileHeader and CurrentException so)
+        internal static string Escape(string text)
+        {
+            return text.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", "");
+        }
+
         private static void serialize(StreamWriter fs, Key objectValue)
         {
             fs.WriteLine(objectValue.TotalSize);
@@ -400,8 +406,8 @@ namespace DrameTec.FileUpload
             fs.WriteLine(objectValue.CurrentFileName);
             fs.WriteLine(objectValue.CurrentServerWork);
             fs.WriteLine(objectValue.UploadedList);
-            fs.WriteLine(objectValue.CurrentFileHeader.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", ""));
-            fs.WriteLine(objectValue.CurrentException.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", ""));
+            fs.WriteLine(Escape(objectValue.CurrentFileHeader));
+            fs.WriteLine(Escape(objectValue.CurrentException));
             fs.WriteLine(objectValue.Blocker);
             fs.WriteLine(objectValue.CurrentCanceled);
             fs.WriteLine(objectValue.CutAndSave);
