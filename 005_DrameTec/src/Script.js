@@ -12,7 +12,6 @@ function ob_post_Constructor(serverFileName, showErrors, throwExceptions, timeou
     this.registered = {};
     this.requests = 0;
     this.error = null;
-    window.addEventListener("load", function () { if (window.ob_ScriptToRegister) window.ob_ScriptToRegister(); });
 }
 
 ob_post_Constructor.prototype.AddParam = function (name, value) {
