@@ -64,6 +64,7 @@ using System.Web.UI;
 [assembly: WebResource("Obout.Ajax.UI.HTMLEditor.ContextMenu.ContextMenuCommon.js", "text/javascript")]
 [assembly: WebResource("Obout.Ajax.UI.HTMLEditor.QF.QuickFormatting.js", "text/javascript")]
 [assembly: WebResource("Obout.Ajax.UI.HTMLEditor.Popups.PopupsCommon.js", "text/javascript")]
+[assembly: WebResource("Obout.Ajax.UI.HTMLEditor.Popups.Galleries.js", "text/javascript")]
 [assembly: WebResource("Obout.Ajax.UI.HTMLEditor.Popups.AnchorProperties.js", "text/javascript")]
 [assembly: WebResource("Obout.Ajax.UI.HTMLEditor.Popups.BackgroundImageProperties.js", "text/javascript")]
 [assembly: WebResource("Obout.Ajax.UI.HTMLEditor.Popups.DivProperties.js", "text/javascript")]

@@ -74,7 +74,7 @@ if (!Obout.Ajax.UI.Common.properties) {
             e.preventDefault();
             this._raise(this._names[1]);
             var self = this, bar = this._progressbar, guid = this._guid.value, submitter = e.submitter, i = 0;
-            var url = this._transferUrl.indexOf('?') < 0 ? window.location.pathname + '?' + this._transferUrl : this._transferUrl;
+            var url = this._transferUrl.indexOf('?') < 0 ? window.location.pathname + (window.location.search ? window.location.search + '&' : '?') + this._transferUrl : this._transferUrl;
             bar.set_maxValue(files.length);
             bar.set_value(0);
             function next() {

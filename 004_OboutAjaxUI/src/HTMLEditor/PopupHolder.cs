@@ -844,7 +844,6 @@ namespace Obout.Ajax.UI.HTMLEditor {
                         this.Page.Response.End();
                     } else {
                         this.Page.Response.ContentType = "image/gif";
-                        this.Page.Response.BinaryWrite(new byte[0]);
                         this.Page.Response.End();
                     }
                 } else {

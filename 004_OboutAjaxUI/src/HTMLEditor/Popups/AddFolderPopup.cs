@@ -7,6 +7,7 @@ using System.ComponentModel;
 namespace Obout.Ajax.UI.HTMLEditor.Popups
 {
 	[ClientScriptResource("Obout.Ajax.UI.HTMLEditor.Popups.AddFolderPopup", "Obout.Ajax.UI.HTMLEditor.Popups.PopupsCommon.js")]
+	[ClientScriptResource(null, "Obout.Ajax.UI.HTMLEditor.Popups.Galleries.js")]
 	[System.ComponentModel.ToolboxItem(false)]
 	[ParseChildren(true)]
 	public class AddFolderPopup : Obout.Ajax.UI.HTMLEditor.Popups.OkCancelPopup

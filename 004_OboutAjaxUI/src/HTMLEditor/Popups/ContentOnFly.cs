@@ -11,6 +11,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
 	/// On fly popup
 	/// </summary>
   	[ClientScriptResource("Obout.Ajax.UI.HTMLEditor.Popups.ContentOnFly", "Obout.Ajax.UI.HTMLEditor.Popups.PopupsCommon.js")]
+	[ClientScriptResource(null, "Obout.Ajax.UI.HTMLEditor.Popups.Galleries.js")]
     [ToolboxItem(false)]
 	[ParseChildren(true)]
 	public abstract class ContentOnFly : OkCancelPopup, IContentOnFly

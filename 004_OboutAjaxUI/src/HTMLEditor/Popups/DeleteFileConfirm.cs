@@ -11,6 +11,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
 	/// </summary>
 	[ClientScriptResource("Obout.Ajax.UI.HTMLEditor.Popups.DeleteFileConfirm",
 		"Obout.Ajax.UI.HTMLEditor.Popups.PopupsCommon.js")]
+	[ClientScriptResource(null, "Obout.Ajax.UI.HTMLEditor.Popups.Galleries.js")]
 	[ParseChildren(true)]
 	[ToolboxItem(false)]
     public class DeleteFileConfirm: OkCancelPopup

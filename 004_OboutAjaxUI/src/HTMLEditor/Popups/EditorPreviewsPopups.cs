@@ -840,7 +840,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
         public String GetHtml(String path, out String alertMessage)
         {
             alertMessage = "";
-            String ans = File.ReadAllText(path, Encoding.Default);
+            String ans = HttpUtility.HtmlEncode(File.ReadAllText(path, Encoding.Default));
             Regex re = new Regex("([\\n\\r]+)", RegexOptions.Compiled);
             ans = re.Replace(ans, "<br />");
             return ans;
