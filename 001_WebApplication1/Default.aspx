@@ -26,6 +26,7 @@
         <li><a href="SiteMap/Default.aspx">SiteMap</a></li>
         <li><a href="TreeDB/Default.aspx">TreeDB</a></li>
         <li><a href="Editor/Default.aspx">Editor</a></li>
+        <li><a href="FileManager/Default.aspx">FileManager</a></li>
     </ul>
     </form>
 </body>

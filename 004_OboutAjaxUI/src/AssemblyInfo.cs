@@ -65,6 +65,8 @@ using System.Web.UI;
 [assembly: WebResource("Obout.Ajax.UI.HTMLEditor.QF.QuickFormatting.js", "text/javascript")]
 [assembly: WebResource("Obout.Ajax.UI.HTMLEditor.Popups.PopupsCommon.js", "text/javascript")]
 [assembly: WebResource("Obout.Ajax.UI.HTMLEditor.Popups.Galleries.js", "text/javascript")]
+[assembly: WebResource("Obout.Ajax.UI.FileManager.FileManager.js", "text/javascript")]
+[assembly: WebResource("Obout.Ajax.UI.FileManager.FileManagerInDesign.gif", "image/gif")]
 [assembly: WebResource("Obout.Ajax.UI.HTMLEditor.Popups.AnchorProperties.js", "text/javascript")]
 [assembly: WebResource("Obout.Ajax.UI.HTMLEditor.Popups.BackgroundImageProperties.js", "text/javascript")]
 [assembly: WebResource("Obout.Ajax.UI.HTMLEditor.Popups.DivProperties.js", "text/javascript")]

@@ -40,6 +40,9 @@
             }
             P.Popup.prototype.open.call(this, opener);
             this._bound = true;
+            // above the popup that opened it
+            var above = this._owner && this._owner.get_element().style.zIndex;
+            if (above) this.get_element().style.zIndex = +above + 1;
             if (start) start.call(this);
         };
     }
