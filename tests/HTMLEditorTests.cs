@@ -104,6 +104,21 @@ namespace Tests
         }
 
         [Fact]
+        public void WhatTheButtonsPopupsAndContextMenuMakeInTheDesignDocumentIsPostedAsTheContent()
+        {
+            // the design document after bold, a link and an image from their popups, a table from its popup with a
+            // column added by the context menu and two cells joined, as the browser writes it
+            const string made = "<p><b>Hello</b> <a class=\"lnk\" title=\"Example\" href=\"http://www.example.com/a\" target=\"_blank\">world</a>"
+                + "&nbsp;<img src=\"/App_Obout/x.gif\" alt=\"An image\" width=\"40\" height=\"30\" align=\"left\" style=\"border-color: rgb(255, 0, 0);\"></p>"
+                + "<table cellpadding=\"0\" cellspacing=\"0\" style=\"border-collapse: collapse; width: 100%;\"><tbody><tr>"
+                + "<td style=\"border-width: 1px; border-style: solid;\" colspan=\"2\">&nbsp;</td></tr><tr><td>&nbsp;</td><td>&nbsp;</td></tr></tbody></table>";
+            b.Get(Page);
+            Post(TextArea("Editor1"), made.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
+            Assert.Equal(made, Label("Shown"));
+            Assert.Equal("ContentChanged; ", Label("Log"));
+        }
+
+        [Fact]
         public void SubmitCancelAndCustomCommandButtonsRaiseTheServerCommandWithTheirNameAndArgument()
         {
             b.Get(Page);
@@ -210,11 +225,14 @@ namespace Tests
                 b.Send(req);
                 return Tag(Toolbar("Editor1", "topToolbar").Single(t => t.Item1.EndsWith(".Bold")).Item3);
             }
+            string UseVerb() => (string)Creates("Obout.Ajax.UI.HTMLEditor.DesignPanel")[0].Item1["useVerb"];
             Assert.Contains("title=\"Gras\"", Get("fr-FR"));
             Assert.Contains(">Envoyer</div>", b.Html);
             Assert.Contains(">Mise en forme rapide</div>", b.Html);
+            Assert.Equal("Utilisez {0}", UseVerb());
             Assert.Contains("title=\"Bold\"", Get("de-DE"));
             Assert.Contains(">Submit</div>", b.Html);
+            Assert.Equal("Use {0}", UseVerb());
         }
 
         [Fact]

@@ -642,6 +642,14 @@ namespace Obout.Ajax.UI.HTMLEditor
 			// value.
 			get { return GetFromResource("OnPastePlainText", "Plain text pasting is switched on. Just now: {0}"); }
 		}
+
+		// the three texts have no default value: they go to the client while it is described
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public bool ShouldSerializeUseVerb() { return IsRenderingScript; }
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public bool ShouldSerializeOnPasteFromMSWord() { return IsRenderingScript; }
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public bool ShouldSerializeOnPastePlainText() { return IsRenderingScript; }
 		#endregion
 
 		/// <summary>

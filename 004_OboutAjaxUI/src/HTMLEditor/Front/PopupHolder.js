@@ -3,7 +3,8 @@
 // identity, _SMID script manager, _UPID the placeholder's id, _LPID the popup's id, _UICulture, _PARAMS),
 // the server answers with a page holding the popup inside an element with the placeholder's id; the holder
 // puts the popup in its placeholder, loads the scripts the page names that are not loaded yet, then runs
-// the page's component creation.
+// the page's component creation (its progress image in the middle of the window meanwhile). An opened popup
+// is told its context (what it works on).
 (function () {
     var H = Obout.Ajax.UI.HTMLEditor;
     if (H.PopupHolder) return;
@@ -36,7 +37,7 @@
             if (!entry) return done(null);
             var id = entry.clientID || entry.ownerClientID + '_popup', popup = $find(id);
             if (popup) return done(popup);
-            var self = this, x = new XMLHttpRequest(), fields = {
+            var self = this, x = new XMLHttpRequest(), wait = $get(this._progressImageID), fields = {
                 __OAT_POPUPHOLDER_CLIENTID: this.get_id(), __OAT_POPUPHOLDER_LPCL: className, __OAT_POPUPHOLDER_LPDD: entry.identity,
                 __OAT_POPUPHOLDER_SMID: this._scriptManagerId, __OAT_POPUPHOLDER_UPID: entry.ownerClientID, __OAT_POPUPHOLDER_LPID: id,
                 __OAT_POPUPHOLDER_UICulture: this._UICulture, __OAT_POPUPHOLDER_PARAMS: ''
@@ -44,7 +45,11 @@
             for (var name in fields) body.push(name + '=' + encodeURIComponent(fields[name] || ''));
             x.open('POST', window.location.href, true);
             x.setRequestHeader('Content-Type', 'application/x-www-form-urlencoded');
-            x.onload = function () { self._loaded(x.responseText, entry.ownerClientID, function () { done($find(id)); }); };
+            x.onload = function () {
+                if (wait) wait.style.top = '-900px';
+                self._loaded(x.responseText, entry.ownerClientID, function () { done($find(id)); });
+            };
+            if (wait) wait.style.cssText += ';position:fixed;left:50%;top:50%;z-index:' + (this._popupsZIndex + 1);
             x.send(body.join('&'));
         },
         _loaded: function (html, placeholderId, done) {
@@ -70,18 +75,20 @@
                 document.getElementsByTagName('head')[0].appendChild(e);
             })();
         },
-        openPopup: function (className, identity, opener) {
+        // context: what the popup works on (see Popup.open)
+        openPopup: function (className, identity, opener, context) {
             var self = this;
             this.getPopup(className, identity, function (popup) {
                 if (!popup) return;
                 popup._holder = self;
                 popup.get_element().style.zIndex = self._popupsZIndex;
-                popup.open(opener);
+                popup.open(opener, context);
             });
         }
     }, ['popupsZIndex', 'keepPaternity', 'changingOnLoad', 'retainPopupPosition', 'draggablePopups', 'popups', 'scriptManagerId',
         'UICulture', 'progressImageID', 'lateBindControlIDs']);
     T.prototype._popupsZIndex = 10000;
+    T.prototype._retainPopupPosition = T.prototype._draggablePopups = true;
     Obout.Ajax.UI.Common.events(T, ['popupStateChanged']);
 })();
 

@@ -1,4 +1,5 @@
-// Client type of the BackgroundImage properties dialog (what it does with its fields is not written yet).
-Obout.Ajax.UI.HTMLEditor.defineAll('Obout.Ajax.UI.HTMLEditor.Popups', Obout.Ajax.UI.HTMLEditor.Popups.ImageProperties, ['BgImageProperties']);
+// The background image dialog, opened by a background button of another dialog: it shows the button's
+// background and gives back {url, repeat, horizontalPosition, verticalPosition, attachment}.
+Obout.Ajax.UI.HTMLEditor.Popups.dialog('BgImageProperties', {}, Obout.Ajax.UI.HTMLEditor.Popups.ImageProperties);
 
 if (typeof (Sys) !== 'undefined') Sys.Application.notifyScriptLoaded();

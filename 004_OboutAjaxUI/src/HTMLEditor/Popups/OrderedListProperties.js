@@ -1,4 +1,7 @@
-// Client type of the OrderedList properties dialog (what it does with its fields is not written yet).
-Obout.Ajax.UI.HTMLEditor.defineAll('Obout.Ajax.UI.HTMLEditor.Popups', Obout.Ajax.UI.HTMLEditor.Popups.OkCancelPopup, ['OrderedListProperties']);
+// The list dialog (ordered and bulleted: tagName): the list style and start of the selection's list.
+Obout.Ajax.UI.HTMLEditor.Popups.dialog('OrderedListProperties', {
+    is: function (e) { return e.tagName == this._tagName; },
+    map: { listType: ':listStyleType', start: 'start' }
+});
 
 if (typeof (Sys) !== 'undefined') Sys.Application.notifyScriptLoaded();

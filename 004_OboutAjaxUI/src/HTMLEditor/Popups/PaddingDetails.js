@@ -1,4 +1,5 @@
-// Client type of the Padding details dialog (what it does with its fields is not written yet).
-Obout.Ajax.UI.HTMLEditor.defineAll('Obout.Ajax.UI.HTMLEditor.Popups', Obout.Ajax.UI.HTMLEditor.Popups.OkCancelPopup, ['PaddingDetails']);
+// The padding dialog, opened by a padding button of another dialog: it shows the button's padding and gives
+// back {top, right, bottom, left}.
+Obout.Ajax.UI.HTMLEditor.Popups.dialog('PaddingDetails', {});
 
 if (typeof (Sys) !== 'undefined') Sys.Application.notifyScriptLoaded();
