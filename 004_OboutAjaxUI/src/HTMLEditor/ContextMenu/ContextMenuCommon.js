@@ -39,6 +39,7 @@
                     el.innerHTML = item._separator ? '<hr />' : src ? '<img alt="" />' : '<span></span>';
                     if (src) el.firstChild.src = src;
                     if (!item._separator) el.appendChild(document.createTextNode(el.title));
+                    if (item._isRightToLeft) el.dir = 'rtl';
                 }
                 if (item._separator) on = on && shown && !shown._separator;
                 else if (!ok && !self._showDisabledItems) on = false;
