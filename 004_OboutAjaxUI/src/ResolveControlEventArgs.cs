@@ -1,6 +1,6 @@
 /*
- * Declares the handler signature for events that carry ResolveControlEventArgs, and the arguments:
- * the ID to resolve and the control a handler found for it.
+ * Declares the handler signature for events that carry ResolveControlEventArgs, and the arguments
+ * (nothing raises such an event: the class has no members).
  */
 using System;
 using System.Web.UI;
@@ -11,13 +11,5 @@ namespace Obout.Ajax.UI
 
 	public class ResolveControlEventArgs : EventArgs
 	{
-		public ResolveControlEventArgs(string controlID)
-		{
-			ControlID = controlID;
-		}
-
-		public string ControlID { get; private set; }
-
-		public Control Control { get; set; }
 	}
 }
