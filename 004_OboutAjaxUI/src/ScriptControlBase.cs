@@ -13,7 +13,7 @@ using System.Web.UI.WebControls;
 
 namespace Obout.Ajax.UI
 {
-    public abstract class ScriptControlBase : WebControl, IScriptControl, IPostBackDataHandler, ICallbackEventHandler, IClientStateManager
+    public abstract class ScriptControlBase : WebControl, IScriptControl, IPostBackDataHandler, ICallbackEventHandler
     {
         private readonly bool _enableClientState;
         private bool _isRenderingScript;
@@ -156,21 +156,6 @@ namespace Obout.Ajax.UI
         string ICallbackEventHandler.GetCallbackResult()
         {
             return _callbackResult;
-        }
-
-        bool IClientStateManager.SupportsClientState
-        {
-            get { return _enableClientState; }
-        }
-
-        void IClientStateManager.LoadClientState(string clientState)
-        {
-            LoadClientState(clientState);
-        }
-
-        string IClientStateManager.SaveClientState()
-        {
-            return SaveClientState();
         }
     }
 }

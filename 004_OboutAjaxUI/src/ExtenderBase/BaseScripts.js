@@ -11,8 +11,6 @@ if (!Obout.Ajax.UI.ControlBase) {
     Obout.Ajax.UI.ControlBase.prototype = {
         get_clientStateField: function () { return this._clientStateField; },
         set_clientStateField: function (value) { this._clientStateField = value; },
-        get_ClientState: function () { return this._clientStateField ? this._clientStateField.value : null; },
-        set_ClientState: function (value) { if (this._clientStateField) this._clientStateField.value = value; },
         get_callbackID: function () { return this._callbackID; },
         set_callbackID: function (value) { this._callbackID = value; },
 
