@@ -10,7 +10,7 @@
 // holder answers it (&url=<file>), into the editor of the button that opened it.
 (function () {
     var H = Obout.Ajax.UI.HTMLEditor, P = H.Popups;
-    if (P.ContentOnFly.prototype._load) return;
+    if (P.ContentOnFly.prototype._page) return;
     var uploading = null;
 
     // the holder's endpoint on this page with the given query fields
@@ -27,9 +27,10 @@
         for (var n in b) a[n] = b[n];
         return a;
     }
-    // wraps open: takes the owner from the opener, binds the handlers (name -> method) once, then calls start
-    function opens(type, handlers, start) {
-        type.prototype.open = function (opener) {
+    // wraps open: takes the owner from the opener and binds the handlers (name -> method) once (the base binds OK
+    // to _ok and calls _load on each open)
+    function opens(type, handlers) {
+        type.prototype.open = function (opener, context) {
             var c = opener && opener.id && $find(opener.id), self = this;
             if (c) this._owner = c._ownerPopupClientID ? $find(c._ownerPopupClientID) : c;
             if (!this._bound) {
@@ -38,12 +39,7 @@
                     if (h[name] && $get(h[name])) $get(h[name]).addEventListener('click', function () { self[method](); });
                 })(handlers[name]);
             }
-            P.Popup.prototype.open.call(this, opener);
-            this._bound = true;
-            // above the popup that opened it
-            var above = this._owner && this._owner.get_element().style.zIndex;
-            if (above) this.get_element().style.zIndex = +above + 1;
-            if (start) start.call(this);
+            P.Popup.prototype.open.call(this, opener, context);
         };
     }
 
@@ -57,7 +53,7 @@
         uploading = null;
         if (!popup) return;
         popup.close();
-        if (popup._owner && popup._owner._refresh) popup._owner._refresh();
+        if (popup._owner && popup._owner._load) popup._owner._load();
     };
 
     extend(P.ContentOnFly.prototype, {
@@ -65,7 +61,7 @@
             return extend({ __OAT_POPUPHOLDER_ONFLY: this._className, __OAT_POPUPHOLDER_LPDD: this._identity || '' }, more);
         },
         // loads the popup's page from the holder into its iframe
-        _load: function (more) {
+        _page: function (more) {
             var frame = field(this, 'iframe');
             frame._popup = this;
             frame.src = url(this._holder, this._fields(more));
@@ -76,7 +72,7 @@
         _fields: function (more) {
             return P.ContentOnFly.prototype._fields.call(this, extend({ mgf: this._managedFolders, ggf: this._galleryFolders, gns: this._galleryNames }, more));
         },
-        _refresh: function () { this._load(); },
+        _load: function () { this._page(); },
         // the tree's page has loaded: a click on a node picks its entry
         _loaded: function (w) {
             var self = this, info = w.BrowseInformation || [], index = {}, next = 0, post = w.__doPostBack;
@@ -117,7 +113,7 @@
             return null;
         },
         _command: function (cmd, target, virtualPath) {
-            this._load({ cmd: cmd, url: target, vpth: virtualPath });
+            this._page({ cmd: cmd, url: target, vpth: virtualPath });
         },
         // opens the popup of one of the gallery's buttons (addfolder, delete, upload)
         _call: function (name) {
@@ -161,10 +157,11 @@
             x.send();
         }
     });
-    opens(P.Browser, { OK: '_ok', refresh: '_refresh', addfolder: '_addFolder', 'delete': '_delete', upload: '_upload' }, function () { this._load(); });
+    opens(P.Browser, { refresh: '_load', addfolder: '_addFolder', 'delete': '_delete', upload: '_upload' });
     P.Browser.prototype._relativeUrl = true;
 
-    opens(P.AddFolderPopup, { OK: '_ok' }, function () { field(this, 'name').value = ''; });
+    opens(P.AddFolderPopup, {});
+    P.AddFolderPopup.prototype._load = function () { field(this, 'name').value = ''; };
     P.AddFolderPopup.prototype._ok = function () {
         var name = field(this, 'name').value.replace(/^\s+|\s+$/g, ''), owner = this._owner;
         if (!name) return alert(this._emptyNameMessage);
@@ -173,7 +170,7 @@
         owner._command('addfolder', owner._folder() + name);
     };
 
-    opens(P.DeleteFileConfirm, { OK: '_ok' });
+    opens(P.DeleteFileConfirm, {});
     P.DeleteFileConfirm.prototype._ok = function () {
         var item = this._owner._selected;
         this.close();
@@ -182,13 +179,14 @@
 
     // an upload popup: a plain form (fields location, description, folder) posted into its answer iframe,
     // or the FileUpload control in its iframe, whose form gets the folder (in the page's URL) and description
-    opens(P.UploadFilePopup, { OK: '_ok' }, function () {
-        var folder = this._owner._folder(), description = field(this, 'description');
-        if (description) description.value = '';
-        if (field(this, 'folder')) field(this, 'folder').value = folder;
-        if (field(this, 'iframe')) this._load({ __OAT_POPUPHOLDER_OUTERPOPUP: this._owner._className, __OAT_POPUPHOLDER_OUTERPOPUPIDENTITY: this._owner._identity || '', folder: folder });
-    });
+    opens(P.UploadFilePopup, {});
     extend(P.UploadFilePopup.prototype, {
+        _load: function () {
+            var folder = this._owner._folder(), description = field(this, 'description');
+            if (description) description.value = '';
+            if (field(this, 'folder')) field(this, 'folder').value = folder;
+            if (field(this, 'iframe')) this._page({ __OAT_POPUPHOLDER_OUTERPOPUP: this._owner._className, __OAT_POPUPHOLDER_OUTERPOPUPIDENTITY: this._owner._identity || '', folder: folder });
+        },
         _loaded: function (w) { this._window = w; },
         _ok: function () {
             var location = field(this, 'location'), description = field(this, 'description');

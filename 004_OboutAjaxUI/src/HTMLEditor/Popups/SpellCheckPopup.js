@@ -10,17 +10,16 @@
     var words = /\p{L}+(?:['\u2019]\p{L}+)*/gu;
 
     var S = H.define('Obout.Ajax.UI.HTMLEditor.Popups', 'SpellCheckPopup', P.OkCancelPopup, {
-        open: function (opener) {
+        open: function (opener, context) {
             var self = this, c = opener && opener.id && $find(opener.id), h = this._registeredHandlers;
             this._panel = c && c._editPanel ? c._editPanel() : this._panel;
             if (!this._bound) {
-                Array.forEach(['OK', 'ignore', 'ignore_all', 'change', 'change_all', 'add_to_dictionary', 'undo'], function (name) {
+                Array.forEach(['ignore', 'ignore_all', 'change', 'change_all', 'add_to_dictionary', 'undo'], function (name) {
                     if (h[name]) $get(h[name]).addEventListener('click', function () { self['_' + name](); });
                 });
                 this._field('select').addEventListener('change', function () { self._field('replace').value = this.value; });
             }
-            P.Popup.prototype.open.call(this, opener);
-            this._bound = true;
+            P.Popup.prototype.open.call(this, opener, context);
             if (this._panel) this._check();
         },
         _field: function (name) { return $get(this._registeredFields[name]); },
@@ -79,7 +78,7 @@
             this._word = null;
             this._field('not_found').value = this._field('replace').value = '';
             if (this._showCompleteAlert) alert(this._spellCheckDone);
-            if (this._autoCloseOnComplete) this._OK();
+            if (this._autoCloseOnComplete) this._ok();
         },
         _show: function (suggestions) {
             var select = this._field('select');
@@ -142,7 +141,7 @@
             this._ignored = {};
             this._next();
         },
-        _OK: function () {
+        _ok: function () {
             if (this._doc && this._panel) this._panel.set_content(this._doc.innerHTML);
             this.close();
         }
