@@ -117,7 +117,7 @@
         }
     });
     H.define(ns, 'PopupColorSelector', V).prototype._color = true;
-    H.defineAll(ns, V, ['PopupBgImageSelector', 'PopupPaddingSelector']);
+    H.defineAll(ns, V, ['PopupBgImageSelector', 'PopupPaddingSelector', 'BrowseButton']);
 
     // the colour picker gives the picked colour to its context's done
     H.define(ns, 'ColorPickerPopup', P, {
@@ -328,13 +328,11 @@
     var C = H.define(ns, 'ContentOnFly', O);
     var G = H.define(ns, 'GalleryManager', H.define(ns, 'BrowserWithPreview', H.define(ns, 'Browser', C)));
     var U = H.define(ns, 'UploadFilePopup', C);
-    H.defineAll(ns, P, ['ColorPickerPopup', 'SpecialCharacters', 'Icons']);
     H.defineAll(ns, O, ['AddFolderPopup', 'DeleteFileConfirm']);
     H.defineAll(ns, G, ['ImageBrowser', 'FlashBrowser', 'MediaBrowser', 'FlashVideoBrowser', 'FileBrowser', 'UrlBrowser']);
     H.defineAll(ns, U, ['UploadImagePopup', 'UploadFlashPopup', 'UploadFlashVideoPopup', 'UploadMediaPopup', 'UploadDocumentPopup']);
-    H.defineAll(ns, B, ['PopupBoxButton', 'PopupBGIButton', 'PopupCallerBGI', 'PopupToggleButton', 'PopupUnitToggle', 'PopupColorSelector',
-        'PopupBgImageSelector', 'PopupPaddingSelector', 'BrowseButton', 'PopupImageButton', 'PopupCallerImage', 'CloseButton', 'DeleteButton',
-        'UploadButton', 'RefreshButton', 'AddFolderButton']);
+    H.defineAll(ns, B, ['PopupBoxButton', 'PopupImageButton', 'PopupCallerImage', 'CloseButton', 'DeleteButton', 'UploadButton', 'RefreshButton',
+        'AddFolderButton']);
 })();
 
 if (typeof (Sys) !== 'undefined') Sys.Application.notifyScriptLoaded();
