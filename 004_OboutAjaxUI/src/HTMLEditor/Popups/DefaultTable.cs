@@ -467,7 +467,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
             {
                 return _TableBorderStyle;
             }
-            // Stored as given. JavaScriptObject sends the lowercased enum name, or '' for NotSet.
+            // Stored as given. JavaScriptObject sends the lowercased enum name, or '' for Empty.
             set
             {
                 _TableBorderStyle = value;
@@ -764,7 +764,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
             {
                 return _CellBorderStyle;
             }
-            // Defaults to Solid, which is emitted as 'solid'. NotSet is emitted as ''.
+            // Defaults to Solid, which is emitted as 'solid'. Empty is emitted as ''.
             set
             {
                 _CellBorderStyle = value;
@@ -859,7 +859,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
                 result = (result + (("rows: '" + Rows.ToString() + "', ")));
                 result = (result + (("columns: '" + Columns.ToString() + "', ")));
                 // Enums are written as their names lowercased with ToLower, which follows the
-                // current culture. NotSet becomes an empty string.
+                // current culture. Empty becomes an empty string.
                 result = (result + (("borderCollapse: '" + ((BorderCollapse == BorderCollapseStyles.Empty)
                         ? ("") : (BorderCollapse.ToString().ToLower())) + "', ")));
                 // Unit.ToString gives the number with its unit, such as '100%' or '1px', and ''
