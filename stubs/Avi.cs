@@ -14,16 +14,12 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
 
         public struct RECT
         {
-            public int left, top, right, bottom;
+            public int right, bottom;
         }
 
         public struct AVISTREAMINFO
         {
-            public int fccType, fccHandler, dwFlags, dwCaps;
-            public short wPriority, wLanguage;
-            public int dwScale, dwRate, dwStart, dwLength, dwInitialFrames, dwSuggestedBufferSize, dwQuality, dwSampleSize;
             public RECT rcFrame;
-            public int dwEditCount, dwFormatChangeCount;
         }
 
         public static void AVIFileInit() { }
