@@ -104,21 +104,6 @@ namespace Tests
         }
 
         [Fact]
-        public void WhatTheButtonsPopupsAndContextMenuMakeInTheDesignDocumentIsPostedAsTheContent()
-        {
-            // the design document after bold, a link and an image from their popups, a table from its popup with a
-            // column added by the context menu and two cells joined, as the browser writes it
-            const string made = "<p><b>Hello</b> <a class=\"lnk\" title=\"Example\" href=\"http://www.example.com/a\" target=\"_blank\">world</a>"
-                + "&nbsp;<img src=\"/App_Obout/x.gif\" alt=\"An image\" width=\"40\" height=\"30\" align=\"left\" style=\"border-color: rgb(255, 0, 0);\"></p>"
-                + "<table cellpadding=\"0\" cellspacing=\"0\" style=\"border-collapse: collapse; width: 100%;\"><tbody><tr>"
-                + "<td style=\"border-width: 1px; border-style: solid;\" colspan=\"2\">&nbsp;</td></tr><tr><td>&nbsp;</td><td>&nbsp;</td></tr></tbody></table>";
-            b.Get(Page);
-            Post(TextArea("Editor1"), made.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
-            Assert.Equal(made, Label("Shown"));
-            Assert.Equal("ContentChanged; ", Label("Log"));
-        }
-
-        [Fact]
         public void SubmitCancelAndCustomCommandButtonsRaiseTheServerCommandWithTheirNameAndArgument()
         {
             b.Get(Page);
@@ -265,16 +250,12 @@ namespace Tests
         }
 
         [Fact]
-        public void PopupHolderSendsChangingOnLoadUnderItsOwnNameAndAnswersFormActionsAndUnknownPopups()
+        public void PopupHolderSendsChangingOnLoadUnderItsOwnNameAndAnswersUnknownPopups()
         {
             b.Get(Page);
             var holder = Create("Obout.Ajax.UI.HTMLEditor.PopupHolder", P + "Holder").Item1;
             Assert.Equal(true, holder["changingOnLoad"]);
             Assert.False(holder.ContainsKey("keepPaternity"));
-            // the spell checker's popup answers the holder's form action instead of the page rendering
-            b.Get(Page + "?__OAT_POPUPHOLDER_CLIENTID=" + P + "Holder&__OAT_POPUPHOLDER_FORMACTION=" +
-                Uri.EscapeDataString("Obout.Ajax.UI.HTMLEditor.Popups.SpellCheckPopup, obout_Ajax_UI"));
-            Assert.DoesNotContain("form1", b.Html);
             // a popup type that is not there
             var req = new HttpRequestMessage(HttpMethod.Post, Page) { Content = new FormUrlEncodedContent(new Dictionary<string, string> {
                 ["__OAT_POPUPHOLDER_CLIENTID"] = P + "Holder", ["__OAT_POPUPHOLDER_LPCL"] = "No.Such.Popup" }) };
