@@ -2,6 +2,7 @@
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
 <head runat="server">
+    <meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
     <title>WebForm1</title>
     <script type="text/javascript">
         function validateFloatKeyPress(el, evt) {
@@ -10,6 +11,10 @@
             if (c == 46) return el.value.indexOf('.') == -1;
             return c >= 48 && c <= 57;
         }
+        // the row boxes' own onkeypress comes second after Mono's TextBox handler, and browsers keep the first
+        document.addEventListener('keypress', function (evt) {
+            if (evt.target.type == 'text' && !validateFloatKeyPress(evt.target, evt)) evt.preventDefault();
+        }, true);
     </script>
 </head>
 <body>

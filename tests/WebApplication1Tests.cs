@@ -49,5 +49,23 @@ namespace Tests
             Assert.Contains("<span>1.5</span>", again);
             Assert.Contains("<span>x</span>", again);
         }
+
+        [Fact]
+        public void EveryKindOfPageTellsTheBrowserItsUtf8OnceSoThatPostsComeBackAsTyped()
+        {
+            // the start page, the row page, a page on the master, a Scheduler template (its callbacks' page)
+            foreach (var page in new[] { "Default.aspx", "WebForm1.aspx", "Combobox/Default.aspx", "Scheduler/styles/default/Main.aspx" })
+                Assert.Single(Regex.Matches(b.Get(page), "<meta [^>]*charset=utf-8"));
+        }
+
+        [Fact]
+        public void RowBoxesKeyFilterRunsBeforeMonosOwnKeyHandler()
+        {
+            // browsers keep the first of the two onkeypress attributes, so the page runs the filter for its text boxes,
+            // which are all row boxes, itself
+            var html = b.Get("WebForm1.aspx");
+            Assert.Equal(Regex.Matches(html, "<input type=\"text\"").Count, Boxes().Length);
+            Assert.Matches("document.addEventListener\\('keypress', function \\(evt\\) \\{\\s*if \\(evt.target.type == 'text' && !validateFloatKeyPress\\(evt.target, evt\\)\\) evt.preventDefault\\(\\);\\s*\\}, true\\)", html);
+        }
     }
 }

@@ -1,7 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="DrameTec.Scheduler.Templates.CreateEvent" %>
 <!DOCTYPE html>
 <html>
-<head><title>Event</title><link rel="stylesheet" href="style.css" /></head>
+<head><meta http-equiv="Content-Type" content="text/html; charset=utf-8" /><title>Event</title><link rel="stylesheet" href="style.css" /></head>
 <body>
 <table class="form">
 <tr><th>Subject</th><td><input id="Subject" size="40" /></td></tr>

@@ -1,7 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="DrameTec.Scheduler.Templates.Header" %>
 <!DOCTYPE html>
 <html>
-<head><title>Header</title><link rel="stylesheet" href="style.css" /></head>
+<head><meta http-equiv="Content-Type" content="text/html; charset=utf-8" /><title>Header</title><link rel="stylesheet" href="style.css" /></head>
 <body class="bar">
 <button onclick="parent.M.setDate(new Date())">Today</button>
 <button onclick="parent.M.go(-1)">&lt;</button>

@@ -1,7 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="DrameTec.Scheduler.Templates.Main" %>
 <!DOCTYPE html>
 <html>
-<head><title>Scheduler</title><link rel="stylesheet" href="style.css" /></head>
+<head><meta http-equiv="Content-Type" content="text/html; charset=utf-8" /><title>Scheduler</title><link rel="stylesheet" href="style.css" /></head>
 <body>
 <iframe id="header" class="header" frameborder="0" scrolling="no"></iframe>
 <iframe id="calendar" class="calendar" frameborder="0" scrolling="no"></iframe>

@@ -1,7 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="DrameTec.Scheduler.Templates.Settings" %>
 <!DOCTYPE html>
 <html>
-<head><title>Settings</title><link rel="stylesheet" href="style.css" /></head>
+<head><meta http-equiv="Content-Type" content="text/html; charset=utf-8" /><title>Settings</title><link rel="stylesheet" href="style.css" /></head>
 <body>
 <table class="form">
 <tr><th>Language</th><td><input id="Language" /></td></tr>
