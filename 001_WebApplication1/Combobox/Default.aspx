@@ -64,6 +64,7 @@
             </obout:ListBox>
             <asp:Button ID="Send" runat="server" Text="Send" />
             <asp:Label ID="Counts" runat="server" EnableViewState="false" />
+            <p><asp:Label ID="Result" runat="server" EnableViewState="false" /></p>
         </ContentTemplate>
     </asp:UpdatePanel>
     <p>Items loaded on demand, with a detail list:</p>
@@ -75,5 +76,4 @@
             </obout:ListBox>
         </Details>
     </obout:ListBox>
-    <p><asp:Label ID="Result" runat="server" EnableViewState="false" /></p>
 </asp:Content>
