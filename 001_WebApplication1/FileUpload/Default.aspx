@@ -22,5 +22,5 @@
     <p>Files go to ~/FileUpload/Uploads with the prefix "saved_"; .exe files are not kept.</p>
     <obout:FileUpload ID="Upload" runat="server" UploadFolder="~/FileUpload/Uploads" OnBeforeFileSave="Upload_BeforeFileSave" />
     <asp:Button ID="Send" runat="server" Text="Send" OnClick="Send_Click" />
-    <div>Received: <asp:Label ID="Result" runat="server" /></div>
+    <div>Received: <asp:Label ID="Result" runat="server" EnableViewState="false" /></div>
 </asp:Content>
