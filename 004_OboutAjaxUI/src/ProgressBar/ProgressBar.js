@@ -1,4 +1,4 @@
-// Client side of the ProgressBar: shows value of maxValue through the format, where d is the
+// Client side of the ProgressBar: shows value of maxValue through the format, where a lone d is the
 // percentage, c the value and m the maximum (default "d% (c/m)"), over a bar filled to d%.
 Type.registerNamespace('Obout.Ajax.UI');
 
@@ -21,7 +21,7 @@ if (!Obout.Ajax.UI.ProgressBar) {
         _show: function () {
             var m = this._maxValue, c = this._value, d = m > 0 ? Math.round(100 * c / m) : 0, e = this.get_element();
             if (!e) return;
-            e.textContent = this._format.replace(/d/g, d).replace(/c/g, c).replace(/m/g, m);
+            e.textContent = this._format.replace(/\b[dcm]\b/g, function (p) { return { d: d, c: c, m: m }[p]; });
             e.style.background = 'linear-gradient(to right, #9c9 ' + d + '%, transparent ' + d + '%)';
         }
     };
