@@ -62,7 +62,7 @@ namespace Tests
                 .Select(m => b.Get(WebUtility.HtmlDecode(m.Groups[1].Value))));
             Assert.Contains("Obout.Ajax.UI.ControlBase.registerClass", scripts);
             Assert.Contains("Obout.Ajax.UI.ProgressBar.registerClass('Obout.Ajax.UI.ProgressBar', Obout.Ajax.UI.ControlBase)", scripts);
-            Assert.Contains("this._format.replace(/d/g, d).replace(/c/g, c).replace(/m/g, m)", scripts);
+            Assert.Contains("this._format.replace(/\\b[dcm]\\b/g,", scripts);
         }
 
         [Fact]
@@ -75,6 +75,12 @@ namespace Tests
             Assert.Contains("/SmartImage/OboutSmartImageHandler.ashx?oboutsmiguid=", fromUrl);
             Assert.Equal(new Size(60, 60), ImageSize(fromBytes));
             Assert.Equal(new Size(50, 25), ImageSize(fromUrl));
+            // the whole 120 x 60 sample (a yellow disc in the middle of blue) is squeezed in, not its left half cut out
+            using (var image = new Bitmap(new MemoryStream(b.GetBytes(fromBytes, out _))))
+            {
+                Color middle = image.GetPixel(30, 30), right = image.GetPixel(57, 30);
+                Assert.True(middle.R > middle.B && right.B > right.R, middle + " " + right);
+            }
         }
 
         [Fact]

@@ -384,7 +384,7 @@ namespace Obout.Ajax.UI.SmartImage {
 						using (Graphics g = Graphics.FromImage(resized)) {
 							g.Clear(Color.Transparent);
 							g.InterpolationMode = InterpolationMode.HighQualityBicubic;
-							g.DrawImage(img, new Rectangle(0, 0, _DrawWidth, _DrawHeight), new Rectangle(0, 0, origWidth, origHeight), GraphicsUnit.Pixel);
+							g.DrawImage(img, new Rectangle(0, 0, _DrawWidth, _DrawHeight));
 						}
 						ms = new MemoryStream();
 						ms.Position = 0;
