@@ -18,13 +18,23 @@ namespace Tests
         public static readonly string Repo = FindRepo();
         public readonly string BaseUrl;
         readonly Process server;
+        readonly string copy;
 
-        public SiteFixture()
+        public SiteFixture() : this(false) { }
+
+        /// <summary>With <paramref name="fresh"/>, another site, on a copy of the site root (servers of one root share
+        /// its compiled pages, and one that stops deletes them): a fresh application beside the shared one.</summary>
+        internal SiteFixture(bool fresh)
         {
             var l = new TcpListener(IPAddress.Loopback, 0); l.Start();
             int port = ((IPEndPoint)l.LocalEndpoint).Port; l.Stop();
             BaseUrl = "http://127.0.0.1:" + port + "/";
-            var start = new ProcessStartInfo("bash", "start-site.sh " + port) { WorkingDirectory = Repo, UseShellExecute = false };
+            if (fresh)
+            {
+                copy = Path.Combine(Path.GetTempPath(), "site." + Guid.NewGuid().ToString("N"));
+                Process.Start("cp", "-r \"" + Path.Combine(Repo, "001_WebApplication1") + "\" \"" + copy + "\"").WaitForExit();
+            }
+            var start = new ProcessStartInfo("bash", "start-site.sh " + port + (fresh ? " \"" + copy + "\"" : "")) { WorkingDirectory = Repo, UseShellExecute = false };
             start.EnvironmentVariables["SITE_WATCH_PID"] = Process.GetCurrentProcess().Id.ToString();
             server = Process.Start(start);
             for (int i = 0; i < 120; i++)
@@ -45,6 +55,7 @@ namespace Tests
         public void Dispose()
         {
             try { Process.Start("kill", "-TERM " + server.Id).WaitForExit(); server.WaitForExit(10000); } catch (Exception) { }
+            try { if (copy != null) Directory.Delete(copy, true); } catch (Exception) { }
         }
     }
 

@@ -141,6 +141,20 @@ namespace Tests
         }
 
         [Fact]
+        public void TheFirstCallbackOfAFreshSiteLeavesThePagesOpenBeforeItPostingBack()
+        {
+            using (var fresh = new SiteFixture(true))
+            {
+                Browser opened = new Browser(fresh), expanding = new Browser(fresh);
+                opened.Get(Page);
+                expanding.Get(Page);
+                expanding.Callback(Page, Tree1, "{\"type\":3,\"NodeIndex\":\"2\",\"IsSelected\":false,\"OnDemandState\":[]}");
+                Assert.DoesNotContain("Unable to validate data", opened.Post(Page, "ctl00$ContentPlaceHolder1$Add", "Add node"));
+                Assert.Equal(Start + " New node", Outline(opened.Html, "Tree1"));
+            }
+        }
+
+        [Fact]
         public void TreeFindsExpandsAndSelectsNodes()
         {
             var tree = new Tree { EnableMultiNodeSelection = true };

@@ -1183,8 +1183,8 @@ namespace Obout.Ajax.UI.TreeView
           Node n = FindItemByHierarchicalIndex(log.Index);
           if (n != null && !n.Populated)
           {
-            LosFormatter formatter = new LosFormatter(true, ClientStateID);
-            Object viewState = formatter.Deserialize(log.Value);
+            LosFormatter formatter = new LosFormatter();
+            Object viewState = formatter.Deserialize(Convert.ToBase64String(MachineKey.Decode(log.Value, MachineKeyProtection.Validation)));
             ((IStateManager)n.ChildNodes).LoadViewState(viewState);
           }
         }
@@ -1250,10 +1250,10 @@ namespace Obout.Ajax.UI.TreeView
         if (IsViewStateEnabled)
         {
           Object odState = ((IStateManager)node.ChildNodes).SaveViewState();
-          LosFormatter odFormatter = new LosFormatter(true, ClientStateID);
+          LosFormatter odFormatter = new LosFormatter();
           StringWriter historyWriter = new StringWriter();
           odFormatter.Serialize(historyWriter, odState);
-          sbRet.Append(historyWriter.ToString());
+          sbRet.Append(MachineKey.Encode(Convert.FromBase64String(historyWriter.ToString()), MachineKeyProtection.Validation));
         }
         return sbRet.ToString();
       }
@@ -1294,8 +1294,8 @@ namespace Obout.Ajax.UI.TreeView
             Node n = FindItemByHierarchicalIndex(log.Index);
             if (n != null)
             {
-              LosFormatter formatter = new LosFormatter(true, ClientStateID);
-              Object viewState = formatter.Deserialize(log.Value);
+              LosFormatter formatter = new LosFormatter();
+              Object viewState = formatter.Deserialize(Convert.ToBase64String(MachineKey.Decode(log.Value, MachineKeyProtection.Validation)));
               ((IStateManager)n.ChildNodes).LoadViewState(viewState);
               n.ExpandMode = NodeExpandMode.ClientSide;
               n.Populated = true;
