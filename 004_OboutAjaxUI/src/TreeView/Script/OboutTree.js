@@ -101,7 +101,7 @@ if (!Obout.Ajax.UI.TreeView.Tree) {
             if (/(^| )_?ic( |$)/.test(t.className)) return this._toggle(li);
             for (var a = t; a != li; a = a.parentNode) if (a.tagName == 'A') return;
             if (this._nodeData(li).selectMode == 1) this._toggle(li);
-            else if (this._canSelect(li)) this._select(li, e.ctrlKey);
+            else if (this._canSelect(li)) this._select(li, e.ctrlKey, this._p.allowNodeEdit);
         },
 
         expanded: function (li) { var ul = this._sub(li); return !!ul && ul.style.display == 'block'; },
@@ -136,9 +136,13 @@ if (!Obout.Ajax.UI.TreeView.Tree) {
             this._mark(li, on);
             return on;
         },
-        _select: function (li, add) {
+        // with wait (a click on a tree whose double click edits), the postback waits out a double click, which edits instead
+        _select: function (li, add, wait) {
             if (this._fire('onNodeSelect', li) === false) return;
-            if (this._choose(li, add) && this._p.autoPostBackOnNodeSelect) this._postBack({ type: 5, NodeIndex: this._index(li) });
+            var self = this, index = this._index(li);
+            clearTimeout(this._posting);
+            if (this._choose(li, add) && this._p.autoPostBackOnNodeSelect)
+                this._posting = setTimeout(function () { self._postBack({ type: 5, NodeIndex: index }); }, wait ? 500 : 0);
         },
 
         // on-demand children by callback
@@ -177,6 +181,7 @@ if (!Obout.Ajax.UI.TreeView.Tree) {
         },
         edit: function (li) {
             if (this._fire('onBeforeNodeEdit', li) === false) return;
+            clearTimeout(this._posting);
             var self = this, text = this._text(li), old = text.textContent, input = document.createElement('input');
             input.value = old;
             text.style.display = 'none';
