@@ -56,7 +56,7 @@ namespace Tests
             Assert.Contains("<div class=\"node lst root\"><span class=\"ic empty\"></span><img src=\"/ASPTreeView/node.gif\" alt=\"\" /><span class=\"textcon leaf\">Added in code</span>", b.Html);
             Assert.Contains("<div id=\"ctl00_ContentPlaceHolder1_FlatTree\" class=\"msdn\"><ul class=\"obUl\">", b.Html); // the msdn theme has no lines
             Assert.Contains("$create(Obout.Ajax.UI.TreeView.Tree, {\"evts\":\"[{}]\",\"props\":\"[{\\\"allowNodeEdit\\\":true,\\\"autoPostBackOnNodeSelect\\\":true,\\\"enableDragAndDrop\\\":true,"
-                + "\\\"nodeData\\\":[{\\\"Data\\\":{\\\"value\\\":\\\"fruits\\\"},\\\"Index\\\":\\\"0\\\"}", b.Html);
+                + "\\\"enableKeyBoardSupport\\\":true,\\\"nodeData\\\":[{\\\"Data\\\":{\\\"value\\\":\\\"fruits\\\"},\\\"Index\\\":\\\"0\\\"}", b.Html);
             Assert.Contains("\\\"nodeDropTargets\\\":[{\\\"clientId\\\":\\\"ctl00_ContentPlaceHolder1_FlatTree\\\",\\\"serverId\\\":\\\"FlatTree\\\",\\\"type\\\":0},"
                 + "{\\\"clientId\\\":\\\"ctl00_ContentPlaceHolder1_Bin\\\",\\\"serverId\\\":\\\"Bin\\\",\\\"type\\\":2}]", b.Html);
             Assert.Contains("\"style\":\"[{\\\"leafNodeStyle\\\":{\\\"HoveredNodeCSS\\\":\\\"hover\\\",\\\"SelectedNodeCSS\\\":\\\"\\\",\\\"TextContainerCSS\\\":\\\"leaf\\\"}", b.Html);

@@ -67,8 +67,9 @@
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:ScriptManager ID="ScriptManager1" runat="server" />
     <h2>Tree</h2>
-    <p>Click to select, double-click to edit, drag to move (onto a node, the table tree or the bin).</p>
-    <obout:Tree ID="Tree1" runat="server" AllowNodeEdit="true" EnableDragAndDrop="true" NodeDropTargets="FlatTree;Bin"
+    <p>Click to select, double-click to edit, drag to move (onto a node, the table tree or the bin); in the focused tree,
+        the arrow keys move and expand, Enter selects.</p>
+    <obout:Tree ID="Tree1" runat="server" AllowNodeEdit="true" EnableDragAndDrop="true" EnableKeyBoardSupport="true" NodeDropTargets="FlatTree;Bin"
         OnSelectedTreeNodeChanged="Selected" OnTreeNodeExpanded="Expanded" OnTreeNodeEdited="Edited" OnTreeNodeDrop="Dropped">
         <RootNodeStyle NodeCSS="root" />
         <LeafNodeStyle TextContainerCSS="leaf" HoveredNodeCSS="hover" />

@@ -33,6 +33,7 @@ if (!Obout.Ajax.UI.TreeView.Tree) {
             this._root = root.getElementsByTagName('UL')[0];
             $addHandlers(root, { click: this._onClick, dblclick: this._onDblClick, mousedown: this._onMouseDown,
                 mouseover: this._onOver, mouseout: this._onOut }, this);
+            if (this._p.enableKeyBoardSupport) { root.tabIndex = 0; $addHandlers(root, { keydown: this._onKey }, this); }
         },
         dispose: function () {
             $clearHandlers(this.get_element());
@@ -98,6 +99,7 @@ if (!Obout.Ajax.UI.TreeView.Tree) {
         _onClick: function (e) {
             var t = e.target, li = this._li(t);
             if (!li || this._editing || !this._node(li).contains(t)) return;
+            if (this._p.enableKeyBoardSupport) this.get_element().focus({ preventScroll: true });
             if (/(^| )_?ic( |$)/.test(t.className)) return this._toggle(li);
             for (var a = t; a != li; a = a.parentNode) if (a.tagName == 'A') return;
             if (this._nodeData(li).selectMode == 1) this._toggle(li);
@@ -143,6 +145,20 @@ if (!Obout.Ajax.UI.TreeView.Tree) {
             clearTimeout(this._posting);
             if (this._choose(li, add) && this._p.autoPostBackOnNodeSelect)
                 this._posting = setTimeout(function () { self._postBack({ type: 5, NodeIndex: index }); }, wait ? 500 : 0);
+        },
+
+        // keys of the focused tree (enableKeyBoardSupport): up/down move the selection between the visible nodes,
+        // right expands or goes to the first child, left collapses or goes to the parent, Enter selects
+        _onKey: function (e) {
+            var k = e.keyCode, root = this.get_element(), li = this.selected().pop();
+            if (e.target != root || e.altKey || e.ctrlKey || [13, 37, 38, 39, 40].indexOf(k) < 0) return;
+            e.preventDefault();
+            var shown = Array.prototype.filter.call(root.getElementsByTagName('LI'), function (n) { return n.offsetParent; }),
+                to = !li ? shown[0] : k == 38 || k == 40 ? shown[shown.indexOf(li) + k - 39]
+                    : k == 39 && this.expanded(li) ? this._sub(li).children[0] : k == 37 && !this.expanded(li) ? this._li(li.parentNode) : null;
+            if (to) this._choose(to);
+            else if (k == 13) this._select(li);
+            else if (k == 37 ? this.expanded(li) : k == 39 && (this._sub(li) || this._nodeData(li).expandMode)) this._toggle(li);
         },
 
         // on-demand children by callback
