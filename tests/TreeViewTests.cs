@@ -56,7 +56,7 @@ namespace Tests
             Assert.Contains("<div class=\"node lst root\"><span class=\"ic empty\"></span><img src=\"/ASPTreeView/node.gif\" alt=\"\" /><span class=\"textcon leaf\">Added in code</span>", b.Html);
             Assert.Contains("<div id=\"ctl00_ContentPlaceHolder1_FlatTree\" class=\"msdn\"><ul class=\"obUl\">", b.Html); // the msdn theme has no lines
             Assert.Contains("$create(Obout.Ajax.UI.TreeView.Tree, {\"evts\":\"[{}]\",\"props\":\"[{\\\"allowNodeEdit\\\":true,\\\"autoPostBackOnNodeSelect\\\":true,\\\"enableDragAndDrop\\\":true,"
-                + "\\\"nodeData\\\":[{\\\"Data\\\":{\\\"value\\\":\\\"fruits\\\"},\\\"Index\\\":\\\"0\\\"}", b.Html);
+                + "\\\"enableKeyBoardSupport\\\":true,\\\"nodeData\\\":[{\\\"Data\\\":{\\\"value\\\":\\\"fruits\\\"},\\\"Index\\\":\\\"0\\\"}", b.Html);
             Assert.Contains("\\\"nodeDropTargets\\\":[{\\\"clientId\\\":\\\"ctl00_ContentPlaceHolder1_FlatTree\\\",\\\"serverId\\\":\\\"FlatTree\\\",\\\"type\\\":0},"
                 + "{\\\"clientId\\\":\\\"ctl00_ContentPlaceHolder1_Bin\\\",\\\"serverId\\\":\\\"Bin\\\",\\\"type\\\":2}]", b.Html);
             Assert.Contains("\"style\":\"[{\\\"leafNodeStyle\\\":{\\\"HoveredNodeCSS\\\":\\\"hover\\\",\\\"SelectedNodeCSS\\\":\\\"\\\",\\\"TextContainerCSS\\\":\\\"leaf\\\"}", b.Html);
@@ -138,6 +138,20 @@ namespace Tests
             Assert.Equal("Fruits(Apple Pear) Links[Examples] On demand(On demand 1 On demand 2) On postback Added in code", Outline());
             b.Post(Page);
             Assert.Equal("Fruits(Apple Pear) Links[Examples] On demand(On demand 1 On demand 2) On postback Added in code", Outline());
+        }
+
+        [Fact]
+        public void TheFirstCallbackOfAFreshSiteLeavesThePagesOpenBeforeItPostingBack()
+        {
+            using (var fresh = new SiteFixture(true))
+            {
+                Browser opened = new Browser(fresh), expanding = new Browser(fresh);
+                opened.Get(Page);
+                expanding.Get(Page);
+                expanding.Callback(Page, Tree1, "{\"type\":3,\"NodeIndex\":\"2\",\"IsSelected\":false,\"OnDemandState\":[]}");
+                Assert.DoesNotContain("Unable to validate data", opened.Post(Page, "ctl00$ContentPlaceHolder1$Add", "Add node"));
+                Assert.Equal(Start + " New node", Outline(opened.Html, "Tree1"));
+            }
         }
 
         [Fact]

@@ -33,6 +33,7 @@ if (!Obout.Ajax.UI.TreeView.Tree) {
             this._root = root.getElementsByTagName('UL')[0];
             $addHandlers(root, { click: this._onClick, dblclick: this._onDblClick, mousedown: this._onMouseDown,
                 mouseover: this._onOver, mouseout: this._onOut }, this);
+            if (this._p.enableKeyBoardSupport) { root.tabIndex = 0; $addHandlers(root, { keydown: this._onKey }, this); }
         },
         dispose: function () {
             $clearHandlers(this.get_element());
@@ -98,10 +99,11 @@ if (!Obout.Ajax.UI.TreeView.Tree) {
         _onClick: function (e) {
             var t = e.target, li = this._li(t);
             if (!li || this._editing || !this._node(li).contains(t)) return;
+            if (this._p.enableKeyBoardSupport) this.get_element().focus({ preventScroll: true });
             if (/(^| )_?ic( |$)/.test(t.className)) return this._toggle(li);
             for (var a = t; a != li; a = a.parentNode) if (a.tagName == 'A') return;
             if (this._nodeData(li).selectMode == 1) this._toggle(li);
-            else if (this._canSelect(li)) this._select(li, e.ctrlKey);
+            else if (this._canSelect(li)) this._select(li, e.ctrlKey, this._p.allowNodeEdit);
         },
 
         expanded: function (li) { var ul = this._sub(li); return !!ul && ul.style.display == 'block'; },
@@ -136,9 +138,27 @@ if (!Obout.Ajax.UI.TreeView.Tree) {
             this._mark(li, on);
             return on;
         },
-        _select: function (li, add) {
+        // with wait (a click on a tree whose double click edits), the postback waits out a double click, which edits instead
+        _select: function (li, add, wait) {
             if (this._fire('onNodeSelect', li) === false) return;
-            if (this._choose(li, add) && this._p.autoPostBackOnNodeSelect) this._postBack({ type: 5, NodeIndex: this._index(li) });
+            var self = this, index = this._index(li);
+            clearTimeout(this._posting);
+            if (this._choose(li, add) && this._p.autoPostBackOnNodeSelect)
+                this._posting = setTimeout(function () { self._postBack({ type: 5, NodeIndex: index }); }, wait ? 500 : 0);
+        },
+
+        // keys of the focused tree (enableKeyBoardSupport): up/down move the selection between the visible nodes,
+        // right expands or goes to the first child, left collapses or goes to the parent, Enter selects
+        _onKey: function (e) {
+            var k = e.keyCode, root = this.get_element(), li = this.selected().pop();
+            if (e.target != root || e.altKey || e.ctrlKey || [13, 37, 38, 39, 40].indexOf(k) < 0) return;
+            e.preventDefault();
+            var shown = Array.prototype.filter.call(root.getElementsByTagName('LI'), function (n) { return n.offsetParent; }),
+                to = !li ? shown[0] : k == 38 || k == 40 ? shown[shown.indexOf(li) + k - 39]
+                    : k == 39 && this.expanded(li) ? this._sub(li).children[0] : k == 37 && !this.expanded(li) ? this._li(li.parentNode) : null;
+            if (to) this._choose(to);
+            else if (k == 13) this._select(li);
+            else if (k == 37 ? this.expanded(li) : k == 39 && (this._sub(li) || this._nodeData(li).expandMode)) this._toggle(li);
         },
 
         // on-demand children by callback
@@ -177,6 +197,7 @@ if (!Obout.Ajax.UI.TreeView.Tree) {
         },
         edit: function (li) {
             if (this._fire('onBeforeNodeEdit', li) === false) return;
+            clearTimeout(this._posting);
             var self = this, text = this._text(li), old = text.textContent, input = document.createElement('input');
             input.value = old;
             text.style.display = 'none';
