@@ -154,6 +154,14 @@ namespace Tests
                 t.Item2.TryGetValue("relatedPopupClassName", out var popup) && ((string)popup).Contains(".LinkProperties,");
             Assert.Contains("title=\"Change the link\"", Tag(items.Single(editLink).Item3));
             Assert.Contains("title=\"Edit link\"", Tag(other.Single(editLink).Item3));
+            // each item's image is a served one or the image of a button of the editor ("[N]": the button's number)
+            var numbers = Toolbar("Editor1", "topToolbar").Concat(Toolbar("Editor1", "bottomToolbar"))
+                .Where(t => t.Item2.ContainsKey("numberInGlobal")).Select(t => "[" + t.Item2["numberInGlobal"] + "]").ToList();
+            foreach (var src in other.Where(t => !t.Item1.EndsWith("SeparatorItem")).Select(t => (string)t.Item2["imageSrc"]).Where(s => !numbers.Contains(s)))
+            {
+                b.GetBytes(src, out var type);
+                Assert.Equal("image/gif", type);
+            }
         }
 
         [Fact]

@@ -129,7 +129,7 @@ namespace Obout.Ajax.UI.HTMLEditor.ContextMenu
 		/// <summary>
 		/// Gets a string with path to item image
 		/// </summary>
-		protected override string ImageSrc { get { return "[82]"; } }
+		protected override string ImageSrc { get { return "<%$ WebResource:Obout.Ajax.UI.HTMLEditor.ContextMenu.RemoveAnchor.gif,image/gif %>"; } }
 
 		/// <summary>
 		/// Gets a string what indicate a text of tooltip
@@ -153,7 +153,7 @@ namespace Obout.Ajax.UI.HTMLEditor.ContextMenu
 		/// <summary>
 		/// Gets a string with path to item image
 		/// </summary>
-		protected override string ImageSrc { get { return "[83]"; } }
+		protected override string ImageSrc { get { return "<%$ WebResource:Obout.Ajax.UI.HTMLEditor.ContextMenu.RemoveColumn.gif,image/gif %>"; } }
 
 		/// <summary>
 		/// Gets a string what indicate a text of tooltip
@@ -177,7 +177,7 @@ namespace Obout.Ajax.UI.HTMLEditor.ContextMenu
 		/// <summary>
 		/// Gets a string with path to item image
 		/// </summary>
-		protected override string ImageSrc { get { return "[84]"; } }
+		protected override string ImageSrc { get { return "<%$ WebResource:Obout.Ajax.UI.HTMLEditor.ContextMenu.RemoveDiv.gif,image/gif %>"; } }
 
 		/// <summary>
 		/// Gets a string what indicate a text of tooltip
@@ -201,7 +201,7 @@ namespace Obout.Ajax.UI.HTMLEditor.ContextMenu
 		/// <summary>
 		/// Gets a string with path to item image
 		/// </summary>
-		protected override string ImageSrc { get { return "[85]"; } }
+		protected override string ImageSrc { get { return "<%$ WebResource:Obout.Ajax.UI.HTMLEditor.ContextMenu.RemoveDivNoDelete.gif,image/gif %>"; } }
 
 		/// <summary>
 		/// Gets a string what indicate a text of tooltip
@@ -235,7 +235,7 @@ namespace Obout.Ajax.UI.HTMLEditor.ContextMenu
 		/// <summary>
 		/// Gets a string with path to item image
 		/// </summary>
-		protected override string ImageSrc { get { return "[86]"; } }
+		protected override string ImageSrc { get { return "<%$ WebResource:Obout.Ajax.UI.HTMLEditor.ContextMenu.RemoveFlash.gif,image/gif %>"; } }
 
 		/// <summary>
 		/// Gets a string what indicate a text of tooltip
@@ -259,7 +259,7 @@ namespace Obout.Ajax.UI.HTMLEditor.ContextMenu
 		/// <summary>
 		/// Gets a string with path to item image
 		/// </summary>
-		protected override string ImageSrc { get { return "[87]"; } }
+		protected override string ImageSrc { get { return "<%$ WebResource:Obout.Ajax.UI.HTMLEditor.ContextMenu.RemoveImage.gif,image/gif %>"; } }
 
 		/// <summary>
 		/// Gets a string what indicate a text of tooltip
@@ -317,7 +317,7 @@ namespace Obout.Ajax.UI.HTMLEditor.ContextMenu
 		/// <summary>
 		/// Gets a string with path to item image
 		/// </summary>
-		protected override string ImageSrc { get { return "[88]"; } }
+		protected override string ImageSrc { get { return "<%$ WebResource:Obout.Ajax.UI.HTMLEditor.ContextMenu.RemoveMedia.gif,image/gif %>"; } }
 
 		/// <summary>
 		/// Gets a string what indicate a text of tooltip
@@ -341,7 +341,7 @@ namespace Obout.Ajax.UI.HTMLEditor.ContextMenu
 		/// <summary>
 		/// Gets a string with path to item image
 		/// </summary>
-		protected override string ImageSrc { get { return "[89]"; } }
+		protected override string ImageSrc { get { return "<%$ WebResource:Obout.Ajax.UI.HTMLEditor.ContextMenu.RemoveRow.gif,image/gif %>"; } }
 
 		/// <summary>
 		/// Gets a string what indicate a text of tooltip
@@ -365,7 +365,7 @@ namespace Obout.Ajax.UI.HTMLEditor.ContextMenu
 		/// <summary>
 		/// Gets a string with path to item image
 		/// </summary>
-		protected override string ImageSrc { get { return "[90]"; } }
+		protected override string ImageSrc { get { return "<%$ WebResource:Obout.Ajax.UI.HTMLEditor.ContextMenu.RemoveTable.gif,image/gif %>"; } }
 
 		/// <summary>
 		/// Gets a string what indicate a text of tooltip
