@@ -104,7 +104,7 @@ namespace Tests
         }
 
         [Fact]
-        public void SubmitCancelAndCustomCommandButtonsRaiseTheServerCommandWithTheirNameAndArgument()
+        public void SubmitCancelAndCustomCommandButtonsRaiseTheServerCommandWithTheirNameAndArgumentSubmitAfterValidatingThePage()
         {
             b.Get(Page);
             var buttons = Toolbar("Editor1", "bottomToolbar").Skip(3).Select(t => t.Item2["commandName"] + "/" + t.Item2["commandArgument"]);
@@ -114,8 +114,10 @@ namespace Tests
             {
                 var c = command.Split('/');
                 b.Html = page;
-                Post("__EVENTTARGET", field, "__EVENTARGUMENT", "{\"name\":\"" + c[0] + "\",\"args\":" + c[1] + "}", field, "&lt;p&gt;x&lt;/p&gt;");
+                Post("__EVENTTARGET", field, "__EVENTARGUMENT", "{\"name\":\"" + c[0] + "\",\"args\":" + c[1] + "}", field, "");
                 Assert.Equal("ContentChanged; Command " + c[2] + "; ", Label("Log"));
+                // Submit validates the page first (the empty content fails the example's validator), the others do not
+                Assert.Equal(c[0] == "submit", b.Html.Contains(">The content is required</span>"));
             }
         }
 

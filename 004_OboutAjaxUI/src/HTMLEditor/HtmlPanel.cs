@@ -32,7 +32,8 @@ namespace Obout.Ajax.UI.HTMLEditor
             // An empty argument is ignored. Otherwise every enclosing UpdatePanel is switched to
             // conditional update mode, and the argument is read as a JSON object with name and
             // args. For {"name":"Save","args":[1]} the bubbled command is "save", with args as
-            // deserialized by JavaScriptSerializer.
+            // deserialized by JavaScriptSerializer. Submit validates the page first, as a submit
+            // button does.
             if (!string.IsNullOrEmpty(eventArgument))
             {
                 Control parent = Parent;
@@ -47,6 +48,8 @@ namespace Obout.Ajax.UI.HTMLEditor
                 Dictionary<string, object> res = ser.DeserializeObject(eventArgument) as Dictionary<string, object>;
                 string name = (string)res["name"];
                 object args = res["args"];
+                if (name.ToLower() == "submit")
+                    Page.Validate();
                 RaiseBubbleEvent(this, new CommandEventArgs(name.ToLower(), args));
             }
         }

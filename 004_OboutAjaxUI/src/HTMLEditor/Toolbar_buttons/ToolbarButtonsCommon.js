@@ -287,7 +287,16 @@
     M.prototype._activeModesIds = '0;1;2';
     C.prototype._activeModesIds = '0;1;2';
     H.defineAll(ns, M, ['DesignMode', 'HtmlMode', 'PreviewMode']);
-    H.defineAll(ns, C, ['CancelButton', 'SubmitButton']);
+    H.define(ns, 'CancelButton', C);
+    // Submit has the page's validators (where it has some) check the content first (in the HTML field, which they read),
+    // as a submit button does: the form's submit handler then stops the post when one fails
+    H.define(ns, 'SubmitButton', C, {
+        _click: function () {
+            var p = this._editPanel();
+            if (p && typeof Page_ClientValidate == 'function') p._htmlPanel.get_element().value = p.get_content(), Page_ClientValidate();
+            C.prototype._click.call(this);
+        }
+    });
     H.defineAll(ns, P, ['ImportDocument', 'InsertAnchor', 'InsertInput', 'InsertLink', 'SpellCheck']);
 
     // colours: a colour button opens the colour picker; the picked colour is applied (as command), or given to
