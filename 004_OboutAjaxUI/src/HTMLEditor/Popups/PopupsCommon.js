@@ -320,7 +320,7 @@
                 if (spec.save) spec.save.call(this, e, added, v);
                 if (spec.put) spec.put.call(this, e, added);
                 else if (added) H.insert(c.panel, e, c.range, spec.wrap);
-                H.update(c.panel);
+                if (!added) H.renew(c.panel);
             }
         });
     };

@@ -61,7 +61,7 @@
         r.setStartAfter(node);
         r.collapse(true);
         H.range(panel, r);
-        H.update(panel);
+        H.renew(panel);
     };
     H.unwrap = function (e) {
         while (e.firstChild) e.parentNode.insertBefore(e.firstChild, e);
@@ -129,6 +129,21 @@
         Array.forEach(panel._toolbars || [], function (toolbar) {
             Array.forEach(toolbar._buttons, function (button) { if (button._update) button._update(panel); });
         });
+    };
+    // content changed by script: the browser's undo would replay its earlier editing against it and mix old and new
+    // content, so the body is made anew (a copy, with the selection), which leaves the browser nothing to undo
+    H.renew = function (panel) {
+        var d = H.win(panel).document, b = d.body, c = b.cloneNode(true), r = H.range(panel), o = [r.startOffset, r.endOffset],
+            at = function (n) {
+                for (var path = []; n != b; n = n.parentNode) path.unshift([].indexOf.call(n.parentNode.childNodes, n));
+                return path.reduce(function (n, i) { return n.childNodes[i]; }, c);
+            }, start = at(r.startContainer), end = at(r.endContainer);
+        d.documentElement.replaceChild(c, b);
+        r = d.createRange();
+        r.setStart(start, o[0]);
+        r.setEnd(end, o[1]);
+        H.range(panel, r);
+        H.update(panel);
     };
     // the panel's design document tells its toolbars when the selection changes, and pastes as PasteText /
     // PasteWord asked
