@@ -145,13 +145,19 @@
         H.range(panel, r);
         H.update(panel);
     };
-    // the panel's design document tells its toolbars when the selection changes, and pastes as PasteText /
-    // PasteWord asked
+    // the panel's design document tells its toolbars when the selection changes, selects an image, Flash or media
+    // element clicked (the browser selects none), and pastes as PasteText / PasteWord asked
     H.watch = function (panel) {
         if (panel._watched) return;
         panel._watched = true;
         var d = H.win(panel).document, update = function () { H.update(panel); };
         Array.forEach(['selectionchange', 'keyup', 'mouseup'], function (name) { d.addEventListener(name, update); });
+        d.addEventListener('mouseup', function (ev) {
+            if (!/^(IMG|EMBED|OBJECT)$/.test(ev.target.tagName)) return;
+            var r = d.createRange();
+            r.selectNode(ev.target);
+            H.range(panel, r);
+        });
         d.addEventListener('paste', function (ev) {
             var as = panel._pasteAs, data = ev.clipboardData, html;
             if (!as) return;
