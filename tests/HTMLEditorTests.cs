@@ -104,7 +104,7 @@ namespace Tests
         }
 
         [Fact]
-        public void SubmitCancelAndCustomCommandButtonsRaiseTheServerCommandWithTheirNameAndArgument()
+        public void SubmitCancelAndCustomCommandButtonsRaiseTheServerCommandWithTheirNameAndArgumentSubmitAfterValidatingThePage()
         {
             b.Get(Page);
             var buttons = Toolbar("Editor1", "bottomToolbar").Skip(3).Select(t => t.Item2["commandName"] + "/" + t.Item2["commandArgument"]);
@@ -114,8 +114,10 @@ namespace Tests
             {
                 var c = command.Split('/');
                 b.Html = page;
-                Post("__EVENTTARGET", field, "__EVENTARGUMENT", "{\"name\":\"" + c[0] + "\",\"args\":" + c[1] + "}", field, "&lt;p&gt;x&lt;/p&gt;");
+                Post("__EVENTTARGET", field, "__EVENTARGUMENT", "{\"name\":\"" + c[0] + "\",\"args\":" + c[1] + "}", field, "");
                 Assert.Equal("ContentChanged; Command " + c[2] + "; ", Label("Log"));
+                // Submit validates the page first (the empty content fails the example's validator), the others do not
+                Assert.Equal(c[0] == "submit", b.Html.Contains(">The content is required</span>"));
             }
         }
 
@@ -154,6 +156,14 @@ namespace Tests
                 t.Item2.TryGetValue("relatedPopupClassName", out var popup) && ((string)popup).Contains(".LinkProperties,");
             Assert.Contains("title=\"Change the link\"", Tag(items.Single(editLink).Item3));
             Assert.Contains("title=\"Edit link\"", Tag(other.Single(editLink).Item3));
+            // each item's image is a served one or the image of a button of the editor ("[N]": the button's number)
+            var numbers = Toolbar("Editor1", "topToolbar").Concat(Toolbar("Editor1", "bottomToolbar"))
+                .Where(t => t.Item2.ContainsKey("numberInGlobal")).Select(t => "[" + t.Item2["numberInGlobal"] + "]").ToList();
+            foreach (var src in other.Where(t => !t.Item1.EndsWith("SeparatorItem")).Select(t => (string)t.Item2["imageSrc"]).Where(s => !numbers.Contains(s)))
+            {
+                b.GetBytes(src, out var type);
+                Assert.Equal("image/gif", type);
+            }
         }
 
         [Fact]

@@ -61,7 +61,7 @@
         r.setStartAfter(node);
         r.collapse(true);
         H.range(panel, r);
-        H.update(panel);
+        H.renew(panel);
     };
     H.unwrap = function (e) {
         while (e.firstChild) e.parentNode.insertBefore(e.firstChild, e);
@@ -130,13 +130,34 @@
             Array.forEach(toolbar._buttons, function (button) { if (button._update) button._update(panel); });
         });
     };
-    // the panel's design document tells its toolbars when the selection changes, and pastes as PasteText /
-    // PasteWord asked
+    // content changed by script: the browser's undo would replay its earlier editing against it and mix old and new
+    // content, so the body is made anew (a copy, with the selection), which leaves the browser nothing to undo
+    H.renew = function (panel) {
+        var d = H.win(panel).document, b = d.body, c = b.cloneNode(true), r = H.range(panel), o = [r.startOffset, r.endOffset],
+            at = function (n) {
+                for (var path = []; n != b; n = n.parentNode) path.unshift([].indexOf.call(n.parentNode.childNodes, n));
+                return path.reduce(function (n, i) { return n.childNodes[i]; }, c);
+            }, start = at(r.startContainer), end = at(r.endContainer);
+        d.documentElement.replaceChild(c, b);
+        r = d.createRange();
+        r.setStart(start, o[0]);
+        r.setEnd(end, o[1]);
+        H.range(panel, r);
+        H.update(panel);
+    };
+    // the panel's design document tells its toolbars when the selection changes, selects an image, Flash or media
+    // element clicked (the browser selects none), and pastes as PasteText / PasteWord asked
     H.watch = function (panel) {
         if (panel._watched) return;
         panel._watched = true;
         var d = H.win(panel).document, update = function () { H.update(panel); };
         Array.forEach(['selectionchange', 'keyup', 'mouseup'], function (name) { d.addEventListener(name, update); });
+        d.addEventListener('mouseup', function (ev) {
+            if (!/^(IMG|EMBED|OBJECT)$/.test(ev.target.tagName)) return;
+            var r = d.createRange();
+            r.selectNode(ev.target);
+            H.range(panel, r);
+        });
         d.addEventListener('paste', function (ev) {
             var as = panel._pasteAs, data = ev.clipboardData, html;
             if (!as) return;
@@ -287,7 +308,16 @@
     M.prototype._activeModesIds = '0;1;2';
     C.prototype._activeModesIds = '0;1;2';
     H.defineAll(ns, M, ['DesignMode', 'HtmlMode', 'PreviewMode']);
-    H.defineAll(ns, C, ['CancelButton', 'SubmitButton']);
+    H.define(ns, 'CancelButton', C);
+    // Submit has the page's validators (where it has some) check the content first (in the HTML field, which they read),
+    // as a submit button does: the form's submit handler then stops the post when one fails
+    H.define(ns, 'SubmitButton', C, {
+        _click: function () {
+            var p = this._editPanel();
+            if (p && typeof Page_ClientValidate == 'function') p._htmlPanel.get_element().value = p.get_content(), Page_ClientValidate();
+            C.prototype._click.call(this);
+        }
+    });
     H.defineAll(ns, P, ['ImportDocument', 'InsertAnchor', 'InsertInput', 'InsertLink', 'SpellCheck']);
 
     // colours: a colour button opens the colour picker; the picked colour is applied (as command), or given to
