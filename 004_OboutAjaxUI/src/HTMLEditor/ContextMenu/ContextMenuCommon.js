@@ -91,7 +91,7 @@
         if (act) members._act = act;
         return H.define(ns, name, I, members);
     };
-    var button = function (name) { return function (p) { H.actions[name](p); }; }, unwrap = function (p, e) { H.unwrap(e); };
+    var button = function (name) { return function (p) { H.actions[name](p); }; }, unwrap = H.changed(function (p, e) { H.unwrap(e); });
     var selected = function (p) { return !H.range(p).collapsed; };
     var anchor = function (e) { return e.hasAttribute('name') && !e.hasAttribute('href'); }, link = function (e) { return e.hasAttribute('href'); };
     item('CopyItem', button('Copy'), { _usable: selected });
@@ -100,7 +100,7 @@
     item('PasteTextItem', button('PasteText'));
     item('PasteWordItem', button('PasteWord'));
     item('SelectAllItem', button('SelectAll'));
-    item('MakeEditable', function (p, e) { e.removeAttribute('contenteditable'); });
+    item('MakeEditable', H.changed(function (p, e) { e.removeAttribute('contenteditable'); }));
     item('EditAnchorItem', null, { _test: anchor });
     item('EditLinkItem', null, { _test: link });
     item('RemoveAnchorItem', unwrap, { _test: anchor });
@@ -108,10 +108,10 @@
     item('RemoveDivWithoutContentItem', unwrap);
     item('RemoveFormWithoutContentItem', unwrap);
     Array.forEach(['RemoveDivItem', 'RemoveFlashItem', 'RemoveFormItem', 'RemoveImageItem', 'RemoveInputItem', 'RemoveMediaItem',
-        'RemoveRowItem', 'RemoveTableItem'], function (name) { item(name, function (p, e) { H.remove(e); }); });
-    item('RemoveColumnItem', function (p, e) { H.removeColumn(e); });
-    item('InsertColumnAfterItem', function (p, e) { H.addColumn(e, this._after); });
-    item('InsertRowBelowItem', function (p, e) { H.addRow(e, this._below); });
+        'RemoveRowItem', 'RemoveTableItem'], function (name) { item(name, H.changed(function (p, e) { H.remove(e); })); });
+    item('RemoveColumnItem', H.changed(function (p, e) { H.removeColumn(e); }));
+    item('InsertColumnAfterItem', H.changed(function (p, e) { H.addColumn(e, this._after); }));
+    item('InsertRowBelowItem', H.changed(function (p, e) { H.addRow(e, this._below); }));
     H.defineAll(ns, I, ['EditFlashItem', 'EditFlashVideoItem', 'EditInputItem']);
     item('SeparatorItem', null, { _separator: true });
     item('MakeEditableSeparatorItem', null, { _separator: true });

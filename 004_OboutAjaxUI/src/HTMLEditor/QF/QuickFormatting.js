@@ -16,11 +16,12 @@
             var p = this._editPanel(), tag = this._tagName, e;
             if (!p) return;
             if (block.test(tag)) H.exec(p, 'formatBlock', tag);
-            else if (inline.test(tag) && this._className) H.insert(p, e = H.win(p).document.createElement(tag), null, true);
-            else if (inline.test(tag)) return (e = this._around(p)) && H.unwrap(e);
-            e = e || this._around(p);
+            else if (inline.test(tag) && this._className) return (e = H.win(p).document.createElement(tag)).className = this._className, H.insert(p, e, null, true);
+            else if (inline.test(tag)) return (e = this._around(p)) && (H.unwrap(e), H.renew(p));
+            e = this._around(p);
             if (e && this._className) e.className = this._className;
             else if (e) e.removeAttribute('class');
+            if (e) H.renew(p);
         },
         _update: function (p) {
             var on = block.test(this._tagName) || inline.test(this._tagName) || !!this._around(p), s = this.get_element().style;

@@ -145,6 +145,8 @@
         H.range(panel, r);
         H.update(panel);
     };
+    // act (on panel p, and an element or value e) changes the content by script: the body is made anew after it
+    H.changed = function (act) { return function (p, e) { act.call(this, p, e); H.renew(p); }; };
     // the panel's design document tells its toolbars when the selection changes, selects an image, Flash or media
     // element clicked (the browser selects none), and pastes as PasteText / PasteWord asked
     H.watch = function (panel) {
@@ -183,7 +185,7 @@
         RemoveStyles: 'removeFormat', SelectAll: 'selectAll'
     };
     var dir = function (value) {
-        return function (p) { Array.forEach(H.blocks(p), function (e) { if (value) e.dir = value; else e.removeAttribute('dir'); }); };
+        return H.changed(function (p) { Array.forEach(H.blocks(p), function (e) { if (value) e.dir = value; else e.removeAttribute('dir'); }); });
     };
     var clip = function (command, key) { return function (p) { if (!H.exec(p, command)) alert(H.say(p, '', '{0}', key)); }; };
     var pasteAs = function (as, name, text) { return function (p) { p._pasteAs = as; alert(H.say(p, name, text, 'Ctrl+V')); }; };
@@ -194,13 +196,13 @@
         PasteText: pasteAs('text', 'onPastePlainText', 'Plain text pasting is switched on. Just now: {0}'),
         PasteWord: pasteAs('word', 'onPasteFromMSWord', 'Pasting from MS Word is switched on. Just now: {0}'),
         Paragraph: function (p) { H.exec(p, 'formatBlock', 'p'); },
-        ToLowerCase: function (p) { H.textCase(p, false); },
-        ToUpperCase: function (p) { H.textCase(p, true); },
+        ToLowerCase: H.changed(function (p) { H.textCase(p, false); }),
+        ToUpperCase: H.changed(function (p) { H.textCase(p, true); }),
         SelectNone: function (p) { H.range(p).collapse(true); },
         Print: function (p) { H.win(p).print(); },
-        ForeColorClear: function (p) { H.clear(p, 'color'); },
-        BackColorClear: function (p) { H.clear(p, 'backgroundColor'); },
-        RemoveAlignment: function (p) { Array.forEach(H.blocks(p), function (e) { e.removeAttribute('align'); e.style.textAlign = ''; }); },
+        ForeColorClear: H.changed(function (p) { H.clear(p, 'color'); }),
+        BackColorClear: H.changed(function (p) { H.clear(p, 'backgroundColor'); }),
+        RemoveAlignment: H.changed(function (p) { Array.forEach(H.blocks(p), function (e) { e.removeAttribute('align'); e.style.textAlign = ''; }); }),
         Ltr: dir('ltr'), Rtl: dir('rtl'), RemoveDirection: dir(''),
         MakeNotEditable: function (p) {
             var e = H.win(p).document.createElement('span');
@@ -362,7 +364,7 @@
     H.define(ns, 'Header', DS, { _apply: function (p, v) { H.exec(p, 'formatBlock', v); } });
     H.define(ns, 'FontSize', DS, {
         // the browser's largest size marks the selection, then gets the chosen size
-        _apply: function (p, v) {
+        _apply: H.changed(function (p, v) {
             H.exec(p, 'fontSize', 7);
             [].forEach.call(H.win(p).document.querySelectorAll('font[size="7"]'), function (f) {
                 var s = f.ownerDocument.createElement('span');
@@ -371,7 +373,7 @@
                 s.appendChild(f);
                 H.unwrap(f);
             });
-        }
+        })
     });
 
     // what the selection looks like, and the length of the content as HTML and as text
