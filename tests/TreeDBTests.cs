@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using Obout.Tree_DB;
 using Xunit;
@@ -190,4 +191,17 @@ namespace Tests
             Assert.DoesNotContain(x, b.Html);
         }
     }
+
+    /// <summary>Under Mono, a test that starts System.Web's configuration first makes it read every section of this
+    /// domain, without App.config: the provider table is read before any test runs.</summary>
+    static class ProviderTable
+    {
+        [ModuleInitializer]
+        internal static void Read() => DbProviderFactories.GetFactoryClasses();
+    }
+}
+
+namespace System.Runtime.CompilerServices
+{
+    sealed class ModuleInitializerAttribute : Attribute { }
 }
