@@ -176,7 +176,7 @@ namespace WebApplication1
             if (lblItemRate.Text != string.Empty)
                 rate1 = Convert.ToSingle(lblItemRate.Text);
             if (txtSelectedQty.Text != string.Empty)
-                qty1 = Convert.ToSingle(txtSelectedQty.Text);
+                float.TryParse(txtSelectedQty.Text, out qty1);
             tRate = CalculateTotalRate(rate1, qty1);
             lblTotalRate.Text = tRate.ToString();
         }
