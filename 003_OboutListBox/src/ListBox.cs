@@ -435,6 +435,11 @@ namespace Obout.ListBox
 
 			if (data != null)
 			{
+				if (useDataSource && this.AppendDataBoundItems == false)
+				{
+					this.itemsCollection = null;
+				}
+
 				foreach (object dataItem in data)
 				{
 					ListBoxItem item = CreateListBoxItem(dataItem, useDataSource, null, itemsCount);
@@ -473,8 +478,8 @@ namespace Obout.ListBox
 			{
 				if (IsBuiltInItem == false)
 				{
-					item.Text = DataBinder.GetPropertyValue(dataItem, this.DataTextField, null);
-					item.Value = DataBinder.GetPropertyValue(dataItem, this.DataValueField, null);
+					item.Text = String.IsNullOrEmpty(this.DataTextField) ? Convert.ToString(dataItem) : DataBinder.GetPropertyValue(dataItem, this.DataTextField, null);
+					item.Value = String.IsNullOrEmpty(this.DataValueField) ? item.Text : DataBinder.GetPropertyValue(dataItem, this.DataValueField, null);
 					item.DataItem = dataItem;
 				}
 
