@@ -274,7 +274,7 @@ namespace Obout.ListBox
 
         public override Control FindControl(string id)
         {
-            if (this._owner != null && this._owner.ItemTemplate == null)
+            if (this._owner == null || this._owner.ItemTemplate == null)
             {
                 return base.FindControl(id);
             }
