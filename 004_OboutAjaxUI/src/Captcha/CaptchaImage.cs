@@ -766,7 +766,7 @@ namespace Obout.Ajax.UI.Captcha
 
 			for (int j = 0; j < arr.Length; j++)
 			{
-				if (arr[j].Length == 0)
+				if (arr[j].Length == 0 || Array.FindIndex(arr, 0, j, a => a.Length > 0 && a[0] == arr[j][0]) >= 0)
 				{
 					charArrLength--;
 				}
@@ -1048,6 +1048,10 @@ namespace Obout.Ajax.UI.Captcha
 
 		public bool TestText(string text)
 		{
+			if (RenderedText.Length == 0)
+			{
+				return false;
+			}
 			if (IgnoreCase)
 			{
 				return (text.ToLower() == RenderedText.ToLower());
@@ -1220,14 +1224,21 @@ namespace Obout.Ajax.UI.Captcha
 				do
 				{
 					fontSize = fontSize - 1.0F;
+					if (f != null) f.Dispose();
 					f = new Font("verdana", fontSize, FontStyle.Bold);
 					featureSize = g.MeasureString(s, f, new SizeF(w, h), format, out wi, out he);
 				}
-				while ((featureSize.Width > rect.Width) || (featureSize.Height * he > rect.Height) || (wi < s.Length));
-				g.DrawString(s, f, new SolidBrush(Color.Red), rect);
+				while (fontSize > 1.0F && ((featureSize.Width > rect.Width) || (featureSize.Height * he > rect.Height) || (wi < s.Length)));
+				b.Color = Color.Red;
+				g.DrawString(s, f, b, rect);
 				
 				context.Response.ContentType = "image/jpeg";
 				bmp.Save(context.Response.OutputStream, ImageFormat.Jpeg);
+				f.Dispose();
+				format.Dispose();
+				b.Dispose();
+				g.Dispose();
+				bmp.Dispose();
 			}
 			context.Response.End();
 		}
