@@ -395,7 +395,10 @@ namespace Obout.Ajax.UI.FileUpload
 			if (offsetY < 0)
 				offsetY = 0;
 
-			gr.DrawString(text, font, new SolidBrush(foreColor), new PointF(offset, offsetY));
+			using (SolidBrush brush = new SolidBrush(foreColor))
+				gr.DrawString(text, font, brush, new PointF(offset, offsetY));
+			font.Dispose();
+			gr.Dispose();
 
 			return (result);
 		}
@@ -591,7 +594,7 @@ namespace Obout.Ajax.UI.FileUpload
 				url += "&oboutfileupload_lang=" + System.Threading.Thread.CurrentThread.CurrentUICulture.Name;
 				url += "&oboutfileupload_forecolor=" + HttpUtility.UrlEncode(ButtonTextColor.R.ToString("X2") + ButtonTextColor.G.ToString("X2") + ButtonTextColor.B.ToString("X2"));
 				foreach (string key in this.Page.Request.QueryString)
-					url += "&" + key + "=" + HttpUtility.UrlEncode(this.Page.Request.QueryString[key]);
+					url += "&" + HttpUtility.UrlEncode(key) + "=" + HttpUtility.UrlEncode(this.Page.Request.QueryString[key]);
 
 				secure = ForceSsl || Page.Request.ServerVariables["HTTPS"] == "on";
                 if (!RelativeImageUrl)
