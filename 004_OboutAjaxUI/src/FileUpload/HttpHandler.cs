@@ -147,8 +147,8 @@ namespace Obout.Ajax.UI.FileUpload
                 context.Response.ContentType = "image/jpeg";
                 imageFile.Save(context.Response.OutputStream, System.Drawing.Imaging.ImageFormat.Jpeg);
 
-                context.Response.End();
                 imageFile.Dispose();
+                context.Response.End();
 
                 return;
             }
@@ -188,6 +188,10 @@ namespace Obout.Ajax.UI.FileUpload
 
                     if (!string.IsNullOrEmpty(fileName))
                     {
+                        if (Path.GetFileName(fileGuid) != fileGuid)
+                        {
+                            throw new ArgumentException("Invalid file identifier");
+                        }
                         string outputFilePath = Path.Combine(tempFolder, fileGuid + "_oboutfileupload_content");
                         if (!isNormalPost)
                         {
