@@ -571,7 +571,9 @@ namespace Obout.Ajax.UI.HTMLEditor {
 			{
 				base.OnPreRender(e);
 			}
-			catch { }
+			catch {
+				if (!IsDesign) throw;
+			}
 			_wasPreRender = true;
 		}
 
