@@ -261,7 +261,7 @@ namespace Obout.Ajax.UI.HTMLEditor
 
 			string codeDirectoryPath = MapPath("/App_Code/HTMLEditor");
 			// If the scan throws, the method waits 500 ms and scans once more. Types gathered
-			// before the failure stay in the list, and a second failure is not caught here.
+			// by the failed scan are dropped first, and a second failure is not caught here.
 			try
 			{
 				if (Directory.Exists(codeDirectoryPath))
@@ -273,6 +273,8 @@ namespace Obout.Ajax.UI.HTMLEditor
 			{
 				// wait half a second and try once more
 				System.Threading.Thread.Sleep(500);
+				typeList.Clear();
+				GetTypes(Assembly.GetExecutingAssembly(), typeList);
 				if (Directory.Exists(codeDirectoryPath))
 				{
 					InspectExecutableFiles(codeDirectoryPath, typeList);
