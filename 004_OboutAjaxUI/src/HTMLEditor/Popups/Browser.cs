@@ -226,6 +226,8 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
 BrowseInformation = [];";
             int currIndex = 0;
 
+            try
+            {
             for (int k = 0; k < XmlTextReader.Length; k++)
             {
                 XmlTextReader[k].WhitespaceHandling = WhitespaceHandling.None;
@@ -460,6 +462,11 @@ BrowseInformation.push({url:""" + url + @""", isFolder: true" + (!String.IsNullO
                                             node.ImageUrl = ct.Count == 1 ? GetRootImageUrl() : GetFolderImageUrl();
                                         }
                                     }
+
+                                    if (XmlTextReader[k].IsEmptyElement)
+                                    {
+                                        ct.Pop();
+                                    }
                                 }
                             }
                             break;
@@ -481,6 +488,14 @@ BrowseInformation.push({url:""" + url + @""", isFolder: true" + (!String.IsNullO
                 }
 
                 XmlTextReader[k].Close();
+            }
+            }
+            finally
+            {
+                for (int k = 0; k < XmlTextReader.Length; k++)
+                {
+                    XmlTextReader[k].Close();
+                }
             }
 
             if (UseOboutTree)
