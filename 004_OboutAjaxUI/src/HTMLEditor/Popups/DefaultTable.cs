@@ -293,13 +293,19 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
                 return _TableBorderColor;
             }
             // Rebuilds the text from the red, green and blue bytes, two uppercase hex digits each,
-            // and drops alpha; R=255, G=128, B=0 gives "#FF8000". There is no empty check here, so
-            // Color.Empty, whose channels read as zero, produces "#000000" rather than an empty
-            // string.
+            // and drops alpha; R=255, G=128, B=0 gives "#FF8000". Color.Empty maps to an empty
+            // string rather than "#000000".
             set
             {
                 _TableBorderColor = value;
-                _TableBorderColor_ = "#" + _TableBorderColor.R.ToString("X2") + _TableBorderColor.G.ToString("X2") + _TableBorderColor.B.ToString("X2");
+                if (value.IsEmpty)
+                {
+                    _TableBorderColor_ = "";
+                }
+                else
+                {
+                    _TableBorderColor_ = "#" + _TableBorderColor.R.ToString("X2") + _TableBorderColor.G.ToString("X2") + _TableBorderColor.B.ToString("X2");
+                }
             }
         }
 
@@ -388,7 +394,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
             {
                 return _TableBackgroundColor;
             }
-            // Unlike the border setters, an empty Color maps to empty text, so clearing the
+            // Unlike the cell border setter, an empty Color maps to empty text, so clearing the
             // background in the designer sends '' to the client instead of "#000000".
             set
             {
@@ -874,10 +880,10 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
                 result = (result + (("tableBorderStyle: '" + ((TableBorderStyle == BorderStyles.Empty)
                         ? ("") : (TableBorderStyle.ToString().ToLower())) + "', ")));
                 result = (result + (("tableBackgroundColor: '" + TableBackgroundColor + "', ")));
-                result = (result + (("tableBackgroundImage: '" + TableBackgroundImage + "', ")));
+                result = (result + (("tableBackgroundImage: '" + EscapeScriptString(TableBackgroundImage) + "', ")));
                 result = (result + (("tableAlignment: '" + ((TableAlignment == BlockAlignStyles.Empty)
                         ? ("") : (TableAlignment.ToString().ToLower())) + "', ")));
-                result = (result + (("tableClass: '" + TableClass + "', ")));
+                result = (result + (("tableClass: '" + EscapeScriptString(TableClass) + "', ")));
                 result = (result + (("cellWidth: '" + CellWidth.ToString() + "', ")));
                 result = (result + (("cellHeight: '" + CellHeight.ToString() + "', ")));
                 result = (result + (("cellBorderWidth: '" + CellBorderWidth.ToString() + "', ")));
@@ -887,10 +893,19 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
                 result = (result + (("cellBackgroundColor: '" + CellBackgroundColor + "', ")));
                 // The last entry has no trailing comma before the closing brace, so adding a key
                 // after it means adding a comma here.
-                result = (result + (("cellBackgroundImage: '" + CellBackgroundImage + "'")));
+                result = (result + (("cellBackgroundImage: '" + EscapeScriptString(CellBackgroundImage) + "'")));
                 result = (result + (("}")));
                 return result;
             }
+        }
+
+        private static String EscapeScriptString(String value)
+        {
+            if (value == null)
+            {
+                return "";
+            }
+            return value.Replace("\\", "\\\\").Replace("'", "\\'");
         }
 
         #endregion
