@@ -255,7 +255,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
                     && File.Exists(filename + "." + this.DescriptionExtension))
                 {
                     StreamReader rw = new StreamReader(filename + "." + this.DescriptionExtension);
-                    description = rw.ReadLine();
+                    description = rw.ReadLine() ?? "";
                     rw.Close();
                 }
                 if (description.Length > 0)
