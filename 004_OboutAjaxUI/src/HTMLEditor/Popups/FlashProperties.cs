@@ -179,6 +179,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
             set
             {
                 _browserType = value;
+                if (String.IsNullOrEmpty(value)) { _galleryManager = null; return; }
                 Type type = null;
                 try { type = Type.GetType(value); }
                 catch (Exception e) { throw new Exception("'" + value + "' type: " + e.Message); }
