@@ -6,6 +6,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.IO;
 using System.Drawing;
+using System.Globalization;
 
 namespace Obout.Ajax.UI.HTMLEditor.Popups
 {
@@ -324,10 +325,10 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
             {
                 mfInfo = FlvMetaDataReader.GetFlvMetaInfo(filename);
 
-                width = mfInfo.Width.ToString();
+                width = mfInfo.Width.ToString(CultureInfo.InvariantCulture);
                 if (width.IndexOf(".") >= 0 || mfInfo.Width == 0) width = "";
 
-                height = mfInfo.Height.ToString();
+                height = mfInfo.Height.ToString(CultureInfo.InvariantCulture);
                 if (height.IndexOf(".") >= 0 || mfInfo.Height == 0) height = "";
             }
             catch
