@@ -142,6 +142,11 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
 				// The name is stored before it is checked, so the field keeps the new value even
 				// when a check below throws, while _galleryManager keeps its earlier instance.
 				_browserType = value;
+				if (String.IsNullOrEmpty(value))
+				{
+					_galleryManager = null;
+					return;
+				}
 				Type t = null;
 				try
 				{
