@@ -14,7 +14,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
 
             double width = 0;
             double height = 0;
-            FileStream fileStream = new FileStream(path, FileMode.Open);
+            FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read);
 
             try
             {
@@ -62,6 +62,11 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
                             {
                                 fileStream.Seek(8, SeekOrigin.Current);
                             }
+                            else if (typeb[0] == 2)
+                            {
+                                ushort strLen = GetNextUint16(fileStream, 0, 2);
+                                fileStream.Seek(strLen, SeekOrigin.Current);
+                            }
                             else
                             {
                                 fileStream.Seek(1, SeekOrigin.Current);
@@ -101,8 +106,8 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
                                 byte[] heightWidth = new byte[1];
                                 fileStream.Read(heightWidth, 0, 1);
 
-                                width = Convert.ToDouble(((heightWidth[0]) >> 4) & 0xf);
-                                height = Convert.ToDouble((heightWidth[0]) & 0xf);
+                                width = 0;
+                                height = 0;
 
                                 byte codecIdentifier = (byte)(heightWidth[0] & 0xf);
 
