@@ -269,6 +269,9 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups {
 		
 		protected GalleryManager() { }
 		protected internal virtual string SaveUploadedFile(string folder, string name, string title, Stream stream) {
+			if(!IsInManagedFolder(folder)) {
+				throw new UnauthorizedAccessException(InvalidFileNameMessage);
+			}
 			string relativeFilePath = folder + name;
 			string filePath = HttpContext.Current.Server.MapPath(relativeFilePath);
 			if(File.Exists(filePath)) {
@@ -345,7 +348,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups {
 					}
 				}
 			} catch (Exception exception) {
-				message = exception.Message.Replace("\n", "\\n").Replace("\\", "\\\\").Replace("\r", "\\n").Replace("\"", "\\\"");;
+				message = exception.Message;
 			}
 			message = message.Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\r", "\\r").Replace("\"", "\\\"");
 
