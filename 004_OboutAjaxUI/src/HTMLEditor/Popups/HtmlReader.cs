@@ -13,13 +13,13 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
 			alertMessage = "";
 			Regex headRegex = new Regex("(<head[^>]*>)((?:\n|[^\n])*)(</head[^>]*>)", RegexOptions.IgnoreCase);
 			Regex bodyRegex = new Regex("(<body[^>]*>)((?:\n|[^\n])*)(</body[^>]*>)", RegexOptions.IgnoreCase);
-			Regex styleRegex = new Regex("(<style[^>]*>)((?:\n|[^\n])*)(</style[^>]*>)", RegexOptions.IgnoreCase);
+			Regex styleRegex = new Regex("(<style[^>]*>)((?:\n|[^\n])*?)(</style[^>]*>)", RegexOptions.IgnoreCase);
 			Regex cssLinkRegex = new Regex("<link[^>]*>", RegexOptions.IgnoreCase);
 			string str = File.ReadAllText(path, System.Text.Encoding.Default);
 			str = Regex.Replace(str, "[\n\r]+", "\n");
 
 			str = Regex.Replace(str, "(<html[^>]*>)((?:\n|[^\n])*)(</html[^>]*>)", "$2");
-			str = Regex.Replace(str, "<script[^>]*>(?:\n|[^\n])*</script[^>]*>", "");
+			str = Regex.Replace(str, "<script[^>]*>(?:\n|[^\n])*?</script[^>]*>", "");
 			str = Regex.Replace(str, "<[/]*script[^>]*>", "");
 
 			string resStr = "";
