@@ -222,7 +222,12 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
             }
             set
             {
-                _browserType = value;
+                if (String.IsNullOrEmpty(value))
+                {
+                    _browserType = "";
+                    _galleryManager = null;
+                    return;
+                }
                 Type _type = null;
                 try
                 {
@@ -250,6 +255,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
                     throw new System.Exception("'" + value + "' type is not inherited from 'Obout.Ajax.UI.HTMLEditor.Popups.GalleryManager'");
                 }
                 _galleryManager = _manager;
+                _browserType = value;
             }
         }
 
