@@ -126,6 +126,11 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
 			set
 			{
 				this._browserType = value;
+				if (string.IsNullOrEmpty(value))
+				{
+					this._galleryManager = null;
+					return;
+				}
 				Type tp = null;
 				try
 				{
