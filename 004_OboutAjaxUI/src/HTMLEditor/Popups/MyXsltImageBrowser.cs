@@ -141,7 +141,14 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups {
             if(b != null) {
                 MemoryStream imageStream = new MemoryStream(b);
                 imageStream.Position = 0;
-                System.Drawing.Image image = System.Drawing.Image.FromStream(imageStream);
+                System.Drawing.Image image = null;
+                try {
+                    image = System.Drawing.Image.FromStream(imageStream);
+                }
+                catch {
+                    imageStream.Close();
+                    return (container);
+                }
                 //begin table
                 this.initRm(page);
                 Table table = new Table();
@@ -249,7 +256,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups {
                 container.Controls.Add(new LiteralControl("<script>if(Sys.Browser.agent == Sys.Browser.Opera) window.onload = function(){parent._operaReloaded = true;}</script>"));
 
                 string d = GetImageDescription(url);
-                if(d.Length > 0) {
+                if(d != null && d.Length > 0) {
                     container.Controls.Add(new LiteralControl("<br />" + HttpUtility.HtmlEncode(d)));
                 }
             }
