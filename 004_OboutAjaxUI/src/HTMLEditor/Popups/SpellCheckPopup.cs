@@ -551,7 +551,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
             descriptor.AddProperty("addedToCustom", GetField("AddedToCustom", "'{0}' is added to custom dictionary"));
             descriptor.AddProperty("spellCheckDone", GetField("SpellCheckDone", "The Spell Check is complete."));
             descriptor.AddProperty("noSuggestions", GetField("NoSuggestions", "No suggestions"));
-            descriptor.AddProperty("notAllFiles", GetField("NotAllFiles", "No suggestions"));
+            descriptor.AddProperty("notAllFiles", GetField("NotAllFiles", "Not all dictionary files were found"));
             descriptor.AddProperty("timeOut", GetField("TimeOut", "Server response time out"));
             descriptor.AddProperty("progressImageSrc", ProgressImageSrc);
             descriptor.AddProperty("className", this.GetType().FullName);
