@@ -296,14 +296,14 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
 
 						if (names.Length > 0)
 							names += ":";
-						names += resname.Replace("\"", "\\\"");
+						names += resname;
 					}
 
 					uploadMessage = uploadMessage.Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\r", "\\r").Replace("\"", "\\\"");
 				}
 				catch (Exception exc)
 				{
-					uploadMessage = exc.Message.Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\r", "\\n").Replace("\"", "\\\"");
+					uploadMessage = exc.Message.Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\r", "\\r").Replace("\"", "\\\"");
 				}
 
 				script = "setTimeout(function(){alert(\"" + uploadMessage + "\");parent.__stopIt__(\"" + names.Replace("\"", "\\\"") + "\");},0);";
