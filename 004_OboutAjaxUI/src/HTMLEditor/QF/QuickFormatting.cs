@@ -405,6 +405,8 @@ namespace Obout.Ajax.UI.HTMLEditor.QF
             string comment = "";
             bool com = false;
             bool rules = false;
+            int selStart = 0;
+            int classCount = 0;
             for (int i = 0; i < dirtyText.Length - 1; i++)
             {
                 // Inside a section, try to match endF at position i. The first character that does
@@ -439,8 +441,10 @@ namespace Obout.Ajax.UI.HTMLEditor.QF
                         }
                         if (rules)
                         {
-                            _Styles.Add(stil);
+                            for (int k = 0; k < classCount; k++)
+                                _Styles.Add(stil);
                             rules = false;
+                            selStart = ret.Length;
                         }
                     }
                     else
@@ -476,6 +480,9 @@ namespace Obout.Ajax.UI.HTMLEditor.QF
                         endF = "}";
                         rules = true;
                         stil = "";
+                        ArrayList selClasses = new ArrayList();
+                        getCSS(ret.Substring(selStart), new ArrayList(), selClasses, new ArrayList());
+                        classCount = selClasses.Count;
                     }
                     else if (dirtyText[i] != '\n' && dirtyText[i] != '\r')
                         ret += dirtyText[i];
@@ -485,7 +492,8 @@ namespace Obout.Ajax.UI.HTMLEditor.QF
             // loop ended first, provided some were collected.
             if (rules && stil.Length > 0)
             {
-                _Styles.Add(stil);
+                for (int k = 0; k < classCount; k++)
+                    _Styles.Add(stil);
                 rules = false;
             }
             return ret;
@@ -529,6 +537,8 @@ namespace Obout.Ajax.UI.HTMLEditor.QF
                             b++;
                             break;
                         }
+                        if (b < 0)
+                            b = 0;
                         int size = (i - 1) - b;
                         if (size > 0 && b >= 0)
                             ret = text.Substring(b, size);
