@@ -45,7 +45,7 @@ namespace Obout.Ajax.UI.HTMLEditor.ToolbarButton
         #region Implement abstract props
 
         [Category ( "Appearance" )]
-        [DefaultValue("90px")]
+        [DefaultValue(typeof(Unit), "90px")]
         public override Unit SelectWidth 
         { 
         	get { return base.SelectWidth; }
