@@ -58,7 +58,10 @@ namespace Obout.Ajax.UI.Poll
                         (this.Controls[0] as CheckBox).Checked = value;
                 }
                 else
+                {
+                    this.Item.Selected = value;
                     _owner.OnSetSelectedItem(this);
+                }
 
             }
 
@@ -139,7 +142,7 @@ namespace Obout.Ajax.UI.Poll
                     RadioButton.ID = this.ID + "_Rbtn";
                     // FolderStyle is set by reflection because the concrete type is known only at
                     // run time.
-                    if (!String.IsNullOrEmpty(_owner.InterfaceStyleFolder))
+                    if (!String.IsNullOrEmpty(_owner.InterfaceStyleFolder) && oRadioButtonType.GetProperty("FolderStyle", typeof(string)) != null)
                         oRadioButtonType.GetProperty("FolderStyle", typeof(string)).SetValue(RadioButton, _owner.InterfaceStyleFolder + "/OboutRadioButton", null);
                 }
                 else
