@@ -151,7 +151,7 @@ namespace Obout.Ajax.UI.Poll
         /// </summary>
         [
         Category("Results Style"),
-        DefaultValue(false),
+        DefaultValue(TextAlign.Right),
         Description("Gets or sets a value indicating the text alignment for the results text."),
         Bindable(true)
         ]
