@@ -233,7 +233,7 @@ namespace Obout.Ajax.UI.SiteMap
         {
             base.OnLoad(e);
             //for compatibility mode
-            if (this.Page.Request.Browser.Browser.ToUpper().IndexOf("IE") > -1)
+            if (this.Page.Header != null && this.Page.Request.Browser.Browser.ToUpper().IndexOf("IE") > -1)
             {
                 bool sttt = false;
                 foreach (Control ctrl in Page.Header.Controls)
@@ -343,7 +343,7 @@ namespace Obout.Ajax.UI.SiteMap
                 }
             }
             // Add empty columns to hide any extra elements in the current row (cells)
-            for (; col < this.Columns; col++)
+            for (; this.Columns > 0 && col < this.Columns; col++)
             {
                 TableCell cell = this.TableEmptyCellPrototype.Clone();
                 row.Cells.Add(cell);
