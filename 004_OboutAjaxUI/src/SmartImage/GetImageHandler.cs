@@ -67,6 +67,7 @@ namespace Obout.Ajax.UI.SmartImage {
 
 					SolidBrush brush = new SolidBrush(Color.LightSkyBlue);
 					graphics.FillRectangle(brush, imgRect);
+					brush.Dispose();
 
 					StringFormat sfmt = new StringFormat();
 					sfmt.Alignment = StringAlignment.Center;
@@ -74,20 +75,25 @@ namespace Obout.Ajax.UI.SmartImage {
 
 					SizeF stringSize;
 					float fontSize = imgRect.Height + 1;
-					Font font;
+					Font font = null;
 					int chars, lines;
 
 					// find biggest font size that works
 					do {
 						fontSize--;
+						if (font != null) font.Dispose();
 						font = new Font("verdana", fontSize, FontStyle.Bold);
 						stringSize = graphics.MeasureString(errorStr, font, new SizeF(imgWidth, imgHeight), sfmt, out chars, out lines);
-					} while (((stringSize.Width > imgRect.Width) || 
+					} while (fontSize > 1 && ((stringSize.Width > imgRect.Width) || 
 					          (stringSize.Height * lines > imgRect.Height) ||
 					          (chars < errorStr.Length)));
 
 
-					graphics.DrawString(errorStr, font, new SolidBrush(Color.Red), imgRect);
+					sfmt.Dispose();
+					SolidBrush textBrush = new SolidBrush(Color.Red);
+					graphics.DrawString(errorStr, font, textBrush, imgRect);
+					textBrush.Dispose();
+					font.Dispose();
                     context.Response.ContentType = "image/jpeg";
                     imgPhoto.Save(context.Response.OutputStream, ImageFormat.Jpeg);
 				}
