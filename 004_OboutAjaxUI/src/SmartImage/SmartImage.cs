@@ -306,14 +306,20 @@ namespace Obout.Ajax.UI.SmartImage {
 								filename = Guid.NewGuid().ToString().Replace("-", string.Empty);
 								filename = System.IO.Path.Combine(tempfolder, filename);
 							}
-							WebClient web = new WebClient();
-							web.DownloadFile(ImageUrl, filename);
-							if (System.IO.File.Exists(filename)) {
-								FileStream fs = System.IO.File.OpenRead(filename);
-								binary = new byte[fs.Length];
-								fs.Read(binary, 0, (int)fs.Length);
-								fs.Close();
-								System.IO.File.Delete(filename);
+							using (WebClient web = new WebClient()) {
+								try {
+									web.DownloadFile(ImageUrl, filename);
+									if (System.IO.File.Exists(filename)) {
+										using (FileStream fs = System.IO.File.OpenRead(filename)) {
+											binary = new byte[fs.Length];
+											fs.Read(binary, 0, (int)fs.Length);
+										}
+									}
+								} finally {
+									if (System.IO.File.Exists(filename)) {
+										System.IO.File.Delete(filename);
+									}
+								}
 							}
 						} else {
 							// read the local file as an array of bytes
@@ -346,7 +352,7 @@ namespace Obout.Ajax.UI.SmartImage {
 				MemoryStream ms = new MemoryStream(binary);
 				ms.Position = 0;
 				System.Drawing.Image img = System.Drawing.Image.FromStream(ms);
-				ms.Close();
+				MemoryStream srcStream = ms;
 				origWidth = img.Width;
 				origHeight = img.Height;
 				if ((Width.Value > 0) || (Height.Value > 0)) {
@@ -398,6 +404,8 @@ namespace Obout.Ajax.UI.SmartImage {
 						ms.Close();
 					}
 				}
+				img.Dispose();
+				srcStream.Close();
 			}
 
 			if (binary.Length == 0) {
