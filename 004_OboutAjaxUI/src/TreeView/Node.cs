@@ -528,6 +528,14 @@ namespace Obout.Ajax.UI.TreeView
 			n.Value = this.Value;
 			n.AllowDrag = this.AllowDrag;
 			n.AllowDrop = this.AllowDrop;
+			n.AllowEdit = this.AllowEdit;
+			n.CssClass = this.CssClass;
+			n.Tooltip = this.Tooltip;
+
+			foreach (Node child in this.ChildNodes)
+			{
+				n.ChildNodes.Add((Node)child.Clone());
+			}
 
 			return n;
 		}
