@@ -245,7 +245,7 @@ namespace Obout.Ajax.UI.TreeView
 				// If the tree's selected node is one of these nodes or lies below one, walking up
 				// from it finds the match and the selection is cleared before the nodes are
 				// detached.
-				if (_owner != null)
+				if (_owner != null && _owner.Owner != null)
 				{
 					Tree tREEVIEW = _owner.Owner;
 					for (Node parent = tREEVIEW.SelectedNode; parent != null; parent = parent.Parent)
