@@ -363,6 +363,14 @@ namespace Obout.Ajax.UI
                         }
                         return;
                     }
+                    if (gObjPartValue == null)
+                    {
+                        if (!isDesign)
+                        {
+                            throw new Exception("Obout.Ajax.UI: template file '" + relativeUrl + "': property '" + gObjPart + "' is null for " + gObj.GetType().FullName);
+                        }
+                        return;
+                    }
 
                     gObj = gObjPartValue;
                     gPropertyPath = gPropertyPath.Substring(splitPos0 + 1);
@@ -412,7 +420,18 @@ namespace Obout.Ajax.UI
                         Collection<XmlNode> items = getCollection(collections[i], itemTag);
                         // The original type name, not the replaced tag, is used as the fallback
                         // class name for items that have no name attribute.
-                        setCollection(relativeUrl, info.GetValue(gObj, null), add, items, isDesign, defaultNameSpace, parameters[0].ParameterType.Name, replacements);
+                        object collectionValue = info.GetValue(gObj, null);
+                        if (collectionValue == null && items.Count > 0)
+                        {
+                            if (!isDesign)
+                            {
+                                throw new Exception("Obout.Ajax.UI: template file '" + relativeUrl + "': collection '" + gPropertyPath + "' is null for " + gObj.GetType().FullName);
+                            }
+                        }
+                        else
+                        {
+                            setCollection(relativeUrl, collectionValue, add, items, isDesign, defaultNameSpace, parameters[0].ParameterType.Name, replacements);
+                        }
                     }
                 }
             }
@@ -466,6 +485,14 @@ namespace Obout.Ajax.UI
                                     if (!design)
                                     {
                                         throw new Exception("Obout.Ajax.UI: template file '" + relativeUrl + "': " + exc.Message);
+                                    }
+                                    return;
+                                }
+                                if (value == null)
+                                {
+                                    if (!design)
+                                    {
+                                        throw new Exception("Obout.Ajax.UI: template file '" + relativeUrl + "': property '" + part + "' is null for " + type.FullName);
                                     }
                                     return;
                                 }
