@@ -29,7 +29,7 @@ namespace DrameTec
 			}
 
 			XmlNodeList nodes = dataXML.GetElementsByTagName("ob_post");
-			if (nodes.Item(0).Attributes.Item(0).Name == "eventname")
+			if (nodes.Count > 0 && nodes.Item(0).Attributes.Count > 0 && nodes.Item(0).Attributes.Item(0).Name == "eventname")
 				this._event = nodes.Item(0).Attributes.Item(0).Value;
 			else throw new Exception("Invalid Callback request! No method name found.");
 
@@ -71,11 +71,11 @@ namespace DrameTec
 					object value = null;
 					object name = null;
 
+					if (CC.IsAssociative)
+						name = node.Attributes["name"].Value;
+
 					if (node.FirstChild != null)
 					{
-						if (CC.IsAssociative)
-							name = node.Attributes["name"].Value;
-						
 						if (node.FirstChild.NodeType == XmlNodeType.CDATA)
 							value = node.FirstChild.InnerText;
 						else
