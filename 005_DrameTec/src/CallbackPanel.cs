@@ -117,7 +117,7 @@ namespace DrameTec
 
         return array;
       }
-      else if (destinationType.GetInterface("IDictionary") != null)
+      else if (destinationType == typeof(IDictionary) || destinationType.GetInterface("IDictionary") != null)
       {
         object instance =
           destinationType.GetConstructor(Type.EmptyTypes) != null ?
@@ -429,7 +429,7 @@ DefaultValue(true),
         return;
       }
 
-      if (ID == string.Empty && !DesignMode)
+      if (string.IsNullOrEmpty(ID) && !DesignMode)
         throw new Exception("The ID cannot be null.");
 
       if (!(Page is alriLia))
