@@ -88,6 +88,9 @@ namespace DrameTec
             }
             else
             {
+                if (obj == null)
+                    return;
+
                 if (typeIsNumeric(obj.GetType()))
                     this.ResponseType = "n";
                 else if (obj is bool)
@@ -210,7 +213,7 @@ namespace DrameTec
                 if (_responseType == "s")
                 {
                     res.Append("<![CDATA[");
-                    res.Append(this._responseData.ToString());
+                    res.Append(this._responseData.ToString().Replace("]]>", "]]]]><![CDATA[>"));
                     res.Append("]]>");
                 }
                 else res.Append(this._responseData.ToString());
