@@ -132,7 +132,7 @@ namespace DrameTec
 						((Triplet)viewState).Third = this.third;
 				}
                 
-					this.Page.Cache.Add(this.__viewstateId, viewState, null, DateTime.MaxValue, TimeSpan.Zero, System.Web.Caching.CacheItemPriority.Normal, null);
+					this.Page.Cache.Add(this.__viewstateId, viewState, null, System.Web.Caching.Cache.NoAbsoluteExpiration, ((System.Web.Configuration.SessionStateSection)System.Web.Configuration.WebConfigurationManager.GetSection("system.web/sessionState")).Timeout, System.Web.Caching.CacheItemPriority.Normal, null);
 
 				ExecOnLoad("ob_post_setPageViewStateId(\"" + __viewstateId + "\")");
 			}
