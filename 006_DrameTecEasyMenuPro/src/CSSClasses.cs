@@ -329,7 +329,7 @@ namespace DrameTec.EasyMenu_Pro {
         /// </summary>
         /// <param name="parentNode">Xml element file like: Xml.XmlElement.</param>
         public void Serialize(ref XmlElement parentNode) {
-            parentNode.SetAttribute("ObjectType", objectType.ToString());
+            parentNode.SetAttribute("ObjectType", ObjectType);
             parentNode.SetAttribute("Component", Component);
             parentNode.SetAttribute("ComponentOver", ComponentOver);
             parentNode.SetAttribute("ComponentContentCell", ComponentContentCell);
@@ -369,11 +369,11 @@ namespace DrameTec.EasyMenu_Pro {
         /// </summary>
         /// <param name="writer">HTML text writer</param>
         public void Render(HtmlTextWriter writer) {
-            if ((objectType.Name.ToLower() == "menuitem" || objectType.Name.ToLower() == "menuseparator") && equalsToDefault())
-                writer.Write("'" + objectType.Name + "':'default'");
+            if ((AppliesTo.ToLower() == "menuitem" || AppliesTo.ToLower() == "menuseparator") && equalsToDefault())
+                writer.Write("'" + AppliesTo + "':'default'");
             else
                 writer.Write(
-                    "'" + objectType.Name + "':{'c':'" + Component + "', 'c_o':'" + ComponentOver + "', 'c_c':'" + ComponentContentCell + "', 'c_c_o':'" + ComponentContentCellOver + "', 'c_lrc':'" + ComponentLeftRoundCornerCell + "', 'c_lrc_o':'" + ComponentLeftRoundCornerCellOver + "', 'c_rrc':'" + ComponentRightRoundCornerCell + "', 'c_rrc_o':'" + ComponentRightRoundCornerCellOver + "', 'c_i':'" + ComponentIconCell + "', 'c_i_o':'" + ComponentIconCellOver + "', 'c_m':'" + ComponentSubMenuCell + "', 'c_m_o':'" + ComponentSubMenuCellOver + "'}");
+                    "'" + AppliesTo + "':{'c':'" + Component + "', 'c_o':'" + ComponentOver + "', 'c_c':'" + ComponentContentCell + "', 'c_c_o':'" + ComponentContentCellOver + "', 'c_lrc':'" + ComponentLeftRoundCornerCell + "', 'c_lrc_o':'" + ComponentLeftRoundCornerCellOver + "', 'c_rrc':'" + ComponentRightRoundCornerCell + "', 'c_rrc_o':'" + ComponentRightRoundCornerCellOver + "', 'c_i':'" + ComponentIconCell + "', 'c_i_o':'" + ComponentIconCellOver + "', 'c_m':'" + ComponentSubMenuCell + "', 'c_m_o':'" + ComponentSubMenuCellOver + "'}");
         }
         #endregion
     }
