@@ -129,7 +129,7 @@ namespace DrameTec.EasyMenu_Pro {
         /// </summary>
         public override string AddonAttributes {
             get {
-                return (OnClientClick.Length > 0 ? " OnClientClick=\"" + OnClientClick.Replace("'", "'") + "\"" : string.Empty)
+                return (OnClientClick.Length > 0 ? " OnClientClick=\"" + OnClientClick.Replace("\"", "&quot;") + "\"" : string.Empty)
                     + (Disabled ? " disabled=\"disabled\"" : "")
                     + (ItemDescription.Length > 0 ? " description=\"" + ItemDescription + "\"" : string.Empty);
             }
