@@ -38,9 +38,9 @@ namespace DrameTec.EasyMenu_Pro
 		/// </summary>
 		public bool Contains(ItemBase menuComponent)
 		{
-			if (menuComponent.GetType().Name.Equals("MenuItem"))
+			if (menuComponent is MenuItem)
 				return InnerList.Contains((MenuItem)menuComponent);
-			else if (menuComponent.GetType().Name.Equals("MenuSeparator"))
+			else if (menuComponent is MenuSeparator)
 				return InnerList.Contains((MenuSeparator)menuComponent);
 			else
 				return false;
