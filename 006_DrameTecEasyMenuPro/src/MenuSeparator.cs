@@ -23,7 +23,7 @@ namespace DrameTec.EasyMenu_Pro
 		/// Text or any client side code to display.
 		/// </summary>
 		[Description("Text or any client side code to display.")]
-        [DefaultValue("&nbsp;")]
+        [DefaultValue("<hr noshade size=1>")]
         [Bindable(true)]
         [NotifyParentProperty(true)]
         [Category("Behavior")]
