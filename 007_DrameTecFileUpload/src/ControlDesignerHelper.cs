@@ -77,7 +77,7 @@ namespace DrameTec.FileUpload
                 // + 2 characters of FullPath are kept, which is C:\Web\ in the example, followed
                 // by a backslash and the path without its leading slash.
                 if (i >= 0 && j >= 0)
-                    return ProjectProperties("FullPath").Substring(0, i + 2) + "\\" + path.Replace("/", "\\").Substring(1, path.Length - 1);
+                    return ProjectProperties("FullPath").Substring(0, Math.Min(i + 2, sFullPath.Length)) + "\\" + path.Replace("/", "\\").Substring(1, path.Length - 1);
                 else
                     return path;
             }
@@ -110,7 +110,7 @@ namespace DrameTec.FileUpload
                     object ob;
                     CreateBindCtx(0, out ctx);
                     ppenumMoniker[0].GetDisplayName(ctx, null, out str);
-                    if (str.StartsWith(left) && str.EndsWith(right))
+                    if (str.StartsWith(left) && str.EndsWith(right) && str.Length > right.Length && !char.IsDigit(str[str.Length - right.Length - 1]))
                     {
                         prot.GetObject(ppenumMoniker[0], out ob);
                         _oDTE = (DTE)ob;
