@@ -808,7 +808,7 @@ namespace DrameTec.FileUpload
 			this._OriginalFilePath = originalPath;
 			this._InputName = inputName;
 			this._InputStream = new FileStream(originalPath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-			this._ContentLength = (int)_InputStream.Length;
+			this._ContentLength = (int)Math.Min(_InputStream.Length, (long)int.MaxValue);
 		}
 		public void SaveAs(string filename)
 		{
