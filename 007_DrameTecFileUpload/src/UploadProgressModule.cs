@@ -288,6 +288,10 @@ namespace DrameTec.FileUpload
                 return;
             }
 
+            lock (logLock)
+            {
+            try
+            {
             using (StreamWriter w = File.AppendText(Path.Combine(UploadProgressModule.getTempFolderName(), "DrameTec.FileUploadProgress.Log.txt")))
             {
                 w.WriteLine(DateTime.Now.ToString() + ": " + header + (key != null ? ":" : ""));
@@ -305,14 +309,21 @@ namespace DrameTec.FileUpload
                 }
                 w.Close();
             }
+            }
+            catch (IOException)
+            {
+            }
+            }
         }
+
+        private static readonly object logLock = new object();
 
         private static string getKeyPathInTemp(string guid)
         {
             return Path.Combine(UploadProgressModule.getTempFolderName(), guid + GuidExtension);
         }        
                         
-        private static Keys p_keys = null;
+        private static Keys p_keys = new Keys();
         private static Keys _keys
         {
             get
@@ -426,6 +437,25 @@ namespace DrameTec.FileUpload
             }
         }
 
+        private static string unescapeLine(string value)
+        {
+            if (value == null)
+                return null;
+            StringBuilder sb = new StringBuilder(value.Length);
+            for (int i = 0; i < value.Length; i++)
+            {
+                char c = value[i];
+                if (c == '\\' && i + 1 < value.Length)
+                {
+                    char n = value[++i];
+                    sb.Append(n == 'n' ? '\n' : n);
+                }
+                else
+                    sb.Append(c);
+            }
+            return sb.ToString();
+        }
+
         internal static Key getKeyValue(string guid)
         {
             //this method returns null if not found
@@ -460,9 +490,9 @@ namespace DrameTec.FileUpload
                             buffer = r.ReadLine();
                             result.UploadedList = buffer;
                             buffer = r.ReadLine();
-                            result.CurrentFileHeader = buffer;
+                            result.CurrentFileHeader = unescapeLine(buffer);
                             buffer = r.ReadLine();
-                            result.CurrentException = buffer;
+                            result.CurrentException = unescapeLine(buffer);
                             buffer = r.ReadLine();
                             result.Blocker = buffer;
                             buffer = r.ReadLine();
@@ -607,12 +637,27 @@ namespace DrameTec.FileUpload
             bool restult = false;
             if (!IsWebGarden())
             {
-                for (int i = 0; i < _keys.Count; i++)
+                bool createdNew;
+                using (Mutex mutex = new Mutex(true, MUTEX_LOCKED_FORMAT, out createdNew))
                 {
-                    if (_keys[i].Value == key)
+                    try
                     {
-                        restult = true;
-                        break;
+                        if (!createdNew)
+                        {
+                            mutex.WaitOne();
+                        }
+                        for (int i = 0; i < _keys.Count; i++)
+                        {
+                            if (_keys[i].Value == key)
+                            {
+                                restult = true;
+                                break;
+                            }
+                        }
+                    }
+                    finally
+                    {
+                        mutex.ReleaseMutex();
                     }
                 }
                 return restult;
@@ -634,12 +679,27 @@ namespace DrameTec.FileUpload
             bool restult = false;
             if (!IsWebGarden())
             {
-                for (int i = 0; i < _keys.Count; i++)
+                bool createdNew;
+                using (Mutex mutex = new Mutex(true, MUTEX_LOCKED_FORMAT, out createdNew))
                 {
-                    if (_keys[i].OldGuid == oldGuid)
+                    try
                     {
-                        restult = true;
-                        break;
+                        if (!createdNew)
+                        {
+                            mutex.WaitOne();
+                        }
+                        for (int i = 0; i < _keys.Count; i++)
+                        {
+                            if (_keys[i].OldGuid == oldGuid)
+                            {
+                                restult = true;
+                                break;
+                            }
+                        }
+                    }
+                    finally
+                    {
+                        mutex.ReleaseMutex();
                     }
                 }
                 return restult;
@@ -788,6 +848,7 @@ namespace DrameTec.FileUpload
                             "afs is null : " + (afs == null).ToString() + "\n" +
                             "cutAndSave : " + cutAndSave.ToString() + "\n" +
                             "oldGuid : " + oldGuid + "\n", null);
+                        throw;
                     }
 
                     return guid;
