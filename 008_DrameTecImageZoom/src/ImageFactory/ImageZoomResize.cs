@@ -27,6 +27,8 @@ namespace DrameTec.ImageZoom.ImageFactory
                         new Rectangle(0, 0, (int) x, (int) y), GraphicsUnit.Pixel);
             MemoryStream ms = new MemoryStream();
             imgOut.Save(ms, type);
+            g.Dispose();
+            imgOut.Dispose();
             return ms;
         }
 
@@ -51,9 +53,11 @@ namespace DrameTec.ImageZoom.ImageFactory
             g.DrawImage(imgIn, new Rectangle(0, 0, (int) (factor*x), (int) (factor*y)),
                         new Rectangle(0, 0, (int) x, (int) y), GraphicsUnit.Pixel);
             ImageZoomWaterMark w = new ImageZoomWaterMark();
-            w.AddWaterMark(g, watermarkText, width/2, height/2);
+            w.AddWaterMark(g, watermarkText, imgOut.Width/2, imgOut.Height/2);
             MemoryStream ms = new MemoryStream();
             imgOut.Save(ms, type);
+            g.Dispose();
+            imgOut.Dispose();
             return ms;
         }
 
