@@ -94,13 +94,19 @@ namespace DrameTec.ImageZoom
                 this.IzhttpContext.Response.ContentType = GetContentType(_imagePath);
                 if (_imagePath.StartsWith("http://"))//if we have an external URL
                 {
-                    WebClient webClient = new WebClient();
-                    Stream imageStream = webClient.OpenRead(_imagePath);
-                    obImage = new Bitmap(imageStream);
+                    using (WebClient webClient = new WebClient())
+                    using (Stream imageStream = webClient.OpenRead(_imagePath))
+                    using (Bitmap loaded = new Bitmap(imageStream))
+                    {
+                        obImage = new Bitmap(loaded);
+                    }
                 }
                 else//else it's on the server
                 {
-                    obImage = new Bitmap(_imagePath);
+                    using (Bitmap loaded = new Bitmap(_imagePath))
+                    {
+                        obImage = new Bitmap(loaded);
+                    }
                 }
             }
             else //if not we search for an stream
@@ -109,6 +115,8 @@ namespace DrameTec.ImageZoom
                 {
                     IzhttpContext.Response.ContentType = "image/jpeg";
                     byte[] imageBytes = IzhttpContext.Cache[_cacheKey] as byte[];
+                    if (imageBytes == null)
+                        IzhttpContext.Response.End();
                     MemoryStream ms = new MemoryStream(imageBytes);
                     obImage = new Bitmap(ms);
                     IzhttpContext.Cache.Remove(_cacheKey);
@@ -124,6 +132,8 @@ namespace DrameTec.ImageZoom
                 watermark.AddWatermark();
                 Bitmap image = watermark.Image;
                 image.Save(this.IzhttpContext.Response.OutputStream, GetImageFormat(_imagePath));
+                image.Dispose();
+                if (obImage != null) obImage.Dispose();
                 IzhttpContext.Response.End();
             }
 
@@ -140,6 +150,7 @@ namespace DrameTec.ImageZoom
                 IzhttpContext.Response.Clear();
                 IzhttpContext.Response.ContentType = GetContentType(_imagePath);
                 IzhttpContext.Response.WriteFile(_imagePath);
+                if (obImage != null) obImage.Dispose();
                 IzhttpContext.Response.End();
             }
             #endregion
@@ -150,7 +161,9 @@ namespace DrameTec.ImageZoom
             {
                 IzhttpContext.Response.Clear();
                 OutputCacheResponse(this.IzhttpContext, File.GetLastWriteTime(_cachedPath));
+                IzhttpContext.Response.ContentType = "image/jpeg";
                 IzhttpContext.Response.WriteFile(_cachedPath);
+                if (obImage != null) obImage.Dispose();
                 IzhttpContext.Response.End();
             }
             #endregion
@@ -163,6 +176,7 @@ namespace DrameTec.ImageZoom
                     ms = new ImageZoomResize().GetResizedImage(obImage, _width, _height, System.Drawing.Imaging.ImageFormat.Jpeg);
                 else
                     ms = new ImageZoomResize().GetResizedImageWithWaterMark(obImage, _width, _height, System.Drawing.Imaging.ImageFormat.Jpeg, _waterMarkText);
+                IzhttpContext.Response.ContentType = "image/jpeg";
                 ms.WriteTo(IzhttpContext.Response.OutputStream);
                 if (!_imagePath.StartsWith("http://"))
                 {
@@ -185,6 +199,7 @@ namespace DrameTec.ImageZoom
             }
             #endregion generate image
 
+            if (obImage != null) obImage.Dispose();
             IzhttpContext.Response.End();
         }
 
