@@ -75,8 +75,7 @@ namespace DrameTec.Scheduler
             if (scheduler != null && scheduler.succeedInitDatabase)
             {
                 scheduler.CategoriesDataSource.DeleteParameters["ID"].DefaultValue = this.ID.ToString();
-                scheduler.CategoriesDataSource.Delete();
-                return true;
+                return scheduler.CategoriesDataSource.Delete() > 0;
             }
             else
                 return false;
