@@ -102,8 +102,9 @@ namespace DrameTec.Scheduler
                 if (this.UserID.ToString().Equals(scheduler.UserSettingsDataSource.SelectParameters["UserID"].DefaultValue))
                 {
                     scheduler.EventsDataSource.Update();
+                    return true;
                 }
-                return true;
+                return false;
             }
             else
                 return false;
