@@ -15,7 +15,8 @@ namespace DrameTec.Scheduler.Templates
             double height;
             string heightValue = double.TryParse(Request.QueryString["height"], NumberStyles.Float, CultureInfo.InvariantCulture, out height) ? height.ToString(CultureInfo.InvariantCulture) : "";
             EmbededScript += "<script type='text/javascript'>";
-            EmbededScript += "calendarHeight=" + heightValue + ";";
+            if (heightValue != "")
+                EmbededScript += "calendarHeight=" + heightValue + ";";
             EmbededScript += "</script>";            
             EmbededScript += "<script type=\"text/javascript\" src=\"" + Page.ClientScript.GetWebResourceUrl(new EmbededResource().GetType(), "DrameTec.Scheduler.scripts.common.min.js") + "\"></script>";
             EmbededScript += "<script type=\"text/javascript\" src=\"" + Page.ClientScript.GetWebResourceUrl(new EmbededResource().GetType(), "DrameTec.Scheduler.scripts.smallcalendar.min.js") + "\"></script>";
