@@ -39,11 +39,11 @@ namespace DrameTec.SlideMenu.Designer
 					txt = item.MenuItems[i].InnerHtml == string.Empty ? (item.MenuItems[i]._itemType == 0 ? "Parent" : "Child") : item.MenuItems[i].InnerHtml;
 					if(item.MenuItems[i]._itemType == 0)  // 0 is Parent
 					{
-						sb.Append("<div style=\"border-left:1px solid A7A6AA;\"><div style=\"font:11px Tahoma; background-color:#EBE9ED; padding:3px; border-right:1px solid A7A6AA; border-bottom:1px solid A7A6AA; border-top:1px solid white; border-left:1px solid white;\">" + txt + "</div></div>");
+						sb.Append("<div style=\"border-left:1px solid #A7A6AA;\"><div style=\"font:11px Tahoma; background-color:#EBE9ED; padding:3px; border-right:1px solid #A7A6AA; border-bottom:1px solid #A7A6AA; border-top:1px solid white; border-left:1px solid white;\">" + txt + "</div></div>");
 					}
 					else
 					{
-						sb.Append("<div style=\"font:11px Tahoma; background-color:white; padding:5px; border-left:1px solid A7A6AA; border-right:1px solid A7A6AA; border-bottom:1px solid A7A6AA;\">" + txt + "</div>");
+						sb.Append("<div style=\"font:11px Tahoma; background-color:white; padding:5px; border-left:1px solid #A7A6AA; border-right:1px solid #A7A6AA; border-bottom:1px solid #A7A6AA;\">" + txt + "</div>");
 					}
 				}
 				return sb.ToString();
