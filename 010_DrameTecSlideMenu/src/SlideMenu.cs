@@ -1209,7 +1209,7 @@ namespace DrameTec.SlideMenu
                 try
                 {
                     // get the next BaseType
-                    baseType = Activator.CreateInstance(baseType).GetType().BaseType;
+                    baseType = baseType.BaseType;
                 }
                 catch
                 {
