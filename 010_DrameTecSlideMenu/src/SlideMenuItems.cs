@@ -106,7 +106,7 @@ namespace DrameTec.SlideMenu
         public bool Remove(SlideMenuItem smi)
         {
             _IndexItems();
-            if (_itemsIndex.Contains(smi.ID))
+            if (smi.ID != null && _itemsIndex.Contains(smi.ID))
             {
                 _items.Remove(_itemsIndex[smi.ID]);
                 _itemsIndex.Remove(smi.ID);
@@ -170,7 +170,7 @@ namespace DrameTec.SlideMenu
             if (!_items.Contains(smi))
                 return _Add(smi);
             else
-                return 0;
+                return _items.IndexOf(smi);
         }
 
         #endregion
@@ -236,6 +236,8 @@ namespace DrameTec.SlideMenu
                 int idx = _items.IndexOf(_itemsIndex[atId]);
 
                 _items.Insert(idx + 1, sni);
+                if (sni.ID != null && sni.ID != String.Empty)
+                    _itemsIndex[sni.ID] = sni;
             }
         }
 
