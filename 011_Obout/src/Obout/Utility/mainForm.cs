@@ -218,7 +218,7 @@ namespace Obout.Utility
 				CreateXMLFile("");
 				// The empty name writes the startup folder itself. Each later call writes
 				// "<component>\examples.xml" holding "<startup>\<component>". Paths are relative
-				// to the current working directory.
+				// to the startup folder.
 				CreateXMLFile("AJAXPage");
 				CreateXMLFile("ASPTreeView");
 				CreateXMLFile("Calendar");
@@ -307,7 +307,7 @@ namespace Obout.Utility
 
 			try
 			{
-				doc.Save((sComponent != string.Empty ? sComponent + "\\" : "") + "examples.xml");
+				doc.Save(Path.Combine(Application.StartupPath, (sComponent != string.Empty ? sComponent + "\\" : "") + "examples.xml"));
 			}
 			catch (Exception ) { }
 		}
@@ -365,6 +365,7 @@ namespace Obout.Utility
 					"Obout Software Inc", MessageBoxButtons.OK, MessageBoxIcon.Information);
 				// The form title becomes the toolbox tab name and the name of the folder the
 				// libraries are copied into.
+				errorOccured = false;
 				_Installer = new ToolboxInstaller(this.Text, binFolder);
 				_Installer.ErrorOccured += new ToolboxInstallerEventHandler(_Installer_ErrorOccured);
 				// Runs synchronously on the UI thread. Errors raised during it reach
