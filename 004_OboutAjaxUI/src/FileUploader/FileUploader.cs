@@ -556,7 +556,10 @@ namespace Obout.Ajax.UI.FileUploader
             float text_v = (result.Height - sz.Height) / 2;
             if (text_v < 0) text_v = 0;
 
-            rgr.DrawString(txt, f, new SolidBrush(Color.White), new PointF(left_ofs, text_v));
+            using (SolidBrush brush = new SolidBrush(Color.White))
+                rgr.DrawString(txt, f, brush, new PointF(left_ofs, text_v));
+            f.Dispose();
+            rgr.Dispose();
             return result;
         }
 
@@ -714,6 +717,7 @@ namespace Obout.Ajax.UI.FileUploader
 
                     Page.Response.ContentType = "image/jpeg";
                     bmp.Save(Page.Response.OutputStream, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    bmp.Dispose();
 
                     Page.Response.Flush();
                     Page.Response.End();
