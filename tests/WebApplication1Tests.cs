@@ -37,6 +37,15 @@ namespace Tests
         }
 
         [Fact]
+        public void ItemDetailRowTakesAQuantityThatIsNoNumberAsNone()
+        {
+            var qty = Boxes()[4];
+            var delta = b.AsyncPost("WebForm1.aspx", "ScriptManager1", "upnl|" + qty, qty, "3 pcs", "__EVENTTARGET", qty);
+            Assert.Contains("|updatePanel|upnl|", delta);
+            Assert.Matches(">0</span>", delta);
+        }
+
+        [Fact]
         public void Button1WritesTheInfLabelsAndButton2ChangesNothing()
         {
             var boxes = Boxes();
