@@ -110,6 +110,12 @@ namespace Tests
         }
 
         [Fact]
+        public void CaptchaDrawsSessionLostEvenInAVeryNarrowImage()
+        {
+            Assert.Equal(new Size(1, 40), ImageSize("Captcha/OboutCaptchaHandler.ashx?oboutcaptchaguid=1&width=1&height=40"));
+        }
+
+        [Fact]
         public void CaptchaCallbacksRunItsClientMethodsWithItsClientState()
         {
             b.Get("Captcha/Default.aspx");
