@@ -187,7 +187,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
         [NotifyParentProperty(true)]
 
         [Description("Table's width")]
-        [DefaultValue("100%")]
+        [DefaultValue(typeof(Unit), "100%")]
         public virtual Unit TableWidth
         {
             get
@@ -223,7 +223,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
         [Description("Table's height")]
         [NotifyParentProperty(true)]
 
-        [DefaultValue("")]
+        [DefaultValue(typeof(Unit), "")]
         public virtual Unit TableHeight
         {
             get
@@ -256,7 +256,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
         [NotifyParentProperty(true)]
 
         [Description("Table's border width (px)")]
-        [DefaultValue("")]
+        [DefaultValue(typeof(Unit), "")]
         public virtual Unit TableBorderWidth
         {
             get
@@ -507,7 +507,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
         /// </summary>
         /// <value>Represents the width of the cell.</value>
         [Description("Cell's width")]
-        [DefaultValue("")]
+        [DefaultValue(typeof(Unit), "")]
         [NotifyParentProperty(true)]
         public virtual Unit CellWidth
         {
@@ -541,7 +541,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
         [NotifyParentProperty(true)]
 
         [Description("Cell's height")]
-        [DefaultValue("")]
+        [DefaultValue(typeof(Unit), "")]
         public virtual Unit CellHeight
         {
             get
@@ -574,7 +574,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
         [NotifyParentProperty(true)]
 
         [Description("Cell's border width (px)")]
-        [DefaultValue("1px")]
+        [DefaultValue(typeof(Unit), "1px")]
         public virtual Unit CellBorderWidth
         {
             get
