@@ -432,7 +432,7 @@ namespace DrameTec.SlideMenu
         /// <summary>
         /// Gets or sets the SlideMenu expand/collapse speed.
         /// </summary>
-        [Bindable(true), Category("Behavior"), DefaultValue(""), Description("Expand/collapse speed.")]
+        [Bindable(true), Category("Behavior"), DefaultValue(10), Description("Expand/collapse speed.")]
         public int Speed
         {
             get
@@ -481,7 +481,7 @@ namespace DrameTec.SlideMenu
         /// <summary>
         /// Specifies whether to keep the opened parent expanded when another parent is selected.
         /// </summary>
-        [Bindable(true), Category("Behavior"), DefaultValue(""), Description("Specify to leave opened parent expanded when another parent is selected.")]
+        [Bindable(true), Category("Behavior"), DefaultValue(false), Description("Specify to leave opened parent expanded when another parent is selected.")]
         public bool KeepExpanded
         {
             get { return ViewState["KeepExpanded"] != null && (bool)ViewState["KeepExpanded"]; }
@@ -516,7 +516,7 @@ namespace DrameTec.SlideMenu
         /// <summary>
         /// Gets or sets the minimum height of the box containing the children.
         /// </summary>
-        [Bindable(true), Category("Menu settings"), DefaultValue(""), Description("Minimum height for every children box.")]
+        [Bindable(true), Category("Menu settings"), DefaultValue(0), Description("Minimum height for every children box.")]
         public int MinimumChildrenHeight
         {
             get { return (ViewState["MinimumChildrenHeight"] != null) ? (int)ViewState["MinimumChildrenHeight"] : 0; }
@@ -530,7 +530,7 @@ namespace DrameTec.SlideMenu
         /// <summary>
         /// Gets or sets the height of the box containing the children.
         /// </summary>
-        [Bindable(true), Category("Menu settings"), DefaultValue(""), Description("Height for every children box.")]
+        [Bindable(true), Category("Menu settings"), DefaultValue(100), Description("Height for every children box.")]
         public int Height
         {
             get { return (ViewState["Height"] != null) ? (int)ViewState["Height"] : 100; }
