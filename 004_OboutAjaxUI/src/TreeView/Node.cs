@@ -674,7 +674,7 @@ namespace Obout.Ajax.UI.TreeView
 			}
 		}
 
-		[DefaultValue(true)]
+		[DefaultValue(null)]
 		[Description("Indicating whether the node is alowed to drag")]
 		public string ClientID
 		{
