@@ -84,6 +84,12 @@ namespace Tests
         }
 
         [Fact]
+        public void SmartImageHandlerDrawsASessionLostImageOfTheAskedSizeEvenTooSmallForItsText()
+        {
+            Assert.Equal(new Size(8, 6), ImageSize("SmartImage/OboutSmartImageHandler.ashx?oboutsmiguid=lost&width=8&height=6"));
+        }
+
+        [Fact]
         public void CaptchaServesItsCodeAsJpegAndWaveAndTheValidatorAcceptsOnlyThatCode()
         {
             b.Get("Captcha/Default.aspx");
