@@ -182,6 +182,15 @@ namespace Tests
         }
 
         [Fact]
+        public void ChildNodesOfANodeNotYetInATreeCanBeCleared()
+        {
+            var a = new Node("A");
+            a.ChildNodes.Add(new Node("B"));
+            a.ChildNodes.Clear();
+            Assert.Equal(0, a.ChildNodes.Count);
+        }
+
+        [Fact]
         public void SiteMapLaysOutOneExpandedTreePerTopLevelNodeInTheGivenColumns()
         {
             b.Get("SiteMap/Default.aspx");
