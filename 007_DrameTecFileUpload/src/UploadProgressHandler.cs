@@ -62,13 +62,11 @@ namespace DrameTec.FileUpload
             }
             else
             {
-                // the file store keeps CurrentFileHeader and CurrentException escaped for a script string already
-                bool escape = !UploadProgressModule.IsWebGarden();
                 response.Write("{\"Lost\":false,\"TotalSize\":" + key.TotalSize + ",\"CurrentSize\":" + key.CurrentSize +
                     ",\"CurrentFileNumber\":" + key.CurrentFileNumber + ",\"CurrentFileName\":\"" + key.CurrentFileName +
                     "\",\"CurrentServerWork\":\"" + key.CurrentServerWork + "\",\"UploadedList\":\"" + key.UploadedList +
-                    "\",\"CurrentFileHeader\":\"" + (escape ? UploadProgressModule.Escape(key.CurrentFileHeader) : key.CurrentFileHeader) +
-                    "\",\"CurrentException\":\"" + (escape ? UploadProgressModule.Escape(key.CurrentException) : key.CurrentException) + "\"}");
+                    "\",\"CurrentFileHeader\":\"" + UploadProgressModule.Escape(key.CurrentFileHeader) +
+                    "\",\"CurrentException\":\"" + UploadProgressModule.Escape(key.CurrentException) + "\"}");
             }
             response.End();
         }
