@@ -32,7 +32,7 @@ namespace Obout.Ajax.UI.FileUpload
             _OriginalFilePath = originalPath;
 
             _InputStream = new FileStream(originalPath, FileMode.Open, FileAccess.Read);
-            _ContentLength = (int)_InputStream.Length;
+            _ContentLength = (int)Math.Min(_InputStream.Length, (long)int.MaxValue);
         }
 
         public int ContentLength
