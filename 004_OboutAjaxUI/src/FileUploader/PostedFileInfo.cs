@@ -52,7 +52,7 @@ namespace Obout.Ajax.UI.FileUploader
             _OriginalFilePath = originalPath;
             _InputStream = new FileStream(originalPath, FileMode.Open, FileAccess.Read);
 
-            _ContentLength = (int) _InputStream.Length;
+            _ContentLength = (int) System.Math.Min(_InputStream.Length, (long)int.MaxValue);
             
         }
 
