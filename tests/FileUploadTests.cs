@@ -176,6 +176,19 @@ namespace Tests
         }
 
         [Fact]
+        public void AnErrorHeaderKeptInFilesStaysAsItWasWhenAPollStoresTheRecordAgain()
+        {
+            Setting("DrameTec.FileUpload.WebGarden", "true");
+            string key = UploadProgressModule.GetAccessKey(new AllowedFileFormats(), false, "");
+            var record = UploadProgressModule.getKeyValue(key);
+            record.CurrentFileHeader = "Server generated the following exception:\n\nC:\\up \"a\"";
+            UploadProgressModule.setKeyValue(key, record);
+            Poll(key, "&go=1");  // reads the record and stores it again
+            Assert.Equal(record.CurrentFileHeader, UploadProgressModule.getKeyValue(key).CurrentFileHeader);
+            Assert.Contains("\"CurrentFileHeader\":\"Server generated the following exception:\\n\\nC:\\\\up \\\"a\\\"\",", Poll(key));
+        }
+
+        [Fact]
         public void PollAnswersProgressAndItsGoAndCancelReachTheModule()
         {
             // go: the module waits at the end of an upload until the client says go
