@@ -37,6 +37,14 @@ namespace Tests
         }
 
         [Fact]
+        public void AnObjectWithANullMemberIsTakenAsAnArgument()
+        {
+            // Hello('Bob', 41, {a: null}): the client writes the null member as an empty item
+            var r = Call("Hello", P("name", "Bob") + P("n", "41") + "<param name=\"tags\"><c><i name=\"a\"></i></c></param>");
+            Assert.Contains("<data type=\"s\"><![CDATA[Hello Bob 42 ]]></data>", r);
+        }
+
+        [Fact]
         public void GetScriptServesAStubPerJSVisibleMethod()
         {
             var res = b.Send(new HttpRequestMessage(HttpMethod.Get, Page + "?getScript=1"));
