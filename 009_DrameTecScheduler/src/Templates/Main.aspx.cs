@@ -38,7 +38,8 @@ namespace DrameTec.Scheduler.Templates
             string heightValue = double.TryParse(Request.QueryString["height"], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out height) ? height.ToString(System.Globalization.CultureInfo.InvariantCulture) : "";
             EmbededScript += "<script type='text/javascript'>";
             EmbededScript += "window.schedulerID='" + HttpUtility.JavaScriptStringEncode(Request.QueryString["id"]) + "';";
-            EmbededScript += "schedulerHeight=" + heightValue + ";";
+            if (heightValue != "")
+                EmbededScript += "schedulerHeight=" + heightValue + ";";
             EmbededScript += "</script>";
             EmbededScript += "<script type='text/javascript' src='" + Page.ClientScript.GetWebResourceUrl(new EmbededResource().GetType(), "DrameTec.Scheduler.scripts.common.min.js") + "'></script>";
             EmbededScript += "<script type='text/javascript' src='" + Page.ClientScript.GetWebResourceUrl(new EmbededResource().GetType(), "DrameTec.Scheduler.scripts.main.min.js") + "'></script>";
