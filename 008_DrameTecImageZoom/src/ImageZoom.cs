@@ -1392,9 +1392,7 @@ namespace DrameTec.ImageZoom
         #region "Callback"
         /// <summary>
         /// Walks up the page's base types comparing each full type name with a fixed name. To step
-        /// up, it creates an instance of the current type and reads its BaseType. Any failure
-        /// there, such as an abstract type or one without a parameterless constructor, ends the
-        /// search with false.
+        /// up, it reads the current type's BaseType.
         /// </summary>
         private bool CheckAjaxPageInheritance()
         {
@@ -1407,7 +1405,7 @@ namespace DrameTec.ImageZoom
                 }
                 try
                 {
-                    baseType = Activator.CreateInstance(baseType).GetType().BaseType;
+                    baseType = baseType.BaseType;
                 }
                 catch (Exception)
                 {
