@@ -60,6 +60,13 @@ namespace Tests
         }
 
         [Fact]
+        public void TemplatesWithoutAHeightWriteAWholeScript()
+        {
+            Assert.Contains("<script type='text/javascript'></script>", b.Get("Scheduler/styles/default/SmallCalendar.aspx"));
+            Assert.Contains("window.schedulerID='Scheduler1';</script>", b.Get("Scheduler/styles/default/Main.aspx?id=Scheduler1"));
+        }
+
+        [Fact]
         public void CallbackCreatesLoadsUpdatesAndDeletesEvents()
         {
             var subject = "t" + Guid.NewGuid().ToString("N");
@@ -161,6 +168,17 @@ namespace Tests
             Assert.True(ev.Delete() && cat.Delete());
             Assert.Empty(s.getEvents(Ten.Date, Ten.Date.AddDays(1)));
             Assert.Empty(s.getCategories());
+        }
+
+        [Fact]
+        public void SaveAndDeleteReportFailureWhenNothingWasStored()
+        {
+            var cat = s.addCategory(new Category("Work", true, "red"));
+            Assert.True(cat.Delete());
+            Assert.False(cat.Delete()); // its row is gone
+            var ev = s.addEvent(new Event("Lunch", Ten, Ten.AddHours(1), "", "", 0, "5"));
+            ev.UserID = "6"; // another user's event: not updated
+            Assert.False(ev.Save());
         }
 
         [Fact]
