@@ -77,5 +77,15 @@ namespace Tests
             Assert.Contains("<div id=\"menuXml\" style=\"visibility:hidden;\"><div id=\"xp1\">", b.Html);
             Assert.Contains("<![CDATA[try {var oboutSMmenuXml = new SlideMenu(\"menuXml\"", b.Html);
         }
+
+        [Fact]
+        public void AnItemInsertedAfterAnotherIsFoundByItsId()
+        {
+            var items = new DrameTec.SlideMenu.SlideMenuItems();
+            items.Add(new DrameTec.SlideMenu.Parent { ID = "p1" });
+            items.Add(new DrameTec.SlideMenu.Parent { ID = "p2" });
+            items.InsertItemAt("p1", new DrameTec.SlideMenu.Child { ID = "c1" });
+            Assert.Same(items[1], items["c1"]);
+        }
     }
 }
