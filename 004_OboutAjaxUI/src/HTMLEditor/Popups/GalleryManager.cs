@@ -425,7 +425,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups {
 
 						if(DescriptionExtension.Length > 0 && File.Exists(file + "." + DescriptionExtension)) {
 							StreamReader sr = new StreamReader(file + "." + DescriptionExtension);
-							title = sr.ReadLine();
+							title = sr.ReadLine() ?? "";
 							sr.Close();
 						}
 
