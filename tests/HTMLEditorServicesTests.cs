@@ -57,6 +57,24 @@ namespace Tests
         }
 
         [Fact]
+        public void AnEmptyDescriptionFileGivesNoDescription()
+        {
+            string file = Images + "users_images/red.png";
+            File.WriteAllText(Local(file + ".description"), "");
+            try
+            {
+                OnFly("ImageBrowser");
+                Assert.Contains(file + "\" ,tooltip:\"\" ,width:\"40\" ,height:\"30\"", b.Html);
+                OnFly("ImageBrowser", "&PREVIEW=" + file);
+                Assert.Matches("Width:</td><td[^>]*><b>40</b>", b.Html);
+            }
+            finally
+            {
+                File.Delete(Local(file + ".description"));
+            }
+        }
+
+        [Fact]
         public void FoldersAreAddedAndFilesDeletedInsideManagedFoldersOnly()
         {
             string folder = Images + "users_images/added";
@@ -133,6 +151,10 @@ namespace Tests
                 Regex.Match(b.Get(Action("ImportDocumentPopup", "&url=" + Documents + file)), "<div id='ImportDocumentPopupAnswer'>(.*)</div>", RegexOptions.Singleline).Groups[1].Value;
             Assert.Equal("Hello from a text file.<br />Second line: 1 &lt; 2 &amp; more.<br />", Import("sample.txt"));
             Assert.Equal("<style>p{color:navy}</style><p>Hello from an <b>HTML</b> file.</p>", Import("sample.html"));
+            File.WriteAllText(Local(Documents + "scripts.html"), "<html><head><style>p{color:navy}</style><title>T</title><style>b{color:red}</style><script>a()</script></head>\n" +
+                "<body><p>Kept</p><script>b()</script></body></html>");
+            try { Assert.Equal("<style>p{color:navy}</style><style>b{color:red}</style><p>Kept</p>", Import("scripts.html")); }
+            finally { File.Delete(Local(Documents + "scripts.html")); }
             Assert.Equal("", Import("missing.txt"));
             Assert.StartsWith("ImportDocument: not found file", Alert());
         }
