@@ -84,6 +84,12 @@ namespace Tests
         }
 
         [Fact]
+        public void SmartImageHandlerDrawsASessionLostImageOfTheAskedSizeEvenTooSmallForItsText()
+        {
+            Assert.Equal(new Size(8, 6), ImageSize("SmartImage/OboutSmartImageHandler.ashx?oboutsmiguid=lost&width=8&height=6"));
+        }
+
+        [Fact]
         public void CaptchaServesItsCodeAsJpegAndWaveAndTheValidatorAcceptsOnlyThatCode()
         {
             b.Get("Captcha/Default.aspx");
@@ -107,6 +113,12 @@ namespace Tests
                 Assert.Contains("Wrong code.", b.Html);
                 Assert.DoesNotContain("Correct.", b.Html);
             }
+        }
+
+        [Fact]
+        public void CaptchaDrawsSessionLostEvenInAVeryNarrowImage()
+        {
+            Assert.Equal(new Size(1, 40), ImageSize("Captcha/OboutCaptchaHandler.ashx?oboutcaptchaguid=1&width=1&height=40"));
         }
 
         [Fact]

@@ -528,6 +528,14 @@ namespace Obout.Ajax.UI.TreeView
 			n.Value = this.Value;
 			n.AllowDrag = this.AllowDrag;
 			n.AllowDrop = this.AllowDrop;
+			n.AllowEdit = this.AllowEdit;
+			n.CssClass = this.CssClass;
+			n.Tooltip = this.Tooltip;
+
+			foreach (Node child in this.ChildNodes)
+			{
+				n.ChildNodes.Add((Node)child.Clone());
+			}
 
 			return n;
 		}
@@ -666,7 +674,7 @@ namespace Obout.Ajax.UI.TreeView
 			}
 		}
 
-		[DefaultValue(true)]
+		[DefaultValue(null)]
 		[Description("Indicating whether the node is alowed to drag")]
 		public string ClientID
 		{
