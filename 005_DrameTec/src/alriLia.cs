@@ -20,11 +20,11 @@ namespace DrameTec
 	public class alriLia : System.Web.UI.Page, IAJAX
 	{
 		private bool _updateAllPanels = true;
-		internal Callback InternalPB1
+		internal Callback InternalCallback
 		{
 			get
 			{
-				return pb1;
+				return callback;
 			}
 		}
 
@@ -199,13 +199,13 @@ namespace DrameTec
                 this.ClientManager.ScriptFiles.Clear();
                 this.ClientManager.StyleFiles.Clear();
 
-                pb1 = new Callback(this);
+                callback = new Callback(this);
 
 				if(this.Request.Params["getScript"] != null) 
 				{
 					this.Response.ContentType = "text/javascript";
 					this.Response.Cache.SetCacheability(HttpCacheability.Public);
-					this.Response.Write(pb1.readScriptFromResource());
+					this.Response.Write(callback.readScriptFromResource());
 					this.Response.End();
 				}
 
@@ -213,20 +213,20 @@ namespace DrameTec
 
 				this.InitializeComponent();
             
-				if(this.IsCallback && pb1.Values["__VIEWSTATE_ID"] != null)
+				if(this.IsCallback && callback.Values["__VIEWSTATE_ID"] != null)
 				{
-					this.__viewstateId = pb1.Values["__VIEWSTATE_ID"].ToString();
-					pb1.Values.Remove("__VIEWSTATE_ID");
+					this.__viewstateId = callback.Values["__VIEWSTATE_ID"].ToString();
+					callback.Values.Remove("__VIEWSTATE_ID");
 				}
 				else if(this.IsPostBack && this.Page.Request.Form["__VIEWSTATE_ID"] != null && this.Page.Request.Form["__VIEWSTATE_ID"].StartsWith("__viewState_"))
 				{
 					this.__viewstateId = this.Page.Request.Form["__VIEWSTATE_ID"];
 				}
 
-				if(pb1.Event == "ViewStateTouchCache")
+				if(callback.Event == "ViewStateTouchCache")
 				{
 					this.SavePageStateToPersistenceMedium(this.LoadPageStateFromPersistenceMedium());
-					pb1.WriteResponse(true);
+					callback.WriteResponse(true);
 				}
 				else
 				{
@@ -278,20 +278,20 @@ namespace DrameTec
 					return;
 				}
 
-				if (pb1.Event == null || pb1.Event.Length == 0)
+				if (callback.Event == null || callback.Event.Length == 0)
 					return;
 
 				string panelId = string.Empty;
 
-				if(pb1.Event == "UpdatePanel" && pb1.Values.Contains("panelId"))
-					panelId = pb1.Values["panelId"].ToString();
+				if(callback.Event == "UpdatePanel" && callback.Values.Contains("panelId"))
+					panelId = callback.Values["panelId"].ToString();
 				else if (!this.IsFormPost)
 				{
 					//extract other csrf token if none available thorugh the panel id, like from OnInitUpdateOnPostback
-					if (pb1.Values["CSRFCheck"] != null)
+					if (callback.Values["CSRFCheck"] != null)
 					{
-						panelId = pb1.Values["CSRFCheck"].ToString();
-						pb1.Values.Remove("CSRFCheck");
+						panelId = callback.Values["CSRFCheck"].ToString();
+						callback.Values.Remove("CSRFCheck");
 					}
 				}
 
@@ -304,21 +304,21 @@ namespace DrameTec
 				//check if an UpdatePanel event was called
 				bool canInvokeMethod = false;
 				bool canInvokePageMethod = false;
-				if(pb1.Event == "UpdatePanelOnPostback" && pb1.Values.Count > 0)
+				if(callback.Event == "UpdatePanelOnPostback" && callback.Values.Count > 0)
 				{
 					canInvokeMethod = true;
 					canInvokePageMethod = true;
 				}
 
 				//find the method to call thorugh reflection
-				if(pb1.Event == "UpdatePanel" || pb1.Event == "UpdateAllPanels")
+				if(callback.Event == "UpdatePanel" || callback.Event == "UpdateAllPanels")
 				{
-					UpdatePanelParams = new Hashtable((IDictionary)pb1.Values);
+					UpdatePanelParams = new Hashtable((IDictionary)callback.Values);
 					
                     foreach (String key in UpdatePanelParams.Keys)
                     {
 						if (key != "panelId" && key != "containerId")
-							pb1.Values.Remove(key);
+							callback.Values.Remove(key);
                     }
 				}
 
@@ -327,45 +327,45 @@ namespace DrameTec
 
 				for(int i = 0; i < ms.Length; i++)
 				{
-					if(ms[i].Name == pb1.Event && IsCallableMethod(ms[i], typeof(System.Web.UI.Page)))
+					if(ms[i].Name == callback.Event && IsCallableMethod(ms[i], typeof(System.Web.UI.Page)))
 					{
 						canInvokeMethod = true;
                     
 						ParameterInfo[] ps = ms[i].GetParameters();
 						object[] p = new object[ps.Length];
 
-						if(ps.Length >= pb1.Values.Count)
+						if(ps.Length >= callback.Values.Count)
 						{
 							int j= 0;
                     
 							for(int k=0; k < ps.Length; k++)
 							{
 							
-								if(pb1.Values.Contains(ps[k].Name))
+								if(callback.Values.Contains(ps[k].Name))
 								{
 									try
 									{
-										if (pb1.Values[ps[k].Name] == null && ps[k].ParameterType == typeof(object))
+										if (callback.Values[ps[k].Name] == null && ps[k].ParameterType == typeof(object))
 										{
 											p[k] = null;
 										}
 										else 
 										{
-											TypeConverter conv = TypeDescriptor.GetConverter(pb1.Values[ps[k].Name].GetType());
+											TypeConverter conv = TypeDescriptor.GetConverter(callback.Values[ps[k].Name].GetType());
 											if (ps[k].ParameterType.IsInterface)
 											{
 												//handle interfaces
-												p[k] = pb1.Values[ps[k].Name];
+												p[k] = callback.Values[ps[k].Name];
 											}
 											else if(conv.CanConvertTo(ps[k].ParameterType)) 
 											{
 												//handle object
-												p[k] = conv.ConvertTo(pb1.Values[ps[k].Name], ps[k].ParameterType);
+												p[k] = conv.ConvertTo(callback.Values[ps[k].Name], ps[k].ParameterType);
 											}
 											else 
 											{
 												//handle normal type conversion
-												p[k] = System.Convert.ChangeType(pb1.Values[ps[k].Name], ps[k].ParameterType);
+												p[k] = System.Convert.ChangeType(callback.Values[ps[k].Name], ps[k].ParameterType);
 											}
 										}
 									}
@@ -378,14 +378,14 @@ namespace DrameTec
 								}
 							}
 
-							if(j == pb1.Values.Count)
+							if(j == callback.Values.Count)
 							{
 								canInvokePageMethod = true;
 								_updateAllPanels = false;
 								object r = ms[i].Invoke(this, p);
                         
 								if(r != null)
-									pb1.Write(r);
+									callback.Write(r);
 
 								break;
 							}
@@ -402,45 +402,45 @@ namespace DrameTec
 
 						for(int i = 0; i < mastermethods.Length; i++)
 						{
-							if(mastermethods[i].Name == pb1.Event && IsCallableMethod(mastermethods[i], typeof(System.Web.UI.MasterPage)))
+							if(mastermethods[i].Name == callback.Event && IsCallableMethod(mastermethods[i], typeof(System.Web.UI.MasterPage)))
 							{
 								canInvokeMethod = true; 
 
 								ParameterInfo[] ps = mastermethods[i].GetParameters();
 								object[] p = new object[ps.Length];
 
-								if(ps.Length >= pb1.Values.Count)
+								if(ps.Length >= callback.Values.Count)
 								{
 									int j= 0;
                     
 									for(int k=0; k < ps.Length; k++)
 									{
 							
-										if(pb1.Values.Contains(ps[k].Name))
+										if(callback.Values.Contains(ps[k].Name))
 										{
 											try
 											{
-												if (pb1.Values[ps[k].Name] == null && ps[k].ParameterType == typeof(object))
+												if (callback.Values[ps[k].Name] == null && ps[k].ParameterType == typeof(object))
 												{
 													p[k] = null;
 												}
 												else 
 												{
-													TypeConverter conv = TypeDescriptor.GetConverter(pb1.Values[ps[k].Name].GetType());
+													TypeConverter conv = TypeDescriptor.GetConverter(callback.Values[ps[k].Name].GetType());
 													if (ps[k].ParameterType.IsInterface)
 													{
 														//handle interfaces
-														p[k] = pb1.Values[ps[k].Name];
+														p[k] = callback.Values[ps[k].Name];
 													}
 													else if(conv.CanConvertTo(ps[k].ParameterType)) 
 													{
 														//handle object
-														p[k] = conv.ConvertTo(pb1.Values[ps[k].Name], ps[k].ParameterType);
+														p[k] = conv.ConvertTo(callback.Values[ps[k].Name], ps[k].ParameterType);
 													}
 													else 
 													{
 														//handle normal type conversion
-														p[k] = System.Convert.ChangeType(pb1.Values[ps[k].Name], ps[k].ParameterType);
+														p[k] = System.Convert.ChangeType(callback.Values[ps[k].Name], ps[k].ParameterType);
 													}
 												}
 											}
@@ -453,14 +453,14 @@ namespace DrameTec
 										}
 									}
 
-									if(j == pb1.Values.Count)
+									if(j == callback.Values.Count)
 									{
 										canInvokePageMethod = true;
 										_updateAllPanels = false;
 										object r = mastermethods[i].Invoke(this.Master, p);
                         
 										if(r != null)
-											pb1.Write(r);
+											callback.Write(r);
 
 										break;
 									}
@@ -471,10 +471,10 @@ namespace DrameTec
 				}
 
 				if(!canInvokeMethod)
-					throw new NotImplementedException("Could not find a method named '" + pb1.Event + "'.");
+					throw new NotImplementedException("Could not find a method named '" + callback.Event + "'.");
 
 				if(!canInvokePageMethod)
-					throw new NotImplementedException("Could not find a method named '" + pb1.Event + "' with the specified parameters.");
+					throw new NotImplementedException("Could not find a method named '" + callback.Event + "' with the specified parameters.");
 			}
 			catch(NotImplementedException ex)
 			{
@@ -510,7 +510,7 @@ namespace DrameTec
 			if(!this.IsCallback)
 				Response.End();
 			else
-				pb1.WriteResponse(true);
+				callback.WriteResponse(true);
 		}
 
 		/// <summary>
@@ -533,13 +533,13 @@ namespace DrameTec
 				Response.Redirect(url, endResponse);
 			else
 			{
-				this.pb1.ClearScriptResponses();
-				this.pb1.GetNewScriptResponse(false);
-				this.pb1.GetNewScriptResponse(false);
-				this.pb1.Write(url);
-				this.pb1.WriteScriptOnBeforeLoad("document.location.href=response.content;response.allowReturn=false;");
+				this.callback.ClearScriptResponses();
+				this.callback.GetNewScriptResponse(false);
+				this.callback.GetNewScriptResponse(false);
+				this.callback.Write(url);
+				this.callback.WriteScriptOnBeforeLoad("document.location.href=response.content;response.allowReturn=false;");
 				if(endResponse)
-					pb1.WriteResponse(true);
+					callback.WriteResponse(true);
 			}
 		}
         
@@ -586,7 +586,7 @@ namespace DrameTec
 			}
 			else if(this.IsCallback)
 			{
-				if (pb1.ResponseEnded)
+				if (callback.ResponseEnded)
 					return;
 
 				base.Render(writer);
@@ -595,7 +595,7 @@ namespace DrameTec
 
 				if(this.IsCallback)
 				{
-					pb1.RenderControl(writer);
+					callback.RenderControl(writer);
 				}
 			}
 			else
@@ -611,7 +611,7 @@ namespace DrameTec
 				
 				if (!this.IsCallback)
 				{
-					this.pb1.RenderControl(tw);
+					this.callback.RenderControl(tw);
 					tw.Flush();
 					content = sw.ToString();
 					sw = new StringWriter();
@@ -646,7 +646,7 @@ namespace DrameTec
                 //add to registered scripts in Custom Page Scripts
                 this.RegisterCustomScripts();
 
-				pb1.RenderOnLoadScript(writer);
+				callback.RenderOnLoadScript(writer);
 
 				/*
 				store registered scripts, styles, scriptFiles, etc, in this.registeredScripts,
@@ -709,7 +709,7 @@ namespace DrameTec
 		/// <param name="script">The Javascript to execute.</param>
 		public void ExecBeforeLoad(string script)
 		{
-			pb1.WriteScriptOnBeforeLoad(script);
+			callback.WriteScriptOnBeforeLoad(script);
 
 		}
 
@@ -719,7 +719,7 @@ namespace DrameTec
 		/// <param name="script">The Javascript to execute.</param>
 		public void ExecOnLoad(string script)
 		{
-			pb1.WriteScriptOnLoad(script, true);
+			callback.WriteScriptOnLoad(script, true);
 		}
 
 		/// <summary>
@@ -729,17 +729,17 @@ namespace DrameTec
 		/// <returns>A ScriptResponse object.</returns>
 		public ScriptResponse GetNewScriptResponse(bool keepLast)
 		{
-			return pb1.GetNewScriptResponse(keepLast);
+			return callback.GetNewScriptResponse(keepLast);
 		}
         
 		private void ThrowException(string ExceptionType, string ExceptionMessage)
 		{
-			this.pb1.ThrowException(ExceptionType, ExceptionMessage.Replace("\"", "\\\""));
+			this.callback.ThrowException(ExceptionType, ExceptionMessage.Replace("\"", "\\\""));
 		}
 
 		private void ThrowException(Exception ex)
 		{
-			this.pb1.ThrowException(ex.GetType().Name, ex.Message.Replace("\"", "\\\""));
+			this.callback.ThrowException(ex.GetType().Name, ex.Message.Replace("\"", "\\\""));
 		}
 
 		/// <summary>
@@ -1048,12 +1048,12 @@ namespace DrameTec
 		/// <param name="text">Message text.</param>
 		public void ShowAlert(string text)
 		{
-			this.pb1.WriteScriptOnBeforeLoad("alert(\"" + text.Replace("\"", "\\\"") + "\")");
+			this.callback.WriteScriptOnBeforeLoad("alert(\"" + text.Replace("\"", "\\\"") + "\")");
 		}
 
 		public void SetValue(string controlId, string value)
 		{
-			this.pb1.WriteScriptOnBeforeLoad("ob_post_setValue(\"" + controlId.Replace("\"", "") + "\", \"" + value.Replace("\"", "\\\"") + "\")");
+			this.callback.WriteScriptOnBeforeLoad("ob_post_setValue(\"" + controlId.Replace("\"", "") + "\", \"" + value.Replace("\"", "\\\"") + "\")");
 		}
 
 		/// <summary>
@@ -1100,7 +1100,7 @@ namespace DrameTec
 			parameters += "\"" + (extraOptions != null && extraOptions.ToString().Length > 0 ? extraOptions.ToString().Replace("\"", "") : "") + "\"";
 			parameters += replaceHistory != null && replaceHistory is bool ? ", " + replaceHistory.ToString().ToLower() : "";
 
-			this.pb1.WriteScriptOnBeforeLoad("var win=window.open(" + parameters + ");if(win!=null){try{win.focus();}catch(e){}}else alert(\"The window could not be opened. If you have any pop-up blocker active, try deactivating it.\");");
+			this.callback.WriteScriptOnBeforeLoad("var win=window.open(" + parameters + ");if(win!=null){try{win.focus();}catch(e){}}else alert(\"The window could not be opened. If you have any pop-up blocker active, try deactivating it.\");");
 		}
 
 		/// <summary>
@@ -1120,8 +1120,8 @@ namespace DrameTec
 		/// <param name="methodToCall">Method to be call if the user chose to confirm.</param>
 		public void ShowConfirmationDialog(string text, string methodToCall, Hashtable extraParameters)
 		{
-			this.pb1.Write(extraParameters);
-			this.pb1.WriteScriptOnBeforeLoad("ob_post.AddParam(\"response\", window.confirm(\"" + (text != null ? text.Replace("\"", "\\\"") : text) + "\"));for(key in response.content){ob_post.AddParam(key, response.content[key])};ob_post.post(null, \"" + methodToCall.Replace("\"", "") + "\", response.funcToExec);response.allowReturn=false;");
+			this.callback.Write(extraParameters);
+			this.callback.WriteScriptOnBeforeLoad("ob_post.AddParam(\"response\", window.confirm(\"" + (text != null ? text.Replace("\"", "\\\"") : text) + "\"));for(key in response.content){ob_post.AddParam(key, response.content[key])};ob_post.post(null, \"" + methodToCall.Replace("\"", "") + "\", response.funcToExec);response.allowReturn=false;");
 			
 			this.EndResponse();
 		}
@@ -1189,18 +1189,18 @@ namespace DrameTec
 		private void OnInitUpdateOnPostback()
 		{
 			//check if a postback request was performed for the panels to be updated
-			if (pb1.Event == "UpdatePanelOnPostback")
+			if (callback.Event == "UpdatePanelOnPostback")
 			{
                 object[] p = { (object)this.PostFormCallbackPanelId };
 
-                object r = this.GetType().InvokeMember(pb1.Event, BindingFlags.InvokeMethod, null, this, p);
+                object r = this.GetType().InvokeMember(callback.Event, BindingFlags.InvokeMethod, null, this, p);
 
                 if (r != null)
-                    pb1.Write(r);
+                    callback.Write(r);
 			}
 		}
 
-		private Callback pb1;
+		private Callback callback;
 		private string __viewstateId;
 
 		#region [- ClientManager -]
