@@ -73,11 +73,11 @@ namespace DrameTec.ImageZoom.ImageFactory
             {
                 throw ;
             }
-            Bitmap Observutput = new Bitmap(Image.Width, Image.Height);
+            Bitmap output = new Bitmap(Image.Width, Image.Height);
             gr.Dispose();
-            gr = Graphics.FromImage(Observutput);
+            gr = Graphics.FromImage(output);
             gr.DrawImage(Image, new Rectangle(0, 0, Image.Width, Image.Height), 0, 0, Image.Width, Image.Height, GraphicsUnit.Pixel);
-            Image = Observutput;
+            Image = output;
             int width = Image.Width/2;
             int height = Image.Height/2;
             gr.DrawString(_text, _font, _brush, width, height);
