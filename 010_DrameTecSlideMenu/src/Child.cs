@@ -4,7 +4,7 @@ namespace DrameTec.SlideMenu
     {
         public Child()
         {
-            base._itemType = 1;
+            base._itemType = SlideMenuItemType.Child;
         }
     }
 }

@@ -13,7 +13,7 @@ namespace DrameTec.SlideMenu
     {
         public Parent()
         {
-            _itemType = 0;
+            _itemType = SlideMenuItemType.Parent;
         }
     }
 }

@@ -36,8 +36,8 @@ namespace DrameTec.SlideMenu.Designer
 				// loop through items and add as stings
 				for(int i = 0; i < item.MenuItems.Count; i ++)
 				{
-					txt = item.MenuItems[i].InnerHtml == string.Empty ? (item.MenuItems[i]._itemType == 0 ? "Parent" : "Child") : item.MenuItems[i].InnerHtml;
-					if(item.MenuItems[i]._itemType == 0)  // 0 is Parent
+					txt = item.MenuItems[i].InnerHtml == string.Empty ? (item.MenuItems[i]._itemType == SlideMenuItemType.Parent ? "Parent" : "Child") : item.MenuItems[i].InnerHtml;
+					if(item.MenuItems[i]._itemType == SlideMenuItemType.Parent)
 					{
 						sb.Append("<div style=\"border-left:1px solid #A7A6AA;\"><div style=\"font:11px Tahoma; background-color:#EBE9ED; padding:3px; border-right:1px solid #A7A6AA; border-bottom:1px solid #A7A6AA; border-top:1px solid white; border-left:1px solid white;\">" + txt + "</div></div>");
 					}
