@@ -187,7 +187,7 @@ namespace Tests
             var a = new Node("A");
             a.ChildNodes.Add(new Node("B"));
             a.ChildNodes.Clear();
-            Assert.Equal(0, a.ChildNodes.Count);
+            Assert.Empty(a.ChildNodes);
         }
 
         [Fact]
