@@ -194,8 +194,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
             fileStream.Seek(offset, SeekOrigin.Current);
             byte[] nextByteArray = new byte[length];
             fileStream.Read(nextByteArray, 0, length);
-            double nextDouble = FlvMetaDataReader.ByteArrayToDouble(nextByteArray, true);
-            return nextDouble;
+            return FlvMetaDataReader.ByteArrayToDouble(nextByteArray, true);
         }
 
         private static uint GetNextUint32(FileStream fileStream, int offset, int length)
@@ -203,8 +202,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
             fileStream.Seek(offset, SeekOrigin.Current);
             byte[] nextByteArray = new byte[length];
             fileStream.Read(nextByteArray, 0, length);
-            uint nextInt = FlvMetaDataReader.ByteArrayToUint32(nextByteArray, true);
-            return nextInt;
+            return FlvMetaDataReader.ByteArrayToUint32(nextByteArray, true);
         }
 
         private static ushort GetNextUint16(FileStream fileStream, int offset, int length)
@@ -212,8 +210,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
             fileStream.Seek(offset, SeekOrigin.Current);
             byte[] nextByteArray = new byte[length];
             fileStream.Read(nextByteArray, 0, length);
-            ushort nextInt = FlvMetaDataReader.ByteArrayToUint16(nextByteArray, true);
-            return nextInt;
+            return FlvMetaDataReader.ByteArrayToUint16(nextByteArray, true);
         }
 
         private static string ByteArrayToString(byte[] bytes)
