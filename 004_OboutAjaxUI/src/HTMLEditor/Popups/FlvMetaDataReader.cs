@@ -286,7 +286,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
 
             for (byte i = 0; i < 32; i++)
             {
-                bitValues[i] = (uint)(((uint)1) << i);
+                bitValues[i] = ((uint)1) << i;
             }
 
             this.bytes = orgbytes;
