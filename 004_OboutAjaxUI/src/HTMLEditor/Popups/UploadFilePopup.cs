@@ -203,8 +203,8 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
 			css1.Attributes.Add("rel", "stylesheet");
 			res.Controls.Add(css1);
 
-			LiteralControl chto_to = new LiteralControl("<style type='text/css'> body {overflow: hidden;} .obout_ajax__fileupload input.textbox { min-height: 21px !important; }</style>");
-			res.Controls.Add(chto_to);
+			LiteralControl style = new LiteralControl("<style type='text/css'> body {overflow: hidden;} .obout_ajax__fileupload input.textbox { min-height: 21px !important; }</style>");
+			res.Controls.Add(style);
 
 
 			// and scripts
@@ -325,8 +325,8 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
 			css1.Attributes.Add("rel", "stylesheet");
 			res.Controls.Add(css1);
 
-			LiteralControl chto_to = new LiteralControl("<style type='text/css'> body {overflow: hidden;} .obout_ajax__fileupload input.textbox { min-height: 21px !important; } </style>");
-			res.Controls.Add(chto_to);
+			LiteralControl style = new LiteralControl("<style type='text/css'> body {overflow: hidden;} .obout_ajax__fileupload input.textbox { min-height: 21px !important; } </style>");
+			res.Controls.Add(style);
 
 
 			// and scripts
