@@ -602,7 +602,7 @@ namespace Obout.Ajax.UI.HTMLEditor {
                     HtmlHead head = new HtmlHead();
                     ScriptManager sm = new ScriptManager();
                     try {
-                        ScriptManager foo = this.ScriptManager;
+                        ScriptManager unused = this.ScriptManager;
                     } catch(Exception ex) {
                         if(init) {
                             return null;
@@ -744,7 +744,7 @@ namespace Obout.Ajax.UI.HTMLEditor {
                     HtmlForm form = new HtmlForm();
                     ScriptManager sm = new ScriptManager();
                     try {
-                        ScriptManager foo = this.ScriptManager;
+                        ScriptManager unused = this.ScriptManager;
                     } catch (Exception ex) {
                         if(init) {
                             return null;
