@@ -8,7 +8,6 @@ using System.Web.UI;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-using Document = System.Drawing.Image;
 using Size = System.Drawing.Size;
 
 
@@ -143,7 +142,7 @@ namespace Obout.Ajax.UI.FileUpload
                     imgBgCenter = File.OpenRead(System.Web.HttpContext.Current.Server.MapPath(imagePath));
                 }
 
-                Document imageFile = FileUpload.ButtonImage(buttonBackColor, text, imgBgLeft, imgBgRight, imgBgCenter, buttonForeColor);
+                Image imageFile = FileUpload.ButtonImage(buttonBackColor, text, imgBgLeft, imgBgRight, imgBgCenter, buttonForeColor);
                 context.Response.ContentType = "image/jpeg";
                 imageFile.Save(context.Response.OutputStream, System.Drawing.Imaging.ImageFormat.Jpeg);
 
