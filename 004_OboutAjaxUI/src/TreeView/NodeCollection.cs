@@ -247,12 +247,12 @@ namespace Obout.Ajax.UI.TreeView
 				// detached.
 				if (_owner != null && _owner.Owner != null)
 				{
-					Tree tREEVIEW = _owner.Owner;
-					for (Node parent = tREEVIEW.SelectedNode; parent != null; parent = parent.Parent)
+					Tree tree = _owner.Owner;
+					for (Node parent = tree.SelectedNode; parent != null; parent = parent.Parent)
 					{
 						if (Contains(parent))
 						{
-							tREEVIEW.SetSelectedNode(null);
+							tree.SetSelectedNode(null);
 							break;
 						}
 					}
@@ -485,14 +485,14 @@ namespace Obout.Ajax.UI.TreeView
 				// Walks up from the tree's selected node. If the removed node is that node or one
 				// of its ancestors, the selection is cleared, since it would otherwise point
 				// outside the tree.
-				Tree tREEVIEW = current.Owner;
-				if (tREEVIEW != null)
+				Tree tree = current.Owner;
+				if (tree != null)
 				{
-					for (Node parent = tREEVIEW.SelectedNode; parent != null; parent = parent.Parent)
+					for (Node parent = tree.SelectedNode; parent != null; parent = parent.Parent)
 					{
 						if ((object)parent == (object)current)
 						{
-							tREEVIEW.SetSelectedNode(null);
+							tree.SetSelectedNode(null);
 							break;
 						}
 					}
