@@ -235,17 +235,17 @@ namespace Obout.Ajax.UI.SiteMap
             //for compatibility mode
             if (this.Page.Header != null && this.Page.Request.Browser.Browser.ToUpper().IndexOf("IE") > -1)
             {
-                bool sttt = false;
+                bool edgeMetaFound = false;
                 foreach (Control ctrl in Page.Header.Controls)
                 {
                     HtmlMeta m = ctrl as HtmlMeta;
                     if (m != null && m.HttpEquiv.ToLower() == "x-ua-compatible" && m.Content.ToLower() == "ie=edge")
                     {
-                        sttt = true;
+                        edgeMetaFound = true;
                         break;
                     }
                 }
-                if (!sttt)
+                if (!edgeMetaFound)
                 {
                     if (!Page.Header.Controls.IsReadOnly)
                     {
