@@ -46,8 +46,7 @@ namespace Obout.Ajax.UI.FileManager
 		{
 			if (_needRaiseEvent)
 			{
-				EventArgs e1 = new EventArgs();
-				this.RaisePostBack(e1);
+				this.RaisePostBack(new EventArgs());
 
 				_needRaiseEvent = false;
 			}
@@ -222,8 +221,7 @@ namespace Obout.Ajax.UI.FileManager
 		{
 			if (_needRaiseEvent)
 			{
-				EventArgs e1 = new EventArgs();
-				this.RaisePostBack(e1);
+				this.RaisePostBack(new EventArgs());
 
 				_needRaiseEvent = false;
 			}
