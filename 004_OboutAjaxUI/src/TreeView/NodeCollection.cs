@@ -342,9 +342,9 @@ namespace Obout.Ajax.UI.TreeView
 					string[] strArrays = ((string)objArray[0]).Split(new char[] { ',' });
 					foreach (string str in strArrays)
 					{
-						string[] strArrays1 = str.Split(new char[] { ':' });
-						LogItemType logItemType = (LogItemType)int.Parse(strArrays1[0], CultureInfo.InvariantCulture);
-						int num = int.Parse(strArrays1[1], CultureInfo.InvariantCulture);
+						string[] typeAndIndex = str.Split(new char[] { ':' });
+						LogItemType logItemType = (LogItemType)int.Parse(typeAndIndex[0], CultureInfo.InvariantCulture);
+						int index = int.Parse(typeAndIndex[1], CultureInfo.InvariantCulture);
 						switch (logItemType)
 						{
 							case LogItemType.Insert:
@@ -354,18 +354,18 @@ namespace Obout.Ajax.UI.TreeView
 									// and the per-node state loaded below fills them in.
 									if (_owner == null || _owner.Owner == null)
 									{
-										AddAt(num, new Node());
+										AddAt(index, new Node());
 										break;
 									}
 									else
 									{
-										AddAt(num, _owner.Owner.CreateNode());
+										AddAt(index, _owner.Owner.CreateNode());
 										break;
 									}
 								}
 							case LogItemType.Remove:
 								{
-									RemoveAt(num);
+									RemoveAt(index);
 									break;
 								}
 							case LogItemType.Clear:
