@@ -313,7 +313,7 @@ namespace DrameTec
 				//find the method to call thorugh reflection
 				if(callback.Event == "UpdatePanel" || callback.Event == "UpdateAllPanels")
 				{
-					UpdatePanelParams = new Hashtable((IDictionary)callback.Values);
+					UpdatePanelParams = new Hashtable(callback.Values);
 					
                     foreach (String key in UpdatePanelParams.Keys)
                     {
@@ -1191,7 +1191,7 @@ namespace DrameTec
 			//check if a postback request was performed for the panels to be updated
 			if (callback.Event == "UpdatePanelOnPostback")
 			{
-                object[] p = { (object)this.PostFormCallbackPanelId };
+                object[] p = { this.PostFormCallbackPanelId };
 
                 object r = this.GetType().InvokeMember(callback.Event, BindingFlags.InvokeMethod, null, this, p);
 
