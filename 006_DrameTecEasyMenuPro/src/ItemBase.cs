@@ -192,7 +192,7 @@ namespace DrameTec.EasyMenu_Pro
 
 		public override bool Equals(object obj)
 		{
-			return ((System.Web.UI.Control)this).ID == ((ItemBase)obj).ID;
+			return this.ID == ((ItemBase)obj).ID;
 		}
 	}
 }
