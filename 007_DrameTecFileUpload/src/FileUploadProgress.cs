@@ -87,7 +87,7 @@ namespace DrameTec.FileUpload
 				{
 					_AllowedFileFormats = new AllowedFileFormats();
 				}
-				return (AllowedFileFormats)_AllowedFileFormats;
+				return _AllowedFileFormats;
 			}
 		}
 
@@ -101,7 +101,7 @@ namespace DrameTec.FileUpload
 				{
 					_Files = new OboutFileCollection();
 				}
-				return (OboutFileCollection)_Files;
+				return _Files;
 			}
 		}
 
