@@ -235,7 +235,7 @@ namespace DrameTec.Scheduler
 		{
 			get
 			{
-				return ((CultureInfo)(Culture)).Name;
+				return Culture.Name;
 			}
 			set
 			{
