@@ -715,7 +715,7 @@ namespace DrameTec.Scheduler
 			UserSettingsDataSource.InsertParameters["Language"].DefaultValue = st.Language;
 			UserSettingsDataSource.InsertParameters["Timezone"].DefaultValue = st.Timezone.ToString();
 			UserSettingsDataSource.InsertParameters["DateFormat"].DefaultValue = st.DateFormat;
-			UserSettingsDataSource.InsertParameters["TimeFormat"].DefaultValue = ((int)st.TimeFormat) == 0 ? "12h" : "24h";
+			UserSettingsDataSource.InsertParameters["TimeFormat"].DefaultValue = st.TimeFormat == TimeFormats.TwelveHours ? "12h" : "24h";
 			UserSettingsDataSource.InsertParameters["ShowWeekend"].DefaultValue = Convert.ToInt32(st.ShowWeekend).ToString();
 			UserSettingsDataSource.InsertParameters["WeekStart"].DefaultValue = st.getWeekStart().ToString();
 			UserSettingsDataSource.InsertParameters["DefaultView"].DefaultValue = st.getDefaultView().ToString();
