@@ -1844,8 +1844,7 @@ namespace DrameTec.FileUpload
                         int index1 = con_type.IndexOf(";");
                         if (index1 < 0)
                             index1 = con_type.Length;
-                        string con_type1 = con_type.Substring(0, index1);
-                        contentType = con_type1;
+                        contentType = con_type.Substring(0, index1);
                     }
 
                     int in_n_ind = st.IndexOf("name=\"");
@@ -1853,8 +1852,7 @@ namespace DrameTec.FileUpload
                     {
                         string input_name = st.Substring(in_n_ind + "name=\"".Length);
                         int index2 = input_name.IndexOf("\"");
-                        string input_name2 = input_name.Substring(0, index2);
-                        inputName = input_name2;
+                        inputName = input_name.Substring(0, index2);
                     }
 
                     int fn_ind = st.IndexOf("filename=\"");
@@ -1898,8 +1896,7 @@ namespace DrameTec.FileUpload
                                 int index1 = con_type.IndexOf(";");
                                 if (index1 < 0)
                                     index1 = con_type.Length;
-                                string con_type1 = con_type.Substring(0, index1);
-                                contentType = con_type1;
+                                contentType = con_type.Substring(0, index1);
                             }
                             ret = end;
                             num = end;
