@@ -63,8 +63,7 @@ namespace DrameTec.EasyMenu_Pro
 		{
 			get
 			{
-				string strHTML = "";
-				return strHTML;
+				return "";
 			}
 		}
 
