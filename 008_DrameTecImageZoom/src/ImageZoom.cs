@@ -1507,8 +1507,7 @@ namespace DrameTec.ImageZoom
             string scriptSrc =
                 Page.ClientScript.GetWebResourceUrl(GetType(), "DrameTec.ImageZoom.Resources.javascript.imagezoom.min.js");
 
-            string fullScript = scriptTemplate.Replace("{src}", scriptSrc);
-            return fullScript;
+            return scriptTemplate.Replace("{src}", scriptSrc);
         }
 
         /// <summary>
