@@ -328,10 +328,6 @@ namespace DrameTec.FileUpload
         {
             get
             {
-                if (p_keys == null)
-                {
-                    p_keys = new Keys();
-                }
                 return p_keys;
             }
         }
@@ -632,35 +628,39 @@ namespace DrameTec.FileUpload
                 }
             }
         }
+        private static bool anyKey(Predicate<Key> match)
+        {
+            bool createdNew;
+            using (Mutex mutex = new Mutex(true, MUTEX_LOCKED_FORMAT, out createdNew))
+            {
+                try
+                {
+                    if (!createdNew)
+                    {
+                        mutex.WaitOne();
+                    }
+                    for (int i = 0; i < _keys.Count; i++)
+                    {
+                        if (match(_keys[i]))
+                        {
+                            return true;
+                        }
+                    }
+                    return false;
+                }
+                finally
+                {
+                    mutex.ReleaseMutex();
+                }
+            }
+        }
+
         private static bool checkKey(string key)
         {
             bool restult = false;
             if (!IsWebGarden())
             {
-                bool createdNew;
-                using (Mutex mutex = new Mutex(true, MUTEX_LOCKED_FORMAT, out createdNew))
-                {
-                    try
-                    {
-                        if (!createdNew)
-                        {
-                            mutex.WaitOne();
-                        }
-                        for (int i = 0; i < _keys.Count; i++)
-                        {
-                            if (_keys[i].Value == key)
-                            {
-                                restult = true;
-                                break;
-                            }
-                        }
-                    }
-                    finally
-                    {
-                        mutex.ReleaseMutex();
-                    }
-                }
-                return restult;
+                return anyKey(k => k.Value == key);
             }
             foreach (String file in Directory.GetFiles(getTempFolderName(), "*" + UploadProgressModule.GuidExtension))
             {
@@ -679,30 +679,7 @@ namespace DrameTec.FileUpload
             bool restult = false;
             if (!IsWebGarden())
             {
-                bool createdNew;
-                using (Mutex mutex = new Mutex(true, MUTEX_LOCKED_FORMAT, out createdNew))
-                {
-                    try
-                    {
-                        if (!createdNew)
-                        {
-                            mutex.WaitOne();
-                        }
-                        for (int i = 0; i < _keys.Count; i++)
-                        {
-                            if (_keys[i].OldGuid == oldGuid)
-                            {
-                                restult = true;
-                                break;
-                            }
-                        }
-                    }
-                    finally
-                    {
-                        mutex.ReleaseMutex();
-                    }
-                }
-                return restult;
+                return anyKey(k => k.OldGuid == oldGuid);
             }
             foreach (String file in Directory.GetFiles(getTempFolderName(), "*" + UploadProgressModule.GuidExtension))
             {
