@@ -27,22 +27,15 @@ namespace Tests
             Assert.Contains("<span>&lt;b&gt;</span>", delta);
         }
 
-        [Fact]
-        public void ItemDetailRowComputesQuantityTimesRate()
+        [Theory]
+        [InlineData("3", ">30</span>")]
+        [InlineData("3 pcs", ">0</span>")]  // no number: no quantity, not an error page
+        public void ItemDetailRowComputesQuantityTimesRate(string quantity, string total)
         {
             var qty = Boxes()[4];
-            var delta = b.AsyncPost("WebForm1.aspx", "ScriptManager1", "upnl|" + qty, qty, "3", "__EVENTTARGET", qty);
+            var delta = b.AsyncPost("WebForm1.aspx", "ScriptManager1", "upnl|" + qty, qty, quantity, "__EVENTTARGET", qty);
             Assert.Contains("|updatePanel|upnl|", delta);
-            Assert.Matches(">30</span>", delta);
-        }
-
-        [Fact]
-        public void ItemDetailRowTakesAQuantityThatIsNoNumberAsNone()
-        {
-            var qty = Boxes()[4];
-            var delta = b.AsyncPost("WebForm1.aspx", "ScriptManager1", "upnl|" + qty, qty, "3 pcs", "__EVENTTARGET", qty);
-            Assert.Contains("|updatePanel|upnl|", delta);
-            Assert.Matches(">0</span>", delta);
+            Assert.Matches(total, delta);
         }
 
         [Fact]
