@@ -303,7 +303,7 @@ namespace Obout.Ajax.UI.FileUpload
 					reqUrl = LocalResolveUrl(this.HttpHandlerUrl) + "?" + reqUrl;
 
 				if (TempFolderPath.Length > 0)
-					reqUrl += "&oboutfileupload_tempfolderpath=" + HttpUtility.UrlEncode(getTempFolderPathName());
+					reqUrl += "&oboutfileupload_tempfolderpath=" + HttpUtility.UrlEncode(Convert.ToBase64String(MachineKey.Protect(Encoding.UTF8.GetBytes(getTempFolderPathName()), "oboutfileupload_tempfolderpath")));
 				descriptor.AddProperty("transferUrl", reqUrl);
 			}
 
@@ -454,7 +454,7 @@ namespace Obout.Ajax.UI.FileUpload
 				{
 					string specifiedPath = Context.Request.QueryString["oboutfileupload_tempfolderpath"];
 					if (!string.IsNullOrEmpty(specifiedPath) && TempFolderPath.Length == 0)
-						TempFolderPath = specifiedPath;
+						TempFolderPath = Encoding.UTF8.GetString(MachineKey.Unprotect(Convert.FromBase64String(specifiedPath), "oboutfileupload_tempfolderpath"));
 					FileUploadHandler.processRequest(Context, getTempFolderPathName());
 					return;
 				}

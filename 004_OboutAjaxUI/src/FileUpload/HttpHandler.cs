@@ -247,7 +247,7 @@ namespace Obout.Ajax.UI.FileUpload
             string tempFolder = "";
             if (!string.IsNullOrEmpty(key))
             {
-                tempFolder = key;
+                tempFolder = Encoding.UTF8.GetString(System.Web.Security.MachineKey.Unprotect(Convert.FromBase64String(key), "oboutfileupload_tempfolderpath"));
             }
             else
             {
