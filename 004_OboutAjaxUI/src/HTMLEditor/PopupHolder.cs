@@ -390,6 +390,9 @@ namespace Obout.Ajax.UI.HTMLEditor {
                 if(result != null) {
                     policy = PopupHolderAddPolicy.Preload;
                 }
+            } else {
+                result = Demand.Find(popup);
+                policy = PopupHolderAddPolicy.Demand;
             }
             if(result == null) {
                 if(addPolicy == PopupHolderAddPolicy.Demand) {
@@ -717,7 +720,7 @@ namespace Obout.Ajax.UI.HTMLEditor {
                         PropertyInfo[] properties = popupType.GetProperties();
                         foreach(KeyValuePair<string, object> valPair in paramsValues) {
                             foreach(PropertyInfo property in properties) {
-                                if(property.CanWrite && property.Name == valPair.Key) {
+                                if(property.CanWrite && property.Name == valPair.Key && property.IsDefined(typeof(ExtenderControlPropertyAttribute), true)) {
                                     object value = property.GetValue(popup, null);
                                     object viewStateValue = valPair.Value;
                                     if(viewStateValue != value) {
@@ -767,7 +770,7 @@ namespace Obout.Ajax.UI.HTMLEditor {
                     form.Controls.Add(up);
                     container.UICulture = ui;
                     container.AppRelativeVirtualPath = this.Page.AppRelativeVirtualPath;
-                    container.EnableViewStateMac = false;
+                    container.EnableViewStateMac = true;
                     up.ContentTemplateContainer.Controls.Add(popup);
                     popup.ID = lpID;
                     this.Page.Response.Clear();
