@@ -269,7 +269,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups {
 		
 		protected GalleryManager() { }
 		protected internal virtual string SaveUploadedFile(string folder, string name, string title, Stream stream) {
-			if(!IsInManagedFolder(folder)) {
+			if(!IsInManagedFolder(folder, ManagedFoldersArray)) {
 				throw new UnauthorizedAccessException(InvalidFileNameMessage);
 			}
 			string relativeFilePath = folder + name;
@@ -476,9 +476,9 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups {
 			Directory.CreateDirectory(folderPath);
 		}
 
-		private bool IsInManagedFolder(string url) {
+		private bool IsInManagedFolder(string url, string[] managedFolders) {
 			string path = Path.GetFullPath(HttpContext.Current.Server.MapPath(url)).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
-			foreach(string mgFolder in ManagedFoldersArray) {
+			foreach(string mgFolder in managedFolders) {
 				if(string.IsNullOrEmpty(mgFolder)) {
 					continue;
 				}
@@ -497,6 +497,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups {
 			string vrt = page.Request.QueryString["vpth"];
 			string message = "";
 
+			string[] serverManagedFolders = ManagedFoldersArray;
 			string ManagedFolders2 = page.Request.QueryString["mgf"];
 			string GalleryFolders2 = page.Request.QueryString["ggf"];
 			string GalleryNames2 = page.Request.QueryString["gns"];
@@ -530,7 +531,7 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups {
 				}
 
 				try {
-					if((cmd == "del" || cmd == "addfolder") && !IsInManagedFolder(url)) {
+					if((cmd == "del" || cmd == "addfolder") && !IsInManagedFolder(url, serverManagedFolders)) {
 						throw new UnauthorizedAccessException(InvalidFileNameMessage);
 					}
 					switch(cmd) {
