@@ -55,7 +55,7 @@ namespace Obout.Ajax.UI.SpellChecker
             var missing = new List<string>();
             foreach (string name in (dicFiles ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                string file = Path.Combine(dicPath, name);
+                string file = Path.Combine(dicPath, Path.GetFileName(name));
                 if (File.Exists(file))
                     lists.Add(Dictionary(file));
                 else

@@ -287,8 +287,8 @@ namespace Obout.Ajax.UI.HTMLEditor.Popups
         /// <returns>Checking result</returns>
         public string GetResult(Page page)
         {
-            string dicpath = page.Request["dictionaries_path"];
-            string userfile = page.Request["userfile"];
+            string dicpath = page.Server.MapPath(LocalResolveUrl(DictionariesFolder));
+            string userfile = System.IO.Path.GetFileName(page.Request["userfile"]);
             string dic = page.Request["dictionaries"];
             string diclang = page.Request["diclangs"];
             string maxsugg = page.Request["maxsugg"];
