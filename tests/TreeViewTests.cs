@@ -99,6 +99,9 @@ namespace Tests
                 "Fruits(Quince Pear*) Links[Examples] On demand On postback(On postback 1 On postback 2) Added in code");
             Event("{\"type\":0,\"sourceNodeIndex\":\"0:1\",\"targetNodeIndex\":\"1\"}", "Dropped Pear on Links",
                 "Fruits(Quince) Links(Examples Pear*) On demand On postback(On postback 1 On postback 2) Added in code");
+            // the text the user types is written as text
+            Event("{\"type\":6,\"NodeIndex\":\"0:0\",\"NewText\":\"Tom & Jerry <3\"}", "Edited Quince to Tom & Jerry <3",
+                "Fruits(Tom &amp; Jerry &lt;3) Links(Examples Pear*) On demand On postback(On postback 1 On postback 2) Added in code");
         }
 
         [Fact]

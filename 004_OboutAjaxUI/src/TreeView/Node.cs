@@ -380,7 +380,7 @@ namespace Obout.Ajax.UI.TreeView
 				hasLink = true;
 			}
 
-			writer.Write(this.Text);
+			writer.WriteEncodedText(this.Text);
 
 			// render ending tag </a>
 			if (hasLink)
