@@ -129,7 +129,6 @@ namespace Tests
             var guid = Match("name=\"_CurrentGuid_\\w+\" id=\"[^\"]+\" value=\"(\\d+)\"");
             var stateField = Match("name=\"(\\w+_ClientState)\"");
             var state = b.Hidden()[stateField];
-            Assert.Contains("\"Width\":200", state);
             var page = b.Html;
 
             var reply = b.Callback("Captcha/Default.aspx", target, "{\"name\":\"GetNewUrl\",\"args\":[\"" + guid + "\"]}");
@@ -141,7 +140,8 @@ namespace Tests
             b.Html = page;
             Assert.EndsWith("|false", b.Callback("Captcha/Default.aspx", target, "{\"name\":\"TestTextCB\",\"args\":[\"?\",\"" + guid + "\"]}"));
             b.Html = page;
-            Assert.Matches("&width=77&height=40\"$", b.Callback("Captcha/Default.aspx", target,
+            // the client state is the server's: a width the client writes into it is not taken
+            Assert.Matches("&width=200&height=40\"$", b.Callback("Captcha/Default.aspx", target,
                 "{\"name\":\"GetNewUrl\",\"args\":[\"" + guid + "\"]}", stateField, state.Replace("\"Width\":200", "\"Width\":77")));
             b.Html = page;
             Assert.StartsWith("e", b.Callback("Captcha/Default.aspx", target, "{\"name\":\"GenerateNewGuid\",\"args\":[]}"));

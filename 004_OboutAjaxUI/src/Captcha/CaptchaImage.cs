@@ -951,7 +951,7 @@ namespace Obout.Ajax.UI.Captcha
 		{
 			if (Page.IsCallback)
 			{
-				Dictionary<string, object> properties = (Dictionary<string, object>)new JavaScriptSerializer().DeserializeObject(clientState);
+				Dictionary<string, object> properties = (Dictionary<string, object>)new JavaScriptSerializer().DeserializeObject(Encoding.UTF8.GetString(MachineKey.Unprotect(Convert.FromBase64String(clientState), "CaptchaImage")));
 
 				this.TextLength = (int)properties["TextLength"];
 				this.Width = new Unit((int)properties["Width"]);
@@ -988,7 +988,7 @@ namespace Obout.Ajax.UI.Captcha
 			properties["FontWarpLevel"] = FontWarpLevel;
 			properties["CharSet"] = CharSet;
 
-			return new JavaScriptSerializer().Serialize(properties);
+			return Convert.ToBase64String(MachineKey.Protect(Encoding.UTF8.GetBytes(new JavaScriptSerializer().Serialize(properties)), "CaptchaImage"));
 		}
 
 		protected override void OnPreRender(EventArgs e)
