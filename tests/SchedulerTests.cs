@@ -141,8 +141,8 @@ namespace Tests
             return s.GetCallbackResult();
         }
 
-        string Create(DateTime start) => Call("[r rid='1' type='CreateEvent'][event Subject='new' StartTime='" + start.ToString("s") + "' EndTime='"
-            + start.AddHours(1).ToString("s") + "' Place='' Description='' CategoryID='0'/][/r]");
+        string Create(DateTime start, int hours = 1) => Call("[r rid='1' type='CreateEvent'][event Subject='new' StartTime='" + start.ToString("s") + "' EndTime='"
+            + start.AddHours(hours).ToString("s") + "' Place='' Description='' CategoryID='0'/][/r]");
 
         [Fact]
         public void ServerApiStoresWhatTheCallbackReads()
@@ -190,6 +190,7 @@ namespace Tests
 
             s.AllowOverLappingEvents = false;
             Assert.Contains("Overlapping events are prohibited", Create(Ten.AddMinutes(30)));
+            Assert.Contains("Overlapping events are prohibited", Create(Ten.AddHours(-1), 3)); // around it
             Assert.Contains("<event id=", Create(Ten.AddHours(1)));
 
             s.BeforeUpdateEvent += (o, e) => e.UpdateEventCancel = true;

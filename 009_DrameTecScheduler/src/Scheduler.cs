@@ -837,7 +837,7 @@ namespace DrameTec.Scheduler
 				+ "   ("
 				+ "      (#{1}# BETWEEN StartTime "
 				+ "       AND EndTime) OR (#{2}# BETWEEN StartTime "
-				+ "       AND EndTime)"
+				+ "       AND EndTime) OR (StartTime BETWEEN #{1}# AND #{2}#)"
 				+ "   )"
 				+ ")", EventsTableName, newEvent.StartTime, newEvent.EndTime, newEvent.ID);
 			else
@@ -848,7 +848,7 @@ namespace DrameTec.Scheduler
 				+ "   (@StartTime <> EndTime) AND (@EndTime <> StartTime) AND ("
 				+ "      (@StartTime BETWEEN StartTime "
 				+ "       AND EndTime) OR (@EndTime BETWEEN StartTime "
-				+ "       AND EndTime)"
+				+ "       AND EndTime) OR (StartTime BETWEEN @StartTime AND @EndTime)"
 				+ "   )"
 				+ ")", EventsTableName);
 				sds.SelectParameters.Add("ID", TypeCode.Int32, newEvent.ID.ToString());
