@@ -126,6 +126,10 @@ namespace Tests
             var selector = "ctl00$ContentPlaceHolder1$data$Page$data_ImageSizeSelector";
             var full = b.Post(Page, "__EVENTTARGET", selector, selector, "0X0");
             Assert.Equal(File.ReadAllBytes(Path.Combine(Images, "02.jpg")), Bytes(Thumbs(full, "data")[0]));
+
+            // only the URLs a page built: not the same values written by another
+            var made = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("f=/ImageZoom/images/01.jpg&h=50&w=50&rd=False&big=False&wm=&chf=&chk=&strm=False"));
+            Assert.NotEqual(HttpStatusCode.OK, b.Send(new HttpRequestMessage(HttpMethod.Get, "/ImageZoom/ImageZoomHandler.ashx?oboutizf=" + WebUtility.UrlEncode(made))).StatusCode);
         }
 
         [Fact]

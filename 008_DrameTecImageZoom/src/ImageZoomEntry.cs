@@ -165,7 +165,7 @@ namespace DrameTec.ImageZoom
                 // Example for a 100x100 thumbnail of /img/a.jpg with no cache directory and no
                 // stream:
                 // f=/img/a.jpg&h=100&w=100&rd=False&big=False&wm=&chf=&chk=ob_<ticks>&strm=False,
-                // which is then Base64-encoded.
+                // which is then sealed with the machine key and Base64-encoded.
                 const string parmss = "f={0}&h={1}&w={2}&rd={3}&big={4}&wm={5}&chf={6}&chk={7}&strm={8}";
 
                 string fmts = string.Format(parmss, imgUrl, _thumbnailheight, _thumbnailwidth,
