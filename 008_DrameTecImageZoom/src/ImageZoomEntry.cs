@@ -552,8 +552,8 @@ namespace DrameTec.ImageZoom
         /// <summary>
         /// Builds the client script that creates a client object named after ClientID and then
         /// registers each non-empty handler. ShowLoading, BackgroundOpacity and StyleFolder come
-        /// from this entry. Effect, position, offsets, timing and the callback flag come from the
-        /// owner.
+        /// from this entry. Effect, position, offsets, timing, the callback flag and the handlers
+        /// come from the owner.
         /// </summary>
         internal string StartupScript()
         {
@@ -589,9 +589,9 @@ namespace DrameTec.ImageZoom
             script = script.Replace("{isCallback}", _imageZoom.IsCallback.ToString());
 
             // Each handler is appended after the constructor statement, so registerEvent runs on
-            // an existing object. The test reads this entry's property, while the handler text
-            // inserted comes from the owner's matching property.
-            if (OnBeforeZoomIn != "")
+            // an existing object. The test and the handler text inserted both read the owner's
+            // matching property.
+            if (_imageZoom.OnBeforeZoomIn != "")
             {
                 string zoomInEventHandle = eventHandle;
                 zoomInEventHandle = zoomInEventHandle.Replace("{id}", clientId);
@@ -600,7 +600,7 @@ namespace DrameTec.ImageZoom
                 script += zoomInEventHandle;
             }
 
-            if (OnBeforeZoomOut != "")
+            if (_imageZoom.OnBeforeZoomOut != "")
             {
                 string zoomOutEventHandle = eventHandle;
                 zoomOutEventHandle = zoomOutEventHandle.Replace("{id}", clientId);
@@ -609,7 +609,7 @@ namespace DrameTec.ImageZoom
                 script += zoomOutEventHandle;
             }
 
-            if (OnZoomIn != "")
+            if (_imageZoom.OnZoomIn != "")
             {
                 string zoomInEventHandle = eventHandle;
                 zoomInEventHandle = zoomInEventHandle.Replace("{id}", clientId);
@@ -618,7 +618,7 @@ namespace DrameTec.ImageZoom
                 script += zoomInEventHandle;
             }
 
-            if (OnZoomOut != "")
+            if (_imageZoom.OnZoomOut != "")
             {
                 string zoomOutEventHandle = eventHandle;
                 zoomOutEventHandle = zoomOutEventHandle.Replace("{id}", clientId);
@@ -627,7 +627,7 @@ namespace DrameTec.ImageZoom
                 script += zoomOutEventHandle;
             }
 
-            if (OnImageClick != "")
+            if (_imageZoom.OnImageClick != "")
             {
                 string imageClickEventHandle = eventHandle;
                 imageClickEventHandle = imageClickEventHandle.Replace("{id}", clientId);
@@ -636,7 +636,7 @@ namespace DrameTec.ImageZoom
                 script += imageClickEventHandle;
             }
 
-            if (OnBeforeImageClick != "")
+            if (_imageZoom.OnBeforeImageClick != "")
             {
                 string beforeImageClickEventHandle = eventHandle;
                 beforeImageClickEventHandle = beforeImageClickEventHandle.Replace("{id}", clientId);
@@ -647,7 +647,7 @@ namespace DrameTec.ImageZoom
                 script += beforeImageClickEventHandle;
             }
 
-            if (OnBigImageClick != "")
+            if (_imageZoom.OnBigImageClick != "")
             {
                 string bigImageClickEventHandle = eventHandle;
                 bigImageClickEventHandle = bigImageClickEventHandle.Replace("{id}", clientId);
@@ -656,7 +656,7 @@ namespace DrameTec.ImageZoom
                 script += bigImageClickEventHandle;
             }
 
-            if (OnBeforeBigImageClick != "")
+            if (_imageZoom.OnBeforeBigImageClick != "")
             {
                 string beforeBigImageClickEventHandle = eventHandle;
                 beforeBigImageClickEventHandle = beforeBigImageClickEventHandle.Replace("{id}", clientId);
@@ -669,7 +669,7 @@ namespace DrameTec.ImageZoom
                 script += beforeBigImageClickEventHandle;
             }
 
-            if (OnBackgroundClick != "")
+            if (_imageZoom.OnBackgroundClick != "")
             {
                 string backgroundClickEventHandle = eventHandle;
                 backgroundClickEventHandle = backgroundClickEventHandle.Replace("{id}", clientId);
@@ -680,7 +680,7 @@ namespace DrameTec.ImageZoom
                 script += backgroundClickEventHandle;
             }
 
-            if (OnBeforeBackgroundClick != "")
+            if (_imageZoom.OnBeforeBackgroundClick != "")
             {
                 string beforeBackgroundClickEventHandle = eventHandle;
                 beforeBackgroundClickEventHandle = beforeBackgroundClickEventHandle.Replace("{id}", clientId);
@@ -693,7 +693,7 @@ namespace DrameTec.ImageZoom
                 script += beforeBackgroundClickEventHandle;
             }
 
-            if (OnCloseButtonClick != "")
+            if (_imageZoom.OnCloseButtonClick != "")
             {
                 string closeButtonClickEventHandle = eventHandle;
                 closeButtonClickEventHandle = closeButtonClickEventHandle.Replace("{id}", clientId);
@@ -704,7 +704,7 @@ namespace DrameTec.ImageZoom
                 script += closeButtonClickEventHandle;
             }
 
-            if (OnBeforeCloseButtonClick != "")
+            if (_imageZoom.OnBeforeCloseButtonClick != "")
             {
                 string beforeCloseButtonClickEventHandle = eventHandle;
                 beforeCloseButtonClickEventHandle = beforeCloseButtonClickEventHandle.Replace("{id}", clientId);
