@@ -31,6 +31,11 @@ namespace Tests
         static string[] Bigs(string html, string control) =>
             Regex.Matches(html, "new ImageZoom\\('" + P + control + "_ImageZoom[^']*','([^']+)'").Cast<Match>().Select(m => m.Groups[1].Value).Distinct().ToArray();
 
+        // a size selector's options, the selected one in brackets
+        static string[] Options(string html, string selector) =>
+            Regex.Matches(Regex.Match(html, "<select name=\"[^\"]*\\$" + selector + "\".*?</select>", RegexOptions.Singleline).Value, "<option (selected=\"selected\" )?value=\"([^\"]*)\"")
+                .Cast<Match>().Select(m => m.Groups[1].Success ? "[" + m.Groups[2].Value + "]" : m.Groups[2].Value).ToArray();
+
         static string Callback(Browser b, string argument)
         {
             b.Get(Page);
@@ -65,6 +70,8 @@ namespace Tests
             Assert.Contains("<span> 1 to 2 of 5</span>", first);
             Assert.Contains("<span> 1 to 2 of 3</span>", first);
             Assert.Contains("<span class='oizDescription'>Two</span>", first);
+            Assert.Equal(new[] { "[0X60]", "0X90", "0X0" }, Options(first, "data_ImageSizeSelector")); // the current sizes join the options
+            Assert.Equal(new[] { "1", "[2]" }, Options(first, "data_PageSizeSelector"));
 
             var second = b.Post(Page, "__EVENTTARGET", "ctl00$ContentPlaceHolder1$folder$Page$Next");
             Assert.Contains("<span> 3 to 4 of 5</span>", second);

@@ -23,7 +23,7 @@
     <asp:Label ID="changed" runat="server" />
     <h2>Bound to data, images from the handler</h2>
     <iz:ImageZoom ID="data" runat="server" DataUrlField="Url" DataDescriptionField="Title" PageSize="2" RenderingMode="HttpHandler"
-        ThumbnailWidth="0" ThumbnailHeight="60" ImageSizeOptions="0X60,0X90,0X0" BigImageSize="Custom" BigImageWidth="200" BigImageHeight="150" OnPageChanged="Gallery_PageChanged" />
+        ThumbnailWidth="0" ThumbnailHeight="60" ImageSizeOptions="0X90,0X0" PageSizeOptions="1" BigImageSize="Custom" BigImageWidth="200" BigImageHeight="150" OnPageChanged="Gallery_PageChanged" />
     <h2>A folder, paged by callbacks</h2>
     <iz:ImageZoom ID="callback" runat="server" ImageUrl="~/ImageZoom/images" PageSize="2" CallbackMode="true" ThumbnailHeight="75" ImageSizeOptions="50X38,100X75,200X150" />
 </asp:Content>

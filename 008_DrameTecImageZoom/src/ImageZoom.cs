@@ -851,9 +851,10 @@ namespace DrameTec.ImageZoom
 
         /// <summary>
         /// Rebuilds the page-size list from PageSizeOptions, inserts the current PageSize before
-        /// the first larger option when it is missing, writes the merged list back to
-        /// PageSizeOptions and selects the current size. Example: "5,10,15,20" with PageSize 12
-        /// becomes "5,10,12,15,20". Every option must parse as an integer.
+        /// the first larger option (or last, when none is larger) when it is missing, writes the
+        /// merged list back to PageSizeOptions and selects the current size. Example: "5,10,15,20"
+        /// with PageSize 12 becomes "5,10,12,15,20", with PageSize 25 "5,10,15,20,25". Every
+        /// option must parse as an integer.
         /// </summary>
         private void GetPageSizeSelector()
         {
@@ -886,6 +887,11 @@ namespace DrameTec.ImageZoom
                 _linearSizes += Size + ",";
                 PageSizeSelector.Items.Add(Item);
             }
+            if (!_contained)
+            {
+                PageSizeSelector.Items.Add(Val.ToString());
+                _linearSizes += Val + ",";
+            }
             // Storing the merged list keeps the inserted size in later rebuilds, since
             // PageSizeOptions is saved in ViewState.
             PageSizeOptions = _linearSizes.TrimEnd(',');
@@ -913,14 +919,12 @@ namespace DrameTec.ImageZoom
             foreach (string Size in _imgSizes)
             {
                 ListItem Item = new ListItem();
-                // When the current size is missing, it is written only at the front of the stored
-                // option string: "120X90" with the defaults gives
-                // "120X90,50X50,100X100,150X150,200X200". Each item added to the list still takes
-                // its value from Size.
+                // When the current size is missing, it is added at the front of the list and of the
+                // stored option string: "120X90" with the defaults gives
+                // "120X90,50X50,100X100,150X150,200X200".
                 if (!_contained)
                 {
-                    Item.Value = Val.ToString();
-                    Item.Text = Val.ToString();
+                    ImageSizeSelector.Items.Add(Val);
                     _linearSizes += Val + ",";
                     _contained = true;
                 }
