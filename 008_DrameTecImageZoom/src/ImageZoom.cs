@@ -1724,6 +1724,7 @@ namespace DrameTec.ImageZoom
                     scriptHolder.Attributes.Add("class", "ob_iCallbackScript");
                     scriptHolder.Attributes.Add("style", "display:none");
                     scriptHolder.InnerHtml = RegisterScript();
+                    scriptHolder.RenderControl(writer);
                 }
             }
             else
