@@ -93,6 +93,12 @@ namespace Tests
             var small = b.Post(Page, "__EVENTTARGET", selector, selector, "50X50");
             Assert.Equal(5, Thumbs(small, "folder").Length);
             Assert.Equal(new Size(50, 37), SizeOf(Thumbs(small, "folder")[0]));
+
+            var cache = Directory.CreateDirectory(Path.Combine(Images, "IZ_cache")); // a read-only folder is a gallery too
+            var attributes = File.GetAttributes(Images);
+            File.SetAttributes(Images, attributes | FileAttributes.ReadOnly);
+            try { Assert.Contains("<span> 1 to 2 of 5</span>", b.Get(Page)); }
+            finally { File.SetAttributes(Images, attributes); cache.Delete(true); }
         }
 
         [Fact]

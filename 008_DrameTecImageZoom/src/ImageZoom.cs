@@ -1869,7 +1869,7 @@ namespace DrameTec.ImageZoom
                         try
                         {
                             var directoryInfo = new FileInfo(Context.Server.MapPath(_csource));
-                            if (directoryInfo.Attributes == FileAttributes.Directory) //multimode
+                            if ((directoryInfo.Attributes & FileAttributes.Directory) == FileAttributes.Directory) //multimode
                             {
                                 MultiMode = true;
                             } else {
