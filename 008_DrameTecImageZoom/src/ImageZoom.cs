@@ -2364,8 +2364,8 @@ namespace DrameTec.ImageZoom
 
         /// <summary>
         /// The getter reloads from ViewState only while the backing list is empty; the setter
-        /// writes ViewState only. So a new assignment is seen on the next read only if the backing
-        /// list is still empty at that point.
+        /// writes both the backing list and ViewState, so a new assignment is seen on the next
+        /// read.
         /// </summary>
         private List<string> InternalDataSource
         {
@@ -2377,7 +2377,7 @@ namespace DrameTec.ImageZoom
                 }
                 return _dataSource;
             }
-            set { ViewState["_dataSource"] = value; }
+            set { _dataSource = value; ViewState["_dataSource"] = value; }
         }
 
         [Browsable(false)]
