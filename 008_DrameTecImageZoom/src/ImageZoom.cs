@@ -239,9 +239,9 @@ namespace DrameTec.ImageZoom
         }
 
         /// <summary>
-        /// Copies the control-wide appearance, animation and client-event settings onto one entry,
-        /// so every entry in the gallery behaves alike. Callers set the image-specific values (URL,
-        /// description, big image) after this call so those values win.
+        /// Copies the control-wide appearance, animation, client-event, cache and mode settings onto
+        /// one entry, so every entry in the gallery behaves alike. Callers set the image-specific
+        /// values (URL, description, big image) after this call so those values win.
         /// </summary>
         private void SetImageZoomProperties(ImageZoomEntry zoom)
         {
@@ -257,6 +257,8 @@ namespace DrameTec.ImageZoom
             zoom.zIndex = zIndex;
             zoom.ThumnailHeight = ThumbnailHeight;
             zoom.Thumnailwidth = ThumbnailWidth;
+            zoom.EnableDiskCaching = EnableCacheDirectory;
+            zoom.MultiMode = MultiMode;
             zoom.OnBeforeZoomIn = OnBeforeZoomIn;
             zoom.OnBeforeZoomOut = OnBeforeZoomOut;
             zoom.OnZoomIn = OnZoomIn;
@@ -2416,10 +2418,8 @@ namespace DrameTec.ImageZoom
             }
             set 
             { 
-                // ImageZoomEntry.MultiMode is accessed through the type, so the value is shared
-                // across instances. With a folder URL set, the setter also loads the folder's file
-                // names as the data source.
-                ImageZoomEntry.MultiMode = value;
+                // With a folder URL set, the setter also loads the folder's file names as the data
+                // source.
                 ViewState["_MultiMode"] = value;
                 if (_imageUrl != string.Empty) { 
                     InternalDataSource = this.GetFiles();
@@ -2749,8 +2749,6 @@ namespace DrameTec.ImageZoom
         {
             get
             {
-                // The setter also sets ImageZoomEntry.EnableDiskCaching, which is accessed through
-                // the type, so the value is shared.
                 object b = this.ViewState["cachDir"];
                 if (b != null) return Convert.ToBoolean(b);
                 return false;
@@ -2758,7 +2756,6 @@ namespace DrameTec.ImageZoom
             set
             {
                 this.ViewState["cachDir"] = value;
-                ImageZoomEntry.EnableDiskCaching = value;
             }
         }
 

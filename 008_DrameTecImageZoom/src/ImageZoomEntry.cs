@@ -33,17 +33,17 @@ namespace DrameTec.ImageZoom
         #region Static members
 
         /// <summary>
-        /// Static, so one value is shared by every entry and every request in the application
-        /// domain.
-        /// </summary>
-        public static bool EnableDiskCaching;
-        /// <summary>
         /// Shared by all entries and formatted into the chf parameter of every thumbnail URL; a
         /// null value formats as an empty string.
         /// </summary>
         public static object CacheDir;
-        public static bool MultiMode;
         #endregion
+
+        /// <summary>
+        /// The owner's EnableCacheDirectory and MultiMode, copied onto each entry by the owner.
+        /// </summary>
+        public bool EnableDiskCaching;
+        public bool MultiMode;
 
         #region Private fields
         private ScriptManagerHelper _izScriptManager;
